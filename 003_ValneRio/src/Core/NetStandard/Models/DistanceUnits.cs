@@ -1,0 +1,18 @@
+namespace ValneRio.Core.NetStandard.Models
+{
+	/// <summary>
+	/// Distance units.
+	/// </summary>
+	public enum DistanceUnits
+	{
+		/// <summary>
+		/// The mi.
+		/// </summary>
+		Mi,
+
+		/// <summary>
+		/// The km.
+		/// </summary>
+		Km
+	}
+}

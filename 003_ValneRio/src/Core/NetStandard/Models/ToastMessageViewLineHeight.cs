@@ -1,0 +1,18 @@
+namespace ValneRio.Core.NetStandard.Models
+{
+	/// <summary>
+	/// Toast message view line height.
+	/// </summary>
+	public enum ToastMessageViewLineHeight
+	{
+		/// <summary>
+		/// The normal.
+		/// </summary>
+		Normal,
+
+		/// <summary>
+		/// The higher.
+		/// </summary>
+		Higher
+	}
+}

@@ -1,0 +1,18 @@
+namespace ValneRio.Core.NetStandard.Models
+{
+    /// <summary>
+    /// Workout GPS record.
+    /// </summary>
+    public enum WorkoutGPSRecord
+    {
+        /// <summary>
+        /// The no.
+        /// </summary>
+        No = 0,
+
+        /// <summary>
+        /// The yes.
+        /// </summary>
+        Yes = 1,
+    }
+}

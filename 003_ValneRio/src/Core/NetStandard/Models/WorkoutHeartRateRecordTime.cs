@@ -1,0 +1,23 @@
+namespace ValneRio.Core.NetStandard.Models
+{
+    /// <summary>
+    /// Workout heart rate record time.
+    /// </summary>
+    public enum WorkoutHeartRateRecordTime : byte
+    {
+        /// <summary>
+        /// The every5 minutes.
+        /// </summary>
+        Every5Minutes = 26,
+
+        /// <summary>
+        /// The continous.
+        /// </summary>
+        Continous = 27,
+
+        /// <summary>
+        /// The dont record.
+        /// </summary>
+        DontRecord = 0,
+    }
+}

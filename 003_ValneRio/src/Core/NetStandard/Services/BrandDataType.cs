@@ -1,0 +1,18 @@
+namespace ValneRio.Core.NetStandard.Services
+{
+	/// <summary>
+	/// Brand data type.
+	/// </summary>
+	public enum BrandDataType
+	{
+		/// <summary>
+		/// The light.
+		/// </summary>
+		Light,
+
+		/// <summary>
+		/// The dark.
+		/// </summary>
+		Dark
+	}
+}

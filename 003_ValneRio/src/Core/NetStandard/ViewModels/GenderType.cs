@@ -1,0 +1,23 @@
+namespace ValneRio.Core.NetStandard.ViewModels
+{
+	/// <summary>
+	/// Gender type.
+	/// </summary>
+	public enum GenderType
+	{
+		/// <summary>
+		/// The not set.
+		/// </summary>
+		NotSet,
+
+		/// <summary>
+		/// The male.
+		/// </summary>
+		Male,
+
+		/// <summary>
+		/// The female.
+		/// </summary>
+		Female
+	}
+}
