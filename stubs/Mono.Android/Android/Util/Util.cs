@@ -1,0 +1,43 @@
+// Stand-in for Android.Util: attribute sets (filled by the host's layout inflater), display metrics, log.
+using System;
+
+namespace Android.Util
+{
+    public partial interface IAttributeSet
+    {
+        int AttributeCount { get; }
+
+        string GetAttributeName(int index);
+
+        string GetAttributeValue(int index);
+
+        string GetAttributeValue(string namespaceUri, string name);
+    }
+
+    public enum ComplexUnitType
+    {
+        Px = 0,
+        Dip = 1,
+        Sp = 2,
+        Pt = 3,
+        In = 4,
+        Mm = 5
+    }
+
+    public partial class DisplayMetrics : Java.Lang.Object
+    {
+        public float Density { get; set; } = 3f;
+
+        public float ScaledDensity { get; set; } = 3f;
+
+        public int DensityDpi { get; set; } = 480;
+
+        public int WidthPixels { get; set; } = 1080;
+
+        public int HeightPixels { get; set; } = 2160;
+
+        public float Xdpi { get; set; } = 480f;
+
+        public float Ydpi { get; set; } = 480f;
+    }
+}

@@ -1,0 +1,236 @@
+// Stand-in for Android.Widget's layouts (LinearLayout, FrameLayout, RelativeLayout, ScrollView): children and params only.
+using System;
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Widget
+{
+    public enum Orientation
+    {
+        Horizontal = 0,
+        Vertical = 1
+    }
+
+    public enum LayoutRules
+    {
+        LeftOf = 0,
+        RightOf = 1,
+        Above = 2,
+        Below = 3,
+        AlignBaseline = 4,
+        AlignLeft = 5,
+        AlignTop = 6,
+        AlignRight = 7,
+        AlignBottom = 8,
+        AlignParentLeft = 9,
+        AlignParentTop = 10,
+        AlignParentRight = 11,
+        AlignParentBottom = 12,
+        CenterInParent = 13,
+        CenterHorizontal = 14,
+        CenterVertical = 15,
+        StartOf = 16,
+        EndOf = 17,
+        AlignStart = 18,
+        AlignEnd = 19,
+        AlignParentStart = 20,
+        AlignParentEnd = 21
+    }
+
+    public partial class LinearLayout : ViewGroup
+    {
+        public LinearLayout(Context context) : base(context)
+        {
+        }
+
+        public LinearLayout(Context context, IAttributeSet attrs) : this(context, attrs, 0)
+        {
+        }
+
+        public LinearLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+            if (attrs != null && ReadAttribute(attrs, "orientation") == "vertical")
+            {
+                Orientation = Orientation.Vertical;
+            }
+        }
+
+        public LinearLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs, defStyleAttr)
+        {
+        }
+
+        public LinearLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public Orientation Orientation { get; set; }
+
+        public float WeightSum { get; set; }
+
+        public GravityFlags Gravity { get; set; }
+
+        public void SetGravity(GravityFlags gravity) => Gravity = gravity;
+
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(Orientation == Orientation.Vertical ? MatchParent : WrapContent, WrapContent);
+
+        public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
+
+        const int MatchParent = ViewGroup.LayoutParams.MatchParent;
+        const int WrapContent = ViewGroup.LayoutParams.WrapContent;
+
+        public new partial class LayoutParams : MarginLayoutParams
+        {
+            public LayoutParams(int width, int height) : base(width, height)
+            {
+            }
+
+            public LayoutParams(int width, int height, float weight) : base(width, height)
+            {
+                Weight = weight;
+            }
+
+            public LayoutParams(ViewGroup.LayoutParams source) : base(source)
+            {
+                if (source is LayoutParams linear)
+                {
+                    Weight = linear.Weight;
+                    Gravity = linear.Gravity;
+                }
+            }
+
+            public LayoutParams(Context c, IAttributeSet attrs) : base(c, attrs)
+            {
+                float.TryParse(Read(attrs, "layout_weight"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var weight);
+                Weight = weight;
+            }
+
+            public float Weight { get; set; }
+
+            public GravityFlags Gravity { get; set; } = (GravityFlags)(-1);
+        }
+    }
+
+    public partial class FrameLayout : ViewGroup
+    {
+        public FrameLayout(Context context) : base(context)
+        {
+        }
+
+        public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+        }
+
+        public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes)
+        {
+        }
+
+        public FrameLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
+
+        public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
+
+        public new partial class LayoutParams : MarginLayoutParams
+        {
+            public LayoutParams(int width, int height) : base(width, height)
+            {
+            }
+
+            public LayoutParams(int width, int height, GravityFlags gravity) : base(width, height)
+            {
+                Gravity = gravity;
+            }
+
+            public LayoutParams(ViewGroup.LayoutParams source) : base(source)
+            {
+                if (source is LayoutParams frame)
+                {
+                    Gravity = frame.Gravity;
+                }
+            }
+
+            public LayoutParams(Context c, IAttributeSet attrs) : base(c, attrs)
+            {
+            }
+
+            public GravityFlags Gravity { get; set; } = (GravityFlags)(-1);
+        }
+    }
+
+    public partial class RelativeLayout : ViewGroup
+    {
+        public RelativeLayout(Context context) : base(context)
+        {
+        }
+
+        public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public RelativeLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+        }
+
+        public RelativeLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
+
+        public new partial class LayoutParams : MarginLayoutParams
+        {
+            readonly int[] _Rules = new int[22];
+
+            public LayoutParams(int width, int height) : base(width, height)
+            {
+            }
+
+            public LayoutParams(ViewGroup.LayoutParams source) : base(source)
+            {
+            }
+
+            public LayoutParams(Context c, IAttributeSet attrs) : base(c, attrs)
+            {
+            }
+
+            public void AddRule(LayoutRules verb) => _Rules[(int)verb] = -1;
+
+            public void AddRule(LayoutRules verb, int subject) => _Rules[(int)verb] = subject;
+
+            public void RemoveRule(LayoutRules verb) => _Rules[(int)verb] = 0;
+
+            public int[] GetRules() => (int[])_Rules.Clone();
+        }
+    }
+
+    public partial class ScrollView : FrameLayout
+    {
+        public ScrollView(Context context) : base(context)
+        {
+        }
+
+        public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public ScrollView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+        }
+
+        public ScrollView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
+
+        public bool FullScroll(FocusSearchDirection direction) => true;
+    }
+}

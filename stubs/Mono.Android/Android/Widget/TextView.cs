@@ -1,0 +1,123 @@
+// Stand-in for Android.Widget's text views and buttons: keep text, colours and checked state, raise text/check events.
+using System;
+using Android.Content;
+using Android.Graphics;
+using Android.Runtime;
+using Android.Text;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Widget
+{
+    public partial class TextView : View
+    {
+        string _Text = "";
+
+        public TextView(Context context) : base(context)
+        {
+        }
+
+        public TextView(Context context, IAttributeSet attrs) : this(context, attrs, 0)
+        {
+        }
+
+        public TextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+            if (attrs != null)
+            {
+                _Text = ReadAttribute(attrs, "text") ?? "";
+                Hint = ReadAttribute(attrs, "hint");
+            }
+        }
+
+        public TextView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs, defStyleAttr)
+        {
+        }
+
+        public TextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
+
+        public event EventHandler<TextChangedEventArgs> TextChanged;
+
+        public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
+
+        public virtual string Text
+        {
+            get => _Text;
+            set => SetText(value);
+        }
+
+        public void SetText(string text)
+        {
+            text ??= "";
+            var old = _Text;
+            BeforeTextChanged?.Invoke(this, new TextChangedEventArgs(old, 0, old.Length, text.Length));
+            _Text = text;
+            TextChanged?.Invoke(this, new TextChangedEventArgs(text, 0, old.Length, text.Length));
+            AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs(new SpannableStringBuilder(text)));
+        }
+
+        public void SetText(int resid) => SetText(Resources.GetString(resid));
+
+        public string Hint { get; set; }
+
+        public Color CurrentTextColor { get; private set; } = Color.Black;
+
+        public virtual void SetTextColor(Color color) => CurrentTextColor = color;
+
+        public float TextSize { get; set; } = 42f;
+
+        public virtual void SetTextSize(ComplexUnitType unit, float size) => TextSize = unit == ComplexUnitType.Px ? size : size * (Resources?.DisplayMetrics?.ScaledDensity ?? 1f);
+
+        public Typeface Typeface { get; set; }
+
+        public virtual void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
+
+        public GravityFlags Gravity { get; set; }
+    }
+
+    public partial class EditText : TextView
+    {
+        public EditText(Context context) : base(context)
+        {
+        }
+
+        public EditText(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+        }
+
+        public EditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+    }
+
+    public partial class Button : TextView
+    {
+        public Button(Context context) : base(context)
+        {
+        }
+
+        public Button(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public Button(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+        }
+
+        public Button(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes)
+        {
+        }
+
+        public Button(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+    }
+}
