@@ -591,11 +591,11 @@ namespace ValneRio.Services
                         // ConfigureAwait(false) lets the code after this await run off the calling
                         // context, so syncProgress and toast may be invoked from a background
                         // thread.
-                        await parent.dataSyncCharacteristic.WriteAsync(new byte[] { 3, 1, 0, 64, 0, 1, 0, 14, 0, 2, 0, (byte)recordNumber }).ConfigureAwait(false);
+                        await parent.dataSync.WriteAsync(new byte[] { 3, 1, 0, 64, 0, 1, 0, 14, 0, 2, 0, (byte)recordNumber }).ConfigureAwait(false);
                     }
                     else
                     {
-                        await parent.dataSyncCharacteristic.WriteAsync(new byte[] { 3, 2, 0, 64, 3, 1, 0, 14, 0, 2, 5, (byte)recordNumber }).ConfigureAwait(false);
+                        await parent.dataSync.WriteAsync(new byte[] { 3, 2, 0, 64, 3, 1, 0, 14, 0, 2, 5, (byte)recordNumber }).ConfigureAwait(false);
                     }
 
                     var timeout = DateTime.UtcNow;
@@ -609,7 +609,7 @@ namespace ValneRio.Services
                     // exit from it.
                     for (int j = 0; j < 1000; j++)
                     {
-                        data = await parent.dataSyncCharacteristic.ReadAsync().ConfigureAwait(false);
+                        data = await parent.dataSync.ReadAsync().ConfigureAwait(false);
                         timeout = DateTime.UtcNow;
                         for (var i = 0; i < data.Length / 8; i++)
                         {

@@ -33,7 +33,16 @@ namespace ValneRio.Services
             Connected,
             Reading,
             ReadingData,
-            ErrorNotConnected
+            ErrorNotConnected,
+            // Names the app uses for the same values.
+            DeviceNotConnected = ErrorNotConnected,
+            DeviceConnected = Connected,
+            Progress = Connecting,
+            ReloadDashboard = Reading,
+            Data = ReadingData,
+            PROGRESS = ReadingData,
+            SUCCESS = Finished,
+            ERROR = ErrorNotConnected
         }
 
         public enum ConnectResult
@@ -42,7 +51,12 @@ namespace ValneRio.Services
             Connected,
             NotConnected,
             DeviceFound,
-            Connecting
+            Connecting,
+            Incompatible,
+            PairNotFound,
+            Success = Connected,
+            OK = Connected,
+            Error = NotConnected
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ using Plugin.BLE.Abstractions;
 using Plugin.BLE.Abstractions.Contracts;
 using System.Diagnostics.CodeAnalysis;
 using Plugin.BLE.Abstractions.Extensions;
-using Plugin.BLE.Abstractions.DeviceBase;
+using static Plugin.BLE.Abstractions.DeviceBase;
 using Plugin.BLE.Abstractions.EventArgs;
 
 namespace ValneRio.Services
@@ -23,7 +23,7 @@ namespace ValneRio.Services
         private async Task ScanForServices(Action action)
         {
             // With no device or no adapter, NotConnected is reported and nothing else runs.
-            if (sequentDevice == null || adapter==null)
+            if (rensavelDevice == null || adapter==null)
             {
                 if (connectCallback != null)
                 {
@@ -36,23 +36,23 @@ namespace ValneRio.Services
             {
                 // The first attempt has no timeout. Failures are only logged, because the state
                 // check below decides whether the link is up.
-                await adapter.ConnectToDeviceAsync(sequentDevice, new ConnectParameters(false, false), cancellationToken: default(CancellationToken));
+                await adapter.ConnectToDeviceAsync(rensavelDevice, new ConnectParameters(false, false), cancellationToken: default(CancellationToken));
             }
             catch (Exception ex1)
             {
                 ValneRio.Core.NetStandard.Services.LogService.Instance.LogWrite(ex1.ToString());
             }
-            if (sequentDevice!=null)
+            if (rensavelDevice!=null)
             {
                 // A second attempt is made only if the first did not connect, and it is cancelled
                 // after 9.5 seconds.
-                if (sequentDevice.State!=Plugin.BLE.Abstractions.DeviceState.Connected)
+                if (rensavelDevice.State!=Plugin.BLE.Abstractions.DeviceState.Connected)
                 {
                     try
                     {
                         cancellationTokenSource = new System.Threading.CancellationTokenSource();
                         cancellationTokenSource.CancelAfter(9500);
-                        await adapter.ConnectToDeviceAsync(sequentDevice, new ConnectParameters(false, false), cancellationToken: cancellationTokenSource.Token);
+                        await adapter.ConnectToDeviceAsync(rensavelDevice, new ConnectParameters(false, false), cancellationToken: cancellationTokenSource.Token);
                     }
                     catch (Exception ex2)
                     {
@@ -62,9 +62,9 @@ namespace ValneRio.Services
             }
             // If the watch is still not connected, the device is cleared so later calls see no
             // watch. NotConnected is then reported on the main thread.
-            if (sequentDevice != null && sequentDevice.State!=Plugin.BLE.Abstractions.DeviceState.Connected)
+            if (rensavelDevice != null && rensavelDevice.State!=Plugin.BLE.Abstractions.DeviceState.Connected)
             {
-                sequentDevice = null;
+                rensavelDevice = null;
                 LogService.Instance.LogWrite(LocalizationService.Instance.GetLocalizedString(value: "ble_service_device_cannot_be_connected"));
                
                 DependencyContainer.Get<IDeviceService>().BeginInvokeOnMainThread(new Action(() =>
@@ -90,33 +90,33 @@ namespace ValneRio.Services
                 adapter.DeviceConnectionLost -= Adapter_DeviceConnectionLost;
                 adapter.DeviceConnectionLost += Adapter_DeviceConnectionLost;
 
-                sequentService = await sequentDevice.GetServiceAsync(Guid.Parse("9b898526-b17d-4048-96d8-a84da9733dd1"));
-                batteryService = await sequentDevice.GetServiceAsync(Guid.Parse("0000180f-0000-1000-8000-00805f9b34fb"));
+                rensavelService = await rensavelDevice.GetServiceAsync(Guid.Parse("9b898526-b17d-4048-96d8-a84da9733dd1"));
+                batteryService = await rensavelDevice.GetServiceAsync(Guid.Parse("0000180f-0000-1000-8000-00805f9b34fb"));
 
-                dogpService = await sequentDevice.GetServiceAsync(Guid.Parse("000018a0-0000-1000-8000-00805f9b34fb"));
+                dogpService = await rensavelDevice.GetServiceAsync(Guid.Parse("000018a0-0000-1000-8000-00805f9b34fb"));
                 
-                immediateService = await sequentDevice.GetServiceAsync(Guid.Parse("00001802-0000-1000-8000-00805f9b34fb"));
+                immediateService = await rensavelDevice.GetServiceAsync(Guid.Parse("00001802-0000-1000-8000-00805f9b34fb"));
                 
-                spotaService = await sequentDevice.GetServiceAsync(SPOTA_SERVICE_UUID);
+                spotaService = await rensavelDevice.GetServiceAsync(SPOTA_SERVICE_UUID);
 
                 
 
                 // These characteristics come from the proprietary service. If that service was not
                 // found, this throws and the outer catch reports NotConnected.
-                indicatorAdjust = await sequentService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecd6"));
-                timeSet = await sequentService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecd7"));
-                dataSync = await sequentService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecd8"));
-                rtc = await sequentService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecd5"));
-                realtimeSensorData = await sequentService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecdb"));
+                indicatorAdjust = await rensavelService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecd6"));
+                timeSet = await rensavelService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecd7"));
+                dataSync = await rensavelService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecd8"));
+                rtc = await rensavelService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecd5"));
+                realtimeSensorData = await rensavelService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecdb"));
 
-                alarm = await sequentService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecd9"));
+                alarm = await rensavelService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecd9"));
 
-                sportMode = await sequentService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecdc"));
-                activityMode = await sequentService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecda"));
+                sportMode = await rensavelService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecdc"));
+                activityMode = await rensavelService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecda"));
                 
-                systemInformationService = await sequentService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecdd"));
+                systemInformationService = await rensavelService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecdd"));
 
-                epoService  = await sequentService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecde"));
+                epoService  = await rensavelService.GetCharacteristicAsync(Guid.Parse("9b898526-b17d-4048-96d8-a1fd40bcecde"));
 
 
 
@@ -167,7 +167,7 @@ namespace ValneRio.Services
                             PreInitBtNotifyAction();
                         }
                         await Task.Delay(250);
-                        sequentDevice.InitBtNotify(dogpWrite, dogpRead);
+                        rensavelDevice.InitBtNotify(dogpWrite, dogpRead);
                         await Task.Delay(250);
                     }
                 }catch (Exception g1)
@@ -253,7 +253,7 @@ namespace ValneRio.Services
                     catch { }
                 }
 
-                if (sequentDevice != null)
+                if (rensavelDevice != null)
                 {
                     try
                     {
@@ -266,9 +266,9 @@ namespace ValneRio.Services
                     {
                     }
                 }
-                sequentDevice = null;
+                rensavelDevice = null;
 
-                sequentService = null;
+                rensavelService = null;
                 batteryService = null;
 
                 indicatorAdjust = null;
@@ -329,10 +329,10 @@ namespace ValneRio.Services
                 
                 try
                 {
-                    if (sequentDevice == null || sequentDevice.Name==null)
+                    if (rensavelDevice == null || rensavelDevice.Name==null)
                         return false;
 
-                    if (sequentDevice.Name.ToLower().StartsWith("motorola",StringComparison.InvariantCulture))
+                    if (rensavelDevice.Name.ToLower().StartsWith("motorola",StringComparison.InvariantCulture))
                     {
                         return true;
                     }
@@ -352,43 +352,43 @@ namespace ValneRio.Services
                 try
                 {
 
-                    if (sequentDevice == null || sequentDevice.Name==null) 
+                    if (rensavelDevice == null || rensavelDevice.Name==null) 
                     {
                         // With no device or no name, the watch is treated as SMW2. The same
                         // default applies after an exception.
                         LogService.Instance.LogWrite("IsSMW2: Assuming True");
-                        if (sequentDevice == null)
+                        if (rensavelDevice == null)
                         {
                             LogService.Instance.LogWrite("IsSMW2: SequentDevice is null");
                         }
-                        else if(sequentDevice.Name==null)
+                        else if(rensavelDevice.Name==null)
                         {
                             LogService.Instance.LogWrite("IsSMW2: SequentDevice Name is null");
                         }
 
                         return true;
                     }
-                    LogService.Instance.LogWrite("IsSMW2: Device Name=" + sequentDevice.Name);
+                    LogService.Instance.LogWrite("IsSMW2: Device Name=" + rensavelDevice.Name);
 
                     // Names are lower-cased before the prefix check, so the match ignores case.
-                    if (sequentDevice.Name.ToLower().StartsWith("sequentsupercharger2000",StringComparison.InvariantCulture))
+                    if (rensavelDevice.Name.ToLower().StartsWith("sequentsupercharger2000",StringComparison.InvariantCulture))
                     {
                         return true;
                     }
 
 
-                    if (sequentDevice.Name.ToLower().StartsWith("sequentsupercharger2-",StringComparison.InvariantCulture))
+                    if (rensavelDevice.Name.ToLower().StartsWith("sequentsupercharger2-",StringComparison.InvariantCulture))
                     {
                         return true;
                     }
 
-                    if (sequentDevice.Name.ToLower().StartsWith("supercharger", StringComparison.InvariantCulture))
+                    if (rensavelDevice.Name.ToLower().StartsWith("supercharger", StringComparison.InvariantCulture))
                     {
                         return true;
                     }
 
                     // Names starting with "motorola" count as SMW2 here and also satisfy IsMoto.
-                    if (sequentDevice.Name.ToLower().StartsWith("motorola", StringComparison.InvariantCulture))  
+                    if (rensavelDevice.Name.ToLower().StartsWith("motorola", StringComparison.InvariantCulture))  
                     {
                         return true;
                     }
@@ -408,15 +408,15 @@ namespace ValneRio.Services
             // The keep-alive stops on any disconnect, even one from another device.
             StopKeepWatchAlive();
 
-            if (sequentDevice == null)
+            if (rensavelDevice == null)
                 return;
 
             // Only the tracked watch triggers CloseBtNotify and DeviceDisconnectedAction.
-            if (e.Device.Id == sequentDevice.Id)
+            if (e.Device.Id == rensavelDevice.Id)
             {
                 if (initBtNotified!=false)
                 {
-                    sequentDevice.CloseBtNotify();
+                    rensavelDevice.CloseBtNotify();
                 }
                 initBtNotified = false;
                 if (DeviceDisconnectedAction != null)
@@ -453,7 +453,7 @@ namespace ValneRio.Services
                     // waiting for it.
                     Task.Run(async () =>
                     {
-                        await ScanForServices(connectCallback1);
+                        await ScanForServices(actionWhenServiceDiscovered);
                     });
 
                 }
@@ -478,7 +478,7 @@ namespace ValneRio.Services
                 }));
                 Task.Run(async () =>
                 {
-                    await ScanForServices(connectCallback1);
+                    await ScanForServices(actionWhenServiceDiscovered);
                 });
 
 
@@ -524,13 +524,13 @@ namespace ValneRio.Services
         {
             // When no watch is connected, the failure goes through statusCallback instead of an
             // exception.
-            if (sequentDevice == null || DeviceConnected==false)
+            if (rensavelDevice == null || DeviceConnected==false)
             {
                 if (statusCallback != null)
                     statusCallback(FOTA_STATUS.FOTA_ERROR, LocalizationService.Instance.GetLocalizedString("ble_service_device_not_connected"));
                 return;
             }
-            sequentDevice.StartFirmwareUpdate(data, progressCallback, statusCallback);
+            rensavelDevice.StartFirmwareUpdate(data, progressCallback, statusCallback);
         }
         public async Task StartFirmwareUpdateSMW2(string apolloVersionServer, string apolloVersionWatch, byte[] d, Action<float> progressCallback, Action<FOTA_STATUS, string> statusCallback)
         {
@@ -551,7 +551,7 @@ namespace ValneRio.Services
                 this.progressCallback = progressCallback;
                 this.statusCallback = statusCallback;
 
-                if (sequentDevice == null || DeviceConnected == false)
+                if (rensavelDevice == null || DeviceConnected == false)
                 {
                     if (statusCallback != null)
                         statusCallback(FOTA_STATUS.FOTA_ERROR, LocalizationService.Instance.GetLocalizedString("ble_service_device_not_connected"));

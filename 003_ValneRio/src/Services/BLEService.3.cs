@@ -379,7 +379,7 @@ namespace ValneRio.Services
             }
             LogService.Instance.LogWrite("Set SuotaSetPatchLength: " + patchLen);
 
-            await spotaPatchLen.WriteAsync(patchLen);
+            await spotaPatchLen.WriteAsync(BitConverter.GetBytes((ushort)patchLen));
             await Task.Delay(1500);
 
 
@@ -484,6 +484,7 @@ namespace ValneRio.Services
                     if (data != null && data.Length == 2)
                     {
                         _batteryLevel = BitConverter.ToInt16(data, 0);
+                        cachedBatteryLevel = _batteryLevel;
                         callbackLog($"{"realtime_sensor_data Battery Level 0x00=" + _batteryLevel}", _batteryLevel);
                     }
                     else

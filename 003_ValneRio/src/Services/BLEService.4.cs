@@ -520,7 +520,7 @@ namespace ValneRio.Services
 					{
 						if (healthService != null)
 						{
-							await healthService.SaveToHealtKitAsync(HealthType.Steps, stepData.Steps, stepData.StartDate, stepData.EndDate);
+							await healthService.SaveToHealtKitAsync(HealthType.Steps, (float)stepData.Steps, stepData.StartDate, stepData.EndDate);
 						}
                     }
                     catch (Exception)
@@ -862,7 +862,7 @@ namespace ValneRio.Services
 												if (!SecureDataStorageService.Instance.CheckForLastHeartTemperature(BluethoothService.Instance.DateTimeCurrentTemperatureTaken.Value, BluethoothService.Instance.CurrentTemperature))
 												{
 													var healthTemperature = DependencyContainer.Get<IHealthData>();
-													healthTemperature?.SaveToHealtKitAsync(HealthType.Temperature, BluethoothService.Instance.CurrentTemperature, BluethoothService.Instance.DateTimeCurrentTemperatureTaken.Value, BluethoothService.Instance.DateTimeCurrentTemperatureTaken.Value);
+													healthTemperature?.SaveToHealtKitAsync(HealthType.Temperature, (float)BluethoothService.Instance.CurrentTemperature, BluethoothService.Instance.DateTimeCurrentTemperatureTaken.Value, BluethoothService.Instance.DateTimeCurrentTemperatureTaken.Value);
 												}
 											}
 											if (BluethoothService.Instance.CurrentHeartRate > 0)

@@ -89,7 +89,7 @@ namespace ValneRio.Services
 
                     // A null health service skips the save, because the null-conditional call
                     // awaits a null task and that throws inside the try.
-                    try { await healthService?.SaveToHealtKitAsync(HealthType.Steps, stepData.Steps, stepData.StartDate, stepData.EndDate); } catch (Exception ex) { }
+                    try { await healthService?.SaveToHealtKitAsync(HealthType.Steps, (float)stepData.Steps, stepData.StartDate, stepData.EndDate); } catch (Exception ex) { }
                     try { await healthService?.SaveToHealtKitAsync(HealthType.Distance, (float)distanceData.Distance, distanceData.StartDate, distanceData.EndDate); } catch (Exception ex) { }
                 }
                 else
@@ -129,7 +129,7 @@ namespace ValneRio.Services
 
                     HealthDataService.Instance.AddDistance(distanceData);
 
-                    try { await healthService?.SaveToHealtKitAsync(HealthType.Steps, stepData.Steps, stepData.StartDate, stepData.EndDate); } catch (Exception ex) { }
+                    try { await healthService?.SaveToHealtKitAsync(HealthType.Steps, (float)stepData.Steps, stepData.StartDate, stepData.EndDate); } catch (Exception ex) { }
                     try { await healthService?.SaveToHealtKitAsync(HealthType.Distance, (float)distanceData.Distance, distanceData.StartDate, distanceData.EndDate); } catch (Exception ex) { }
                 }
 
@@ -158,7 +158,7 @@ namespace ValneRio.Services
         /// </summary>
         public void Notification(byte code, Action<string> callbackLog, Action finished)
         {
-            if (sequentDevice != null && sequentDevice.State == DeviceState.Connected && sequentService != null && alarm != null && CanUseCachedDevice)
+            if (rensavelDevice != null && rensavelDevice.State == DeviceState.Connected && rensavelService != null && alarm != null && CanUseCachedDevice)
             {
                 DependencyContainer.Get<IDeviceService>().BeginInvokeOnMainThread(async () =>
                 {
@@ -211,9 +211,9 @@ namespace ValneRio.Services
 
         public void ReadHeartrate(Action<string> callbackLog, Action<int> valueCallback)
         {
-            if (sequentDevice != null && sequentDevice.State == DeviceState.Connected && sequentService != null && realtimeSensorData != null && sportMode != null && CanUseCachedDevice)
+            if (rensavelDevice != null && rensavelDevice.State == DeviceState.Connected && rensavelService != null && realtimeSensorData != null && sportMode != null && CanUseCachedDevice)
             {
-                callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}");
+                callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}");
 
                 ReadHeartrateCommand(callbackLog, valueCallback);
             }
@@ -221,8 +221,8 @@ namespace ValneRio.Services
             {
                 actionWhenServiceDiscovered = new Action(() =>
                 {
-                    // Runs after discovery, when sequentDevice has been set by the scan.
-                    callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}");
+                    // Runs after discovery, when rensavelDevice has been set by the scan.
+                    callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}");
                     ReadHeartrateCommand(callbackLog, valueCallback);
                 });
 
@@ -235,9 +235,9 @@ namespace ValneRio.Services
 
         public void ReadRealtimeSensor(byte code, Action<string> callbackLog, Action<int> valueCallback, Action<float, float> gpsCallback)
         {
-            if (sequentDevice != null && sequentDevice.State == DeviceState.Connected && sequentService != null && realtimeSensorData != null && sportMode != null && CanUseCachedDevice)
+            if (rensavelDevice != null && rensavelDevice.State == DeviceState.Connected && rensavelService != null && realtimeSensorData != null && sportMode != null && CanUseCachedDevice)
             {
-                callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}");
+                callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}");
 
                 ReadRealtimeSensorCommand(code, callbackLog, valueCallback, gpsCallback);
             }
@@ -245,7 +245,7 @@ namespace ValneRio.Services
             {
                 actionWhenServiceDiscovered = new Action(() =>
                 {
-                    callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}");
+                    callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}");
                     ReadRealtimeSensorCommand(code, callbackLog, valueCallback, gpsCallback);
                 });
 
@@ -544,15 +544,15 @@ namespace ValneRio.Services
 		/// connect-or-scan pattern as the other public commands.
 		/// </summary>
 		public void DemoMode(Action<string> callbackLog) {
-			if (sequentDevice != null && sequentDevice.State == DeviceState.Connected && sequentService != null && systemInformationService != null && CanUseCachedDevice)
+			if (rensavelDevice != null && rensavelDevice.State == DeviceState.Connected && rensavelService != null && systemInformationService != null && CanUseCachedDevice)
 			{
-				callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}");
+				callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}");
 				DemoModeCommand(callbackLog);
 			}
 			else
 			{
 				actionWhenServiceDiscovered = new Action(() => {
-                    callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}");
+                    callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}");
 					DemoModeCommand(callbackLog);
 				});
 
@@ -587,16 +587,16 @@ namespace ValneRio.Services
 
         public void ReadVersion(Action<string, string> callbackLog)
         {
-            if (sequentDevice != null && sequentDevice.State == DeviceState.Connected && sequentService != null && systemInformationService != null && CanUseCachedDevice)
+            if (rensavelDevice != null && rensavelDevice.State == DeviceState.Connected && rensavelService != null && systemInformationService != null && CanUseCachedDevice)
             {
-                callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}", "");
+                callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}", "");
                 ReadVersionCommand(callbackLog);
             }
             else
             {
                 actionWhenServiceDiscovered = new Action(() =>
                 {
-                    callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}", "");
+                    callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}", "");
                     ReadVersionCommand(callbackLog);
                 });
 
@@ -717,20 +717,20 @@ namespace ValneRio.Services
 
 		/// <summary>
 		/// Sends several system information codes in turn. Unlike the single-code checks, the
-		/// connect check here does not require sequentService.
+		/// connect check here does not require rensavelService.
 		/// </summary>
 		public void SystemInformationService(byte[] codes, Action<string> callbackLog)
 		{
-			if (sequentDevice != null && sequentDevice.State == DeviceState.Connected && systemInformationService != null && CanUseCachedDevice)
+			if (rensavelDevice != null && rensavelDevice.State == DeviceState.Connected && systemInformationService != null && CanUseCachedDevice)
             {
-                callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}");
+                callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}");
                 ReadSystemInformationService(codes, callbackLog);
 			}
 			else
 			{
 				actionWhenServiceDiscovered = new Action(() =>
 				{
-                    callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}");
+                    callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}");
 					ReadSystemInformationService(codes, callbackLog);
 				});
 
@@ -743,16 +743,16 @@ namespace ValneRio.Services
 
         public void SystemInformationService(byte code, Action<string> callbackLog)
         {
-            if (sequentDevice != null && sequentDevice.State == DeviceState.Connected && systemInformationService != null && CanUseCachedDevice)
+            if (rensavelDevice != null && rensavelDevice.State == DeviceState.Connected && systemInformationService != null && CanUseCachedDevice)
             {
-                callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}");
+                callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}");
                 ReadSystemInformationService(code, callbackLog);
             }
             else
             {
                 actionWhenServiceDiscovered = new Action(() =>
                 {
-                    callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}");
+                    callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}");
                     ReadSystemInformationService(code, callbackLog);
                 });
 
@@ -832,7 +832,7 @@ namespace ValneRio.Services
                 return;
             }
 
-			if (sequentDevice != null && sequentDevice.State == DeviceState.Connected && sequentService != null && rtc != null && CanUseCachedDevice)
+			if (rensavelDevice != null && rensavelDevice.State == DeviceState.Connected && rensavelService != null && rtc != null && CanUseCachedDevice)
 			{
                 commandInProgress = true;
 
@@ -863,15 +863,15 @@ namespace ValneRio.Services
 		}
 
 		public void ResetStepCounter(Action<string, string> callbackLog) {
-			if (sequentDevice != null && sequentDevice.State == DeviceState.Connected && sequentService != null && systemInformationService != null && CanUseCachedDevice)
+			if (rensavelDevice != null && rensavelDevice.State == DeviceState.Connected && rensavelService != null && systemInformationService != null && CanUseCachedDevice)
 			{
-                callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}", "");
+                callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}", "");
 				ResetStepCounterCommand(callbackLog);
 			}
 			else
 			{
 				actionWhenServiceDiscovered = new Action(() => {
-                    callbackLog($"[SEQUENT] DeviceId: {sequentDevice.Id}", "");
+                    callbackLog($"[SEQUENT] DeviceId: {rensavelDevice.Id}", "");
 					ResetStepCounterCommand(callbackLog);
 				});
 

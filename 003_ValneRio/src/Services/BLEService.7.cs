@@ -845,27 +845,6 @@ namespace ValneRio.Services
               });
         }
 
-        /// <summary>
-        /// This holds the parsed state reply. Mode None with zero times means no sport mode is
-        /// running.
-        /// </summary>
-        public class SportModeStateInfo
-        {
-            // Data returned from this command: "0x{mode sport}{total duration of workout}{remaining time}"
-            //       A0 -> No data returned, or Error read 0xA0 back    , indicate no sport mode is running
-            //       FF -> Error read 0xFF back
-
-            public SportModeStateInfoMode Mode { get; set; }
-            /// <summary>
-            /// This is taken straight from reply byte 1, with no scaling.
-            /// </summary>
-            public int RunningTime { get; set; }
-            /// <summary>
-            /// This is taken straight from reply byte 2.
-            /// </summary>
-            public int RemainingTime { get; set; }
-        }
-
         public async Task ReadSportModeStateRunning(Action<SportModeStateInfo> responseCallback)
         {
             var sportModeInfo = new SportModeStateInfo() { Mode = SportModeStateInfoMode.None };

@@ -295,12 +295,24 @@ namespace ValneRio.Services
         }
 
         /// <summary>
+        /// This holds the parsed state reply. Mode None with zero times means no sport mode is
+        /// running.
         /// Running is derived from Mode alone; RunningTime and RemainingTime do not affect it.
         /// </summary>
         public class SportModeStateInfo
         {
+            // Data returned from this command: "0x{mode sport}{total duration of workout}{remaining time}"
+            //       A0 -> No data returned, or Error read 0xA0 back    , indicate no sport mode is running
+            //       FF -> Error read 0xFF back
+
             public SportModeStateInfoMode Mode = SportModeStateInfoMode.None;
+            /// <summary>
+            /// This is taken straight from reply byte 1, with no scaling.
+            /// </summary>
             public int RunningTime = 0;
+            /// <summary>
+            /// This is taken straight from reply byte 2.
+            /// </summary>
             public int RemainingTime = 0;
             public bool Running
             {

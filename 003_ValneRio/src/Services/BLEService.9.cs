@@ -10,7 +10,7 @@ using Plugin.BLE.Abstractions;
 using Plugin.BLE.Abstractions.EventArgs;
 using Plugin.BLE.Abstractions.Contracts;
 using Plugin.BLE.Abstractions.Exceptions;
-using Plugin.BLE.Abstractions.DeviceBase;
+using static Plugin.BLE.Abstractions.DeviceBase;
 
 using Newtonsoft.Json;
 

@@ -642,11 +642,9 @@ namespace ValneRio.Services
                     DependencyContainer.Get<IDeviceService>().BeginInvokeOnMainThread(async () =>
                     {
                         IDevice device = null;
-                        // This path has no timeout or retry, and it reads the adapter from the
-                        // container-resolved instance rather than from this one. An exception
-                        // thrown here happens inside the dispatched lambda, so the outer catch
-                        // does not see it.
-                        device = await DependencyContainer.Get<BLEService>().adapter.ConnectToKnownDeviceAsync(deviceGuid, new ConnectParameters(false, false));
+                        // This path has no timeout or retry. An exception thrown here happens
+                        // inside the dispatched lambda, so the outer catch does not see it.
+                        device = await adapter.ConnectToKnownDeviceAsync(deviceGuid, new ConnectParameters(false, false));
                         if (device != null)
                         {
                             rensavelDevice = device;

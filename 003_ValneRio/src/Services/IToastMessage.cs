@@ -18,5 +18,10 @@ namespace ValneRio.Services
         /// </summary>
         /// <param name="message">Message.</param>
         void ShortToast(string message, ToastMessageViewStyle toastMessageViewStyle = ToastMessageViewStyle.Info);
+
+        /// <summary>
+        /// The text for key in the app's language.
+        /// </summary>
+        string GetLocalizedString(string key);
     }
 }

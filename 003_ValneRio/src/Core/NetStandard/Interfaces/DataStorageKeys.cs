@@ -8,7 +8,11 @@ namespace ValneRio.Core.NetStandard.Interfaces
         Test,
         Brand,
         Settings,
-        HealthData
+        HealthData,
+        UiSettings,
+        Log,
+        File = UiSettings,
+        devicebackups = HealthData
     }
 
     public enum DataStorageBrandKeys
@@ -24,7 +28,9 @@ namespace ValneRio.Core.NetStandard.Interfaces
 
     public enum DataStorageSettings
     {
-        FirstLoad
+        FirstLoad,
+        UserSettings,
+        OpenCalmenix = UserSettings
     }
 
     public enum DataStorageHealthDataKeys
@@ -35,6 +41,8 @@ namespace ValneRio.Core.NetStandard.Interfaces
         SportMode,
         SleepMode,
         HeartRate,
-        LastSync
+        LastSync,
+        // Names the app uses for the same values.
+        LastSyncDate = LastSync
     }
 }

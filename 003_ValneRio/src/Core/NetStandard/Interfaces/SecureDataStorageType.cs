@@ -23,7 +23,10 @@ namespace ValneRio.Core.NetStandard.Interfaces
 		/// <summary>
 		/// The watch notification.
 		/// </summary>
-		WatchNotification
+		WatchNotification,
+		Goals,
+		UiSettings,
+		Settings = Device
 	}
 
 	/// <summary>
@@ -54,7 +57,12 @@ namespace ValneRio.Core.NetStandard.Interfaces
 		/// <summary>
 		/// The last sync date UI.
 		/// </summary>
-		LastSyncDateUI
+		LastSyncDateUI,
+		// Names the app uses for the same values.
+		Registration = RegistrationData,
+		LastSyncDateUTC = LastSyncDate,
+		LastSyncSteps = LastSyncValue,
+		LastUsedSyncDateUTC = LastSyncDateUI
 	}
 
 	/// <summary>

@@ -28,6 +28,8 @@ namespace ValneRio.Core.NetStandard.Models
         /// <summary>
         /// The extra dark.
         /// </summary>
-        ExtraDark
+        ExtraDark,
+        // Names the app uses for the same values.
+        SystemChromeMaterial = Colored
     }
 }

@@ -13,6 +13,11 @@ namespace ValneRio.Core.NetStandard.Models
 		/// <summary>
 		/// The km.
 		/// </summary>
-		Km
+		Km,
+		// Names the app uses for the same values.
+		Miles = Mi,
+		IMPERIAL = Mi,
+		Kilometers = Km,
+		Metric = Km
 	}
 }

@@ -8,6 +8,8 @@ namespace ValneRio.Core.NetStandard.Models
 		/// <summary>
 		/// The rensavel.
 		/// </summary>
-		Rensavel
+		Rensavel,
+		Sequent,
+		Device = Rensavel
 	}
 }

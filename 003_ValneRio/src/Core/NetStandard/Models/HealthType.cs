@@ -33,6 +33,11 @@ namespace ValneRio.Core.NetStandard.Models
 		/// <summary>
 		/// The sport.
 		/// </summary>
-		Sport
+		Sport,
+
+		/// <summary>
+		/// The body temperature.
+		/// </summary>
+		Temperature
 	}
 }

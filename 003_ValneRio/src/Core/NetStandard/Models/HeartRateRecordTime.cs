@@ -24,5 +24,9 @@ namespace ValneRio.Core.NetStandard.Models
         /// The dont record.
         /// </summary>
         DontRecord = 0,
+        // Names the app uses for the same values.
+        _2Hours = Every2Hours,
+        _30Minutes = Every30Minutes,
+        _5Minutes = Every5Minutes
     }
 }

@@ -23,6 +23,8 @@ namespace ValneRio.Core.NetStandard.Models
 		/// <summary>
 		/// The alive.
 		/// </summary>
-		Alive = 3
+		Alive = 3,
+		// Names the app uses for the same values.
+		GetUp = Alive
 	}
 }

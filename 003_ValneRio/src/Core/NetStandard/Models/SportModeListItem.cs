@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using ValneRio.Core.NetStandard.Services;
+using DistanceUnitType = ValneRio.Core.NetStandard.Models.DistanceUnits;
 
 namespace ValneRio.Core.NetStandard.Models
 {

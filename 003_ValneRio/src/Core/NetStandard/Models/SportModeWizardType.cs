@@ -38,6 +38,8 @@ namespace ValneRio.Core.NetStandard.Models
         /// <summary>
         /// The end.
         /// </summary>
-        End
+        End,
+        // Names the app uses for the same values.
+        Step6 = End
     }
 }

@@ -13,6 +13,8 @@ namespace ValneRio.Core.NetStandard.Models
         /// <summary>
         /// The infinite.
         /// </summary>
-        Infinite
+        Infinite,
+        // Names the app uses for the same values.
+        Forever = Infinite
     }
 }

@@ -13,6 +13,9 @@ namespace ValneRio.Core.NetStandard.Models
 		/// <summary>
 		/// The higher.
 		/// </summary>
-		Higher
+		Higher,
+		// Names the app uses for the same values.
+		Default = Normal,
+		Big = Higher
 	}
 }

@@ -23,6 +23,12 @@ namespace ValneRio.Core.NetStandard.Models
         /// <summary>
         /// The transparent.
         /// </summary>
-        Transparent
+        Transparent,
+        Success,
+        NativeAlt,
+        PlainAlt,
+        Danger = Error,
+        OfflineMode = Warning,
+        Primary = Transparent
     }
 }

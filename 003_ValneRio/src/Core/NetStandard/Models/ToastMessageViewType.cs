@@ -58,6 +58,13 @@ namespace ValneRio.Core.NetStandard.Models
 		/// <summary>
 		/// The registration validation.
 		/// </summary>
-		RegistrationValidation
+		RegistrationValidation,
+		Rectangle,
+		FullWidth,
+		Animated,
+		Alert,
+		ErrorIcon,
+		CogIcon,
+		IconAndText = RegistrationValidation
 	}
 }

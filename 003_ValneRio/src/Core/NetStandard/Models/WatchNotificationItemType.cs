@@ -33,6 +33,16 @@ namespace ValneRio.Core.NetStandard.Models
 		/// <summary>
 		/// The all notifications.
 		/// </summary>
-		AllNotifications
+		AllNotifications,
+		AddContact,
+		Grid,
+		Player,
+		Carry,
+		Shot,
+		Discipline,
+		FitnessTest,
+		None = NotSet,
+		AllMessages = AllNotifications,
+		AllSMS = AllNotifications
 	}
 }

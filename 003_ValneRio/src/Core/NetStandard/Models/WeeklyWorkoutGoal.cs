@@ -23,6 +23,12 @@ namespace ValneRio.Core.NetStandard.Models
         /// <summary>
         /// The _150 minutes olympic.
         /// </summary>
-        _150MinutesOlympic
+        _150MinutesOlympic,
+        // Names the app uses for the same values.
+        _25MinutesHIIT,
+        minutes75_150min_moderate = _75MinutesModerate,
+        minutes150_150min_moderate = _150MinutesModerate,
+        minutes75_75min_olympic = _75MinutesOlympic,
+        minutes150_75min_olympic = _150MinutesOlympic
     }
 }

@@ -13,6 +13,9 @@ namespace ValneRio.Core.NetStandard.Models
 		/// <summary>
 		/// The kg.
 		/// </summary>
-		Kg
+		Kg,
+		// Names the app uses for the same values.
+		Pounds = Lbs,
+		Kilograms = Kg
 	}
 }

@@ -14,5 +14,11 @@ namespace ValneRio.Core.NetStandard.Models
         /// The yes.
         /// </summary>
         Yes = 1,
+        // Names the app uses for the same values.
+        enable = Yes,
+        GPSOn = Yes,
+        AllAllowed = Yes,
+        ignore = No,
+        GPSOff = No
     }
 }

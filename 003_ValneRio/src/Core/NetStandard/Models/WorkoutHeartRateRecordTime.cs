@@ -19,5 +19,9 @@ namespace ValneRio.Core.NetStandard.Models
         /// The dont record.
         /// </summary>
         DontRecord = 0,
+        // Names the app uses for the same values.
+        min5 = Every5Minutes,
+        continous = Continous,
+        ignore = DontRecord
     }
 }

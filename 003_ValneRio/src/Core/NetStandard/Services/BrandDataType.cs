@@ -13,6 +13,8 @@ namespace ValneRio.Core.NetStandard.Services
 		/// <summary>
 		/// The dark.
 		/// </summary>
-		Dark
+		Dark,
+		// Names the app uses for the same values.
+		Rensavel = Dark
 	}
 }

@@ -36,9 +36,9 @@ namespace ValneRio.Core.NetStandard.Services
             _LocalizationFactory = localization;
         }
 
-        public string GetLocalizedString(string key)
+        public string GetLocalizedString(string value)
         {
-            return _LocalizationFactory.GetLocalizedString(key);
+            return _LocalizationFactory.GetLocalizedString(value);
         }
 
         /// <summary>

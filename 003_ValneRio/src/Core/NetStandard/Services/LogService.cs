@@ -59,6 +59,15 @@ namespace ValneRio.Core.NetStandard.Services
             catch (Exception) { }
         }
 
+        /// <summary>
+        /// Writes the exception to the log and reports it to App Center when that is set up.
+        /// </summary>
+        public void LogException(Exception exception)
+        {
+            LogWrite(exception.ToString());
+            AppCenter?.TrackError(exception);
+        }
+
         public void Log(string logMessage, TextWriter txtWriter)
         {
             try

@@ -28,6 +28,16 @@ namespace ValneRio.Core.NetStandard.Services
 		/// <summary>
 		/// The year.
 		/// </summary>
-		Year
+		Year,
+		// Names the app uses for the same values.
+		Daily = Day,
+		Weekly = Week,
+		Monthly = Month,
+		Yearly = Year,
+		PeriodDataDay = Day,
+		PeriodDataWeek = Week,
+		PeriodDataMonth = Month,
+		PeriodDataYear = Year,
+		WorkWeek = Week
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ValneRio.Core.NetStandard.Interfaces;
 using ValneRio.Core.NetStandard.Models;
 using Xamarin.Essentials;
@@ -65,7 +66,7 @@ namespace ValneRio.Core.NetStandard.Services
         /// Both parts are stored as separate strings. A result of (null, null) is returned unless
         /// both keys exist.
         /// </summary>
-        public (DateTime?, int?) LastRecordSteps
+        public (DateTime? dateTime, int? steps) LastRecordSteps
         {
             get
             {
@@ -91,6 +92,72 @@ namespace ValneRio.Core.NetStandard.Services
                 // string, which makes int.Parse throw on the next read.
                 Xamarin.Essentials.Preferences.Set("LastDateTimeSteps", value.Item1.Value.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture));
                 Xamarin.Essentials.Preferences.Set("LastSteps", value.Item2.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Keeps the watch's last battery report: when it was taken, the days of battery life left
+        /// and the firmware revision.
+        /// </summary>
+        public void RecordBatteryLevel(DateTime dateTime, int daysBattery, string firmwareRevision)
+        {
+            Xamarin.Essentials.Preferences.Set("BatteryLevelDateTime", dateTime.ToString("O", CultureInfo.InvariantCulture));
+            Xamarin.Essentials.Preferences.Set("BatteryLevelDays", daysBattery);
+            Xamarin.Essentials.Preferences.Set("FirmwareRevision", firmwareRevision);
+        }
+
+        /// <summary>
+        /// True when this temperature reading, to the minute, was already recorded; otherwise it is
+        /// recorded now and false is returned.
+        /// </summary>
+        public bool CheckForLastHeartTemperature(DateTime dateTime, double temperature)
+        {
+            return CheckForLastMeasurement("LastHeartTemperature", dateTime, temperature.ToString(CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>
+        /// True when this heart-rate reading, to the minute, was already recorded; otherwise it is
+        /// recorded now and false is returned.
+        /// </summary>
+        public bool CheckForLastHeartMeasurement(DateTime dateTime, int heartRate)
+        {
+            return CheckForLastMeasurement("LastHeartMeasurement", dateTime, heartRate.ToString(CultureInfo.InvariantCulture));
+        }
+
+        private bool CheckForLastMeasurement(string key, DateTime dateTime, string value)
+        {
+            var measurement = dateTime.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture) + "|" + value;
+            if (Xamarin.Essentials.Preferences.Get(key, (string)null) == measurement)
+            {
+                return true;
+            }
+            Xamarin.Essentials.Preferences.Set(key, measurement);
+            return false;
+        }
+
+        /// <summary>
+        /// Item1: a step record ends within the last 7 minutes. Item2: one ends within the last 35
+        /// minutes. Item3: the kind of the newest record, 3 for sleep, 4 for a sport event, 0 for
+        /// steps or none. Item4: the end of the newest step record, null when there is none.
+        /// </summary>
+        public (bool, bool, int, DateTime?) IsLast5MinutesRecorded
+        {
+            get
+            {
+                var health = HealthDataService.Instance;
+                var lastSteps = health.Steps?.Length > 0 ? health.Steps.Max(s => s.EndDate) : (DateTime?)null;
+                var lastSleep = health.SleepModes?.Length > 0 ? health.SleepModes.Max(s => s.StartDate) : (DateTime?)null;
+                var lastSport = health.SportModes?.Length > 0 ? health.SportModes.Max(s => s.StartDate) : (DateTime?)null;
+                var now = DateTime.UtcNow;
+                var kind = 0;
+                if (lastSleep.HasValue && (!lastSteps.HasValue || lastSleep > lastSteps) && (!lastSport.HasValue || lastSleep > lastSport))
+                    kind = 3;
+                else if (lastSport.HasValue && (!lastSteps.HasValue || lastSport > lastSteps))
+                    kind = 4;
+                return (lastSteps.HasValue && now - lastSteps.Value.ToUniversalTime() <= TimeSpan.FromMinutes(7),
+                    lastSteps.HasValue && now - lastSteps.Value.ToUniversalTime() <= TimeSpan.FromMinutes(35),
+                    kind,
+                    lastSteps);
             }
         }
 

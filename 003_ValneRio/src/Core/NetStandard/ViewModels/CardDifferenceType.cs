@@ -23,6 +23,9 @@ namespace ValneRio.Core.NetStandard.ViewModels
         /// <summary>
         /// The negative.
         /// </summary>
-        Negative
+        Negative,
+        // Names the app uses for the same values.
+        None = Light,
+        Neutral = Normal
     }
 }

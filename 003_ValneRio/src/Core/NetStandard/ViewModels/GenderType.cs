@@ -18,6 +18,8 @@ namespace ValneRio.Core.NetStandard.ViewModels
 		/// <summary>
 		/// The female.
 		/// </summary>
-		Female
+		Female,
+		// Names the app uses for the same values.
+		Off = NotSet
 	}
 }
