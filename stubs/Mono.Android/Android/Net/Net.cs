@@ -9,6 +9,8 @@ namespace Android.Net
 
         public static Uri FromParts(string scheme, string ssp, string fragment) => new StringUri(scheme + ":" + ssp + (fragment != null ? "#" + fragment : ""));
 
+        public static Uri WithAppendedPath(Uri baseUri, string pathSegment) => new StringUri(baseUri.ToString().TrimEnd('/') + "/" + System.Uri.EscapeDataString(pathSegment));
+
         public abstract string Scheme { get; }
 
         public abstract string Path { get; }

@@ -41,3 +41,25 @@ namespace Android.Util
         public float Ydpi { get; set; } = 480f;
     }
 }
+
+namespace Android.Util
+{
+    public static partial class Log
+    {
+        static int Write(char level, string tag, string msg)
+        {
+            Console.Error.WriteLine(level + "/" + tag + ": " + msg);
+            return msg?.Length ?? 0;
+        }
+
+        public static int Verbose(string tag, string msg) => Write('V', tag, msg);
+
+        public static int Debug(string tag, string msg) => Write('D', tag, msg);
+
+        public static int Info(string tag, string msg) => Write('I', tag, msg);
+
+        public static int Warn(string tag, string msg) => Write('W', tag, msg);
+
+        public static int Error(string tag, string msg) => Write('E', tag, msg);
+    }
+}

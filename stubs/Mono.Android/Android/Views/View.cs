@@ -43,6 +43,91 @@ namespace Android.Views
         IOnClickListener _ClickListener;
         Dictionary<int, Java.Lang.Object> _KeyedTags;
 
+        public partial interface IOnTouchListener : IJavaObject
+        {
+            bool OnTouch(View v, MotionEvent e);
+        }
+
+        public partial interface IOnLayoutChangeListener : IJavaObject
+        {
+            void OnLayoutChange(View v, int left, int top, int right, int bottom, int oldLeft, int oldTop, int oldRight, int oldBottom);
+        }
+
+        public partial class TouchEventArgs : EventArgs
+        {
+            public TouchEventArgs(bool handled, MotionEvent e)
+            {
+                Handled = handled;
+                Event = e;
+            }
+
+            public bool Handled { get; set; }
+
+            public MotionEvent Event { get; }
+        }
+
+        public partial class LayoutChangeEventArgs : EventArgs
+        {
+            public LayoutChangeEventArgs(int left, int top, int right, int bottom, int oldLeft, int oldTop, int oldRight, int oldBottom)
+            {
+                Left = left;
+                Top = top;
+                Right = right;
+                Bottom = bottom;
+                OldLeft = oldLeft;
+                OldTop = oldTop;
+                OldRight = oldRight;
+                OldBottom = oldBottom;
+            }
+
+            public int Left { get; }
+
+            public int Top { get; }
+
+            public int Right { get; }
+
+            public int Bottom { get; }
+
+            public int OldLeft { get; }
+
+            public int OldTop { get; }
+
+            public int OldRight { get; }
+
+            public int OldBottom { get; }
+        }
+
+        public partial class ScrollChangeEventArgs : EventArgs
+        {
+            public ScrollChangeEventArgs(View v, int scrollX, int scrollY, int oldScrollX, int oldScrollY)
+            {
+                V = v;
+                ScrollX = scrollX;
+                ScrollY = scrollY;
+                OldScrollX = oldScrollX;
+                OldScrollY = oldScrollY;
+            }
+
+            public View V { get; }
+
+            public int ScrollX { get; }
+
+            public int ScrollY { get; }
+
+            public int OldScrollX { get; }
+
+            public int OldScrollY { get; }
+        }
+
+        IOnTouchListener _TouchListener;
+        List<IOnLayoutChangeListener> _LayoutChangeListeners;
+        ViewTreeObserver _Observer;
+        Animations.Animation _Animation;
+        ViewPropertyAnimator _Animator;
+        bool _LayoutRequested = true;
+        bool _LayoutPosted;
+        int _Right, _Bottom;
+
         public View(Context context)
         {
             Context = context;
@@ -83,7 +168,14 @@ namespace Android.Views
         public virtual ViewStates Visibility
         {
             get => _Visibility;
-            set => _Visibility = value;
+            set
+            {
+                if (_Visibility != value)
+                {
+                    _Visibility = value;
+                    RequestLayout();
+                }
+            }
         }
 
         public virtual bool Enabled
@@ -94,11 +186,227 @@ namespace Android.Views
 
         public virtual bool Clickable { get; set; }
 
+        public virtual bool Focusable { get; set; }
+
+        public bool IsFocused { get; private set; }
+
+        public virtual bool RequestFocus()
+        {
+            IsFocused = true;
+            return true;
+        }
+
+        public virtual void ClearFocus() => IsFocused = false;
+
+        public bool KeepScreenOn { get; set; }
+
+        public virtual float Alpha { get; set; } = 1f;
+
+        public virtual float Rotation { get; set; }
+
+        public virtual float TranslationX { get; set; }
+
+        public virtual float TranslationY { get; set; }
+
+        public virtual float ScaleX { get; set; } = 1f;
+
+        public virtual float ScaleY { get; set; } = 1f;
+
+        public virtual float Elevation { get; set; }
+
+        public string TransitionName { get; set; }
+
+        public string ContentDescription { get; set; }
+
+        public Android.Graphics.Drawables.Drawable Background { get; set; }
+
+        public virtual void SetBackgroundColor(Android.Graphics.Color color) => Background = new Android.Graphics.Drawables.ColorDrawable(color);
+
+        public Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
+
+        public int PaddingLeft { get; private set; }
+
+        public int PaddingTop { get; private set; }
+
+        public int PaddingRight { get; private set; }
+
+        public int PaddingBottom { get; private set; }
+
+        public virtual void SetPadding(int left, int top, int right, int bottom)
+        {
+            PaddingLeft = left;
+            PaddingTop = top;
+            PaddingRight = right;
+            PaddingBottom = bottom;
+        }
+
+        // No measuring: an explicit size is kept, match_parent takes the parent's (or the screen's), wrap_content a fixed plain size.
+        public int Width => Size(LayoutParameters?.Width ?? ViewGroup.LayoutParams.WrapContent, true);
+
+        public int Height => Size(LayoutParameters?.Height ?? ViewGroup.LayoutParams.WrapContent, false);
+
+        public int MeasuredWidth => Width;
+
+        public int MeasuredHeight => Height;
+
+        int Size(int value, bool width)
+        {
+            if (value > 0 || (value == 0 && LayoutParameters != null))
+            {
+                return value;
+            }
+            if (value == ViewGroup.LayoutParams.MatchParent)
+            {
+                var metrics = Resources?.DisplayMetrics;
+                return Parent is View parent ? (width ? parent.Width : parent.Height) : width ? metrics?.WidthPixels ?? 1080 : metrics?.HeightPixels ?? 2160;
+            }
+            return width ? 300 : 120;
+        }
+
+        public int Left => 0;
+
+        public int Top => 0;
+
+        public int Right => Width;
+
+        public int Bottom => Height;
+
+        public virtual void Invalidate()
+        {
+        }
+
+        public event EventHandler<LayoutChangeEventArgs> LayoutChange;
+
+        public void AddOnLayoutChangeListener(IOnLayoutChangeListener listener) => (_LayoutChangeListeners ??= new List<IOnLayoutChangeListener>()).Add(listener);
+
+        public void RemoveOnLayoutChangeListener(IOnLayoutChangeListener listener) => _LayoutChangeListeners?.Remove(listener);
+
+        public virtual void RequestLayout()
+        {
+            for (View view = this; view != null; view = view.Parent as View)
+            {
+                view._LayoutRequested = true;
+            }
+            var root = RootView;
+            if (root.IsAttachedToWindow && !root._LayoutPosted)
+            {
+                root._LayoutPosted = true;
+                Post(() =>
+                {
+                    root._LayoutPosted = false;
+                    if (root.IsAttachedToWindow)
+                    {
+                        root.DispatchLayout();
+                        root.ViewTreeObserver.DispatchOnGlobalLayout();
+                    }
+                });
+            }
+        }
+
+        // A layout pass over an attached hierarchy: views whose layout was requested or whose bounds changed run OnLayout and their layout-change listeners.
+        internal virtual void DispatchLayout()
+        {
+            int oldRight = _Right, oldBottom = _Bottom;
+            _Right = Width;
+            _Bottom = Height;
+            var changed = oldRight != _Right || oldBottom != _Bottom;
+            if (changed || _LayoutRequested)
+            {
+                _LayoutRequested = false;
+                OnLayout(changed, 0, 0, _Right, _Bottom);
+                if (_LayoutChangeListeners != null)
+                {
+                    foreach (var listener in _LayoutChangeListeners.ToArray())
+                    {
+                        listener.OnLayoutChange(this, 0, 0, _Right, _Bottom, 0, 0, oldRight, oldBottom);
+                    }
+                }
+                LayoutChange?.Invoke(this, new LayoutChangeEventArgs(0, 0, _Right, _Bottom, 0, 0, oldRight, oldBottom));
+            }
+        }
+
+        protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom)
+        {
+        }
+
+        public ViewTreeObserver ViewTreeObserver
+        {
+            get
+            {
+                var root = RootView;
+                if (root != this && _Observer != null)
+                {
+                    root.ViewTreeObserver.Merge(_Observer);
+                    _Observer = null;
+                }
+                return root._Observer ??= new ViewTreeObserver();
+            }
+        }
+
+        public event EventHandler<TouchEventArgs> Touch;
+
+        public void SetOnTouchListener(IOnTouchListener l) => _TouchListener = l;
+
+        // The host's input: listeners first, then OnTouchEvent, which clicks on the up of a clickable, enabled view.
+        public virtual bool DispatchTouchEvent(MotionEvent e)
+        {
+            if (_Enabled && _TouchListener != null && _TouchListener.OnTouch(this, e))
+            {
+                return true;
+            }
+            if (_Enabled && Touch != null)
+            {
+                var args = new TouchEventArgs(true, e);
+                Touch(this, args);
+                if (args.Handled)
+                {
+                    return true;
+                }
+            }
+            return OnTouchEvent(e);
+        }
+
+        public virtual bool OnTouchEvent(MotionEvent e)
+        {
+            var clickable = Clickable || HasOnClickListeners;
+            if (_Enabled && clickable && e.Action == MotionEventActions.Up)
+            {
+                PerformClick();
+            }
+            return clickable;
+        }
+
+        public Animations.Animation Animation => _Animation;
+
+        public void StartAnimation(Animations.Animation animation)
+        {
+            _Animation = animation;
+            animation.Run();
+        }
+
+        public void ClearAnimation()
+        {
+            _Animation?.Cancel();
+            _Animation = null;
+        }
+
+        public ViewPropertyAnimator Animate() => _Animator ??= new ViewPropertyAnimator(this);
+
         public virtual bool Selected { get; set; }
 
         public IViewParent Parent { get; internal set; }
 
-        public virtual ViewGroup.LayoutParams LayoutParameters { get; set; }
+        ViewGroup.LayoutParams _LayoutParameters;
+
+        public virtual ViewGroup.LayoutParams LayoutParameters
+        {
+            get => _LayoutParameters;
+            set
+            {
+                _LayoutParameters = value;
+                RequestLayout();
+            }
+        }
 
         public event EventHandler Click;
 
@@ -121,14 +429,42 @@ namespace Android.Views
             return true;
         }
 
-        public int ScrollX { get; set; }
+        public event EventHandler<ScrollChangeEventArgs> ScrollChange;
 
-        public int ScrollY { get; set; }
+        public int ScrollX { get; private set; }
+
+        public int ScrollY { get; private set; }
 
         public virtual void ScrollTo(int x, int y)
         {
-            ScrollX = x;
-            ScrollY = y;
+            int oldX = ScrollX, oldY = ScrollY;
+            if (oldX != x || oldY != y)
+            {
+                ScrollX = x;
+                ScrollY = y;
+                OnScrollChanged(x, y, oldX, oldY);
+                ScrollChange?.Invoke(this, new ScrollChangeEventArgs(this, x, y, oldX, oldY));
+            }
+        }
+
+        public void ScrollBy(int x, int y) => ScrollTo(ScrollX + x, ScrollY + y);
+
+        protected virtual void OnScrollChanged(int l, int t, int oldl, int oldt)
+        {
+        }
+
+        Android.OS.IBinder _WindowToken;
+
+        public Android.OS.IBinder WindowToken => IsAttachedToWindow ? RootView._WindowToken ??= new Android.OS.Binder() : null;
+
+        public bool ScrollbarFadingEnabled { get; set; } = true;
+
+        public bool VerticalScrollBarEnabled { get; set; } = true;
+
+        public bool HorizontalScrollBarEnabled { get; set; } = true;
+
+        protected virtual void OnDraw(Android.Graphics.Canvas canvas)
+        {
         }
 
         public bool IsAttachedToWindow { get; private set; }
@@ -142,6 +478,10 @@ namespace Android.Views
             {
                 IsAttachedToWindow = true;
                 OnAttachedToWindow();
+                if (Parent == null)
+                {
+                    RequestLayout();
+                }
             }
         }
 
@@ -166,6 +506,8 @@ namespace Android.Views
         {
             return new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(action);
         }
+
+        public bool PostDelayed(Java.Lang.IRunnable action, long delayMillis) => PostDelayed(action.Run, delayMillis);
 
         public bool PostDelayed(Action action, long delayMillis)
         {

@@ -83,6 +83,7 @@ namespace Android.Views
             {
                 child.DispatchAttachedToWindow();
             }
+            RequestLayout();
         }
 
         public virtual void RemoveView(View view)
@@ -100,6 +101,7 @@ namespace Android.Views
             _Children.RemoveAt(index);
             child.Parent = null;
             child.DispatchDetachedFromWindow();
+            RequestLayout();
         }
 
         public virtual void RemoveAllViews()
@@ -131,6 +133,18 @@ namespace Android.Views
                 child.DispatchDetachedFromWindow();
             }
             base.DispatchDetachedFromWindow();
+        }
+
+        internal override void DispatchLayout()
+        {
+            base.DispatchLayout();
+            foreach (var child in _Children.ToArray())
+            {
+                if (child.Parent == this)
+                {
+                    child.DispatchLayout();
+                }
+            }
         }
 
         protected override View FindViewTraversal(int id)

@@ -6,6 +6,7 @@ using Android.Runtime;
 using Android.Text;
 using Android.Util;
 using Android.Views;
+using Android.Views.InputMethods;
 
 namespace Android.Widget
 {
@@ -38,6 +39,40 @@ namespace Android.Widget
         {
         }
 
+        public enum BufferType
+        {
+            Normal = 0,
+            Spannable = 1,
+            Editable = 2
+        }
+
+        public partial class EditorActionEventArgs : EventArgs
+        {
+            public EditorActionEventArgs(bool handled, ImeAction actionId, KeyEvent e)
+            {
+                Handled = handled;
+                ActionId = actionId;
+                Event = e;
+            }
+
+            public bool Handled { get; set; }
+
+            public ImeAction ActionId { get; }
+
+            public KeyEvent Event { get; }
+        }
+
+        Java.Lang.ICharSequence _Formatted;
+
+        public event EventHandler<EditorActionEventArgs> EditorAction;
+
+        public InputTypes InputType { get; set; }
+
+        public ImeAction ImeOptions { get; set; }
+
+        // The host's IME action key (e.g. Done): raises EditorAction as the keyboard would.
+        public virtual void OnEditorAction(ImeAction actionCode) => EditorAction?.Invoke(this, new EditorActionEventArgs(true, actionCode, null));
+
         public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
 
         public event EventHandler<TextChangedEventArgs> TextChanged;
@@ -53,11 +88,27 @@ namespace Android.Widget
         public void SetText(string text)
         {
             text ??= "";
+            _Formatted = null;
             var old = _Text;
             BeforeTextChanged?.Invoke(this, new TextChangedEventArgs(old, 0, old.Length, text.Length));
             _Text = text;
             TextChanged?.Invoke(this, new TextChangedEventArgs(text, 0, old.Length, text.Length));
             AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs(new SpannableStringBuilder(text)));
+            RequestLayout();
+        }
+
+        public void SetText(string text, BufferType type) => SetText(text);
+
+        public void SetText(Java.Lang.ICharSequence text, BufferType type) => TextFormatted = text;
+
+        public Java.Lang.ICharSequence TextFormatted
+        {
+            get => _Formatted ?? new SpannableString(_Text);
+            set
+            {
+                SetText(value?.ToString());
+                _Formatted = value;
+            }
         }
 
         public void SetText(int resid) => SetText(Resources.GetString(resid));

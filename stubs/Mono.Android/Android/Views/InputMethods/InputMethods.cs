@@ -1,0 +1,57 @@
+// Stand-in for Android.Views.InputMethods: the soft keyboard's state, shown or hidden.
+using System;
+using Android.OS;
+
+namespace Android.Views.InputMethods
+{
+    public enum ImeAction
+    {
+        ImeNull = 0,
+        Unspecified = 0,
+        None = 1,
+        Go = 2,
+        Search = 3,
+        Send = 4,
+        Next = 5,
+        Done = 6,
+        Previous = 7
+    }
+
+    [Flags]
+    public enum HideSoftInputFlags
+    {
+        None = 0,
+        ImplicitOnly = 1,
+        NotAlways = 2
+    }
+
+    [Flags]
+    public enum ShowFlags
+    {
+        None = 0,
+        Implicit = 1,
+        Forced = 2
+    }
+
+    public partial class InputMethodManager : Java.Lang.Object
+    {
+        InputMethodManager()
+        {
+        }
+
+        public bool IsAcceptingText { get; private set; }
+
+        public bool ShowSoftInput(View view, ShowFlags flags)
+        {
+            IsAcceptingText = view != null;
+            return IsAcceptingText;
+        }
+
+        public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags)
+        {
+            var wasShown = IsAcceptingText;
+            IsAcceptingText = false;
+            return wasShown;
+        }
+    }
+}

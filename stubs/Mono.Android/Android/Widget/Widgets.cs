@@ -1,0 +1,228 @@
+// Stand-in for the other Android.Widget controls the app uses: they keep their values and raise their change events.
+using System;
+using Android.Content;
+using Android.Content.Res;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Widget
+{
+    public partial class CompoundButton : Button
+    {
+        public partial interface IOnCheckedChangeListener : IJavaObject
+        {
+            void OnCheckedChanged(CompoundButton buttonView, bool isChecked);
+        }
+
+        public partial class CheckedChangeEventArgs : EventArgs
+        {
+            public CheckedChangeEventArgs(bool isChecked)
+            {
+                IsChecked = isChecked;
+            }
+
+            public bool IsChecked { get; }
+        }
+
+        bool _Checked;
+        IOnCheckedChangeListener _CheckedChangeListener;
+
+        public CompoundButton(Context context) : base(context)
+        {
+        }
+
+        public CompoundButton(Context context, IAttributeSet attrs) : this(context, attrs, 0)
+        {
+        }
+
+        public CompoundButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+            _Checked = attrs != null && ReadAttribute(attrs, "checked") == "true";
+        }
+
+        public CompoundButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public event EventHandler<CheckedChangeEventArgs> CheckedChange;
+
+        public ColorStateList ButtonTintList { get; set; }
+
+        public virtual bool Checked
+        {
+            get => _Checked;
+            set
+            {
+                if (_Checked != value)
+                {
+                    _Checked = value;
+                    _CheckedChangeListener?.OnCheckedChanged(this, value);
+                    CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+                }
+            }
+        }
+
+        public void SetOnCheckedChangeListener(IOnCheckedChangeListener listener) => _CheckedChangeListener = listener;
+
+        public virtual void Toggle() => Checked = !Checked;
+
+        public override bool PerformClick()
+        {
+            Toggle();
+            return base.PerformClick();
+        }
+    }
+
+    public partial class CheckBox : CompoundButton
+    {
+        public CheckBox(Context context) : base(context)
+        {
+        }
+
+        public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public CheckBox(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+        }
+
+        public CheckBox(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+    }
+
+    public partial class ProgressBar : View
+    {
+        int _Progress;
+
+        public ProgressBar(Context context) : base(context)
+        {
+        }
+
+        public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+        }
+
+        public ProgressBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public virtual int Max { get; set; } = 100;
+
+        public virtual int Min { get; set; }
+
+        public virtual int Progress
+        {
+            get => _Progress;
+            set => _Progress = Math.Clamp(value, Min, Math.Max(Min, Max));
+        }
+
+        public void SetProgress(int progress, bool animate) => Progress = progress;
+
+        public bool Indeterminate { get; set; }
+    }
+
+    public partial class HorizontalScrollView : FrameLayout
+    {
+        public HorizontalScrollView(Context context) : base(context)
+        {
+        }
+
+        public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public HorizontalScrollView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+        }
+
+        public HorizontalScrollView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
+    }
+
+    public partial class NumberPicker : LinearLayout
+    {
+        public NumberPicker(Context context) : base(context)
+        {
+        }
+
+        public NumberPicker(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public NumberPicker(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public int MinValue { get; set; }
+
+        public int MaxValue { get; set; }
+
+        public int Value { get; set; }
+
+        public bool WrapSelectorWheel { get; set; }
+
+        public string[] GetDisplayedValues() => _DisplayedValues;
+
+        string[] _DisplayedValues;
+
+        public void SetDisplayedValues(string[] displayedValues) => _DisplayedValues = displayedValues;
+    }
+
+    public partial class DatePicker : FrameLayout
+    {
+        public DatePicker(Context context) : base(context)
+        {
+        }
+
+        public DatePicker(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public DatePicker(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public DateTime DateTime { get; set; } = DateTime.Today;
+
+        public int Year => DateTime.Year;
+
+        public int Month => DateTime.Month - 1;
+
+        public int DayOfMonth => DateTime.Day;
+
+        public void UpdateDate(int year, int month, int dayOfMonth) => DateTime = new DateTime(year, month + 1, dayOfMonth);
+    }
+
+    public partial class TimePicker : FrameLayout
+    {
+        public TimePicker(Context context) : base(context)
+        {
+        }
+
+        public TimePicker(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public TimePicker(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public int Hour { get; set; } = DateTime.Now.Hour;
+
+        public int Minute { get; set; } = DateTime.Now.Minute;
+
+        public bool Is24HourView { get; private set; }
+
+        public void SetIs24HourView(Java.Lang.Boolean is24HourView) => Is24HourView = is24HourView.BooleanValue();
+    }
+}
