@@ -1,0 +1,44 @@
+// Stand-in for Android.OS.Handler: posts actions to a Looper's queue.
+using System;
+
+namespace Android.OS
+{
+    public partial class Handler : Java.Lang.Object
+    {
+        readonly Looper _Looper;
+
+        public Handler()
+            : this(Looper.MyLooper() ?? Looper.MainLooper)
+        {
+        }
+
+        public Handler(Looper looper)
+        {
+            _Looper = looper;
+        }
+
+        public Looper Looper => _Looper;
+
+        public bool Post(Action action)
+        {
+            _Looper.Enqueue(this, action, Looper.Now);
+            return true;
+        }
+
+        public bool PostDelayed(Action action, long delayMillis)
+        {
+            _Looper.Enqueue(this, action, Looper.Now + Math.Max(0, delayMillis));
+            return true;
+        }
+
+        public void RemoveCallbacks(Action action)
+        {
+            _Looper.Remove(this, action);
+        }
+
+        public void RemoveCallbacksAndMessages(Java.Lang.Object token)
+        {
+            _Looper.Remove(this, null);
+        }
+    }
+}

@@ -1,0 +1,280 @@
+// Stand-in for Android's activity manager: the app's back stack, lifecycle order, launch flags and results.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+
+namespace Host
+{
+    public static class ActivityHost
+    {
+        static readonly List<Activity> _Stack = new List<Activity>();
+        static readonly Dictionary<Activity, List<(int Request, Result Code, Intent Data)>> _PendingResults = new Dictionary<Activity, List<(int, Result, Intent)>>();
+
+        /// <summary>The activities from bottom to top.</summary>
+        public static IReadOnlyList<Activity> Stack => UiThread.Invoke(() => _Stack.ToArray());
+
+        /// <summary>The foreground activity (null when the app has none).</summary>
+        public static Activity Top => _Stack.Count > 0 ? _Stack[_Stack.Count - 1] : null;
+
+        /// <summary>Intents the app sent outside itself (browser, mail, phone), newest last.</summary>
+        public static readonly List<Intent> ExternalIntents = new List<Intent>();
+
+        /// <summary>As on Android, the start happens later on the main thread, not inside the caller.</summary>
+        public static void StartActivity(Activity from, Intent intent, int requestCode, Bundle options)
+        {
+            if (intent == null)
+            {
+                throw new ArgumentNullException(nameof(intent));
+            }
+            var type = intent.Component?.Type;
+            if (type == null)
+            {
+                UiThread.Post(() => ExternalIntents.Add(intent));
+                return;
+            }
+            if (!typeof(Activity).IsAssignableFrom(type))
+            {
+                throw new Android.Content.ActivityNotFoundException("Unable to find explicit activity class " + type.FullName);
+            }
+            UiThread.Post(() => Launch(from, type, new Intent(intent), requestCode));
+        }
+
+        static void Launch(Activity from, Type type, Intent intent, int requestCode)
+        {
+            var attribute = type.GetCustomAttribute<ActivityAttribute>();
+            var mode = attribute?.LaunchMode ?? LaunchMode.Multiple;
+            var flags = intent.Flags;
+            var previous = Top;
+            var toFinish = new List<Activity>();
+
+            if ((flags & ActivityFlags.ClearTask) != 0 && (flags & ActivityFlags.NewTask) != 0)
+            {
+                toFinish.AddRange(_Stack);
+            }
+            else
+            {
+                int existing = _Stack.FindLastIndex(a => a.GetType() == type && !a.IsFinishing);
+                bool reuse = (mode == LaunchMode.SingleTop || (flags & ActivityFlags.SingleTop) != 0) && previous != null && previous.GetType() == type;
+                if (existing >= 0 && ((flags & ActivityFlags.ClearTop) != 0 || mode == LaunchMode.SingleTask || mode == LaunchMode.SingleInstance))
+                {
+                    toFinish.AddRange(_Stack.Skip(existing + 1));
+                    bool keep = mode != LaunchMode.Multiple || (flags & ActivityFlags.SingleTop) != 0;
+                    if (keep)
+                    {
+                        var target = _Stack[existing];
+                        foreach (var a in toFinish.AsEnumerable().Reverse())
+                        {
+                            Finish(a, now: true);
+                        }
+                        target.PerformNewIntent(intent);
+                        if (target == Top && previous != target)
+                        {
+                            ResumeTop();
+                        }
+                        return;
+                    }
+                    toFinish.Add(_Stack[existing]);
+                }
+                else if (reuse)
+                {
+                    previous.PerformPause();
+                    previous.PerformNewIntent(intent);
+                    previous.PerformResume();
+                    return;
+                }
+            }
+
+            var activity = (Activity)AppHost.Create(type, null);
+            activity.Intent = intent;
+            activity.Title = attribute?.Label;
+            activity._NoHistory = attribute?.NoHistory == true || (flags & ActivityFlags.NoHistory) != 0;
+            if (requestCode >= 0)
+            {
+                activity._ResultTo = from;
+                activity._RequestCode = requestCode;
+            }
+            if (previous != null && !previous.IsFinishing)
+            {
+                previous.PerformPause();
+            }
+            _Stack.Add(activity);
+            activity.PerformCreate(null);
+            if (activity.IsFinishing)
+            {
+                Finish(activity, now: true);
+                return;
+            }
+            activity.PerformStart();
+            activity.PerformResume();
+            Show(activity);
+
+            foreach (var a in toFinish.AsEnumerable().Reverse())
+            {
+                Finish(a, now: true);
+            }
+            if (previous != null && _Stack.Contains(previous))
+            {
+                if (previous._NoHistory)
+                {
+                    Finish(previous, now: true);
+                }
+                else
+                {
+                    previous.PerformStop();
+                }
+            }
+        }
+
+        static void Show(Activity activity)
+        {
+            activity.Window.DecorView.DispatchAttachedToWindow();
+            activity.OnWindowFocusChanged(true);
+        }
+
+        public static void Finish(Activity activity)
+        {
+            if (activity.IsFinishing)
+            {
+                return;
+            }
+            activity.IsFinishing = true;
+            UiThread.Post(() => Finish(activity, now: true));
+        }
+
+        /// <summary>Finishes every activity (FinishAffinity): the app has no screen left.</summary>
+        public static void FinishAll()
+        {
+            foreach (var activity in _Stack.ToArray())
+            {
+                Finish(activity);
+            }
+        }
+
+        static void Finish(Activity activity, bool now)
+        {
+            if (!_Stack.Contains(activity))
+            {
+                return;
+            }
+            activity.IsFinishing = true;
+            bool wasTop = activity == Top;
+            if (activity._ResultTo != null)
+            {
+                if (!_PendingResults.TryGetValue(activity._ResultTo, out var list))
+                {
+                    _PendingResults[activity._ResultTo] = list = new List<(int, Result, Intent)>();
+                }
+                list.Add((activity._RequestCode, activity._ResultCode, activity._ResultData));
+            }
+            if (wasTop)
+            {
+                activity.PerformPause();
+            }
+            Remove(activity);
+            if (wasTop)
+            {
+                ResumeTop();
+            }
+            if (!activity.IsDestroyed)
+            {
+                activity.PerformStop();
+                activity.IsDestroyed = true;
+                ScreenHost.DismissDialogsOf(activity);
+                activity.Window.DecorView.DispatchDetachedFromWindow();
+                activity.PerformDestroy();
+            }
+        }
+
+        static void Remove(Activity activity)
+        {
+            _Stack.Remove(activity);
+            _PendingResults.Remove(activity);
+        }
+
+        static void ResumeTop()
+        {
+            var top = Top;
+            if (top == null)
+            {
+                return;
+            }
+            if (_PendingResults.TryGetValue(top, out var results))
+            {
+                _PendingResults.Remove(top);
+                foreach (var r in results)
+                {
+                    top.PerformActivityResult(r.Request, r.Code, r.Data);
+                }
+            }
+            if (!top.IsStarted)
+            {
+                top.PerformRestart();
+                top.PerformStart();
+            }
+            top.PerformResume();
+            Show(top);
+        }
+
+        /// <summary>The back key: an open dialog takes it first, else the foreground activity.</summary>
+        public static void Back()
+        {
+            var dialog = ScreenHost.TopDialog;
+            if (dialog != null)
+            {
+                dialog.OnBackPressed();
+                return;
+            }
+            Top?.OnBackPressed();
+        }
+
+        /// <summary>Home key / MoveTaskToBack: every activity stops; the back stack stays.</summary>
+        public static bool MoveToBackground()
+        {
+            var top = Top;
+            if (top != null && top.IsStarted)
+            {
+                top.PerformPause();
+                top.PerformStop();
+            }
+            return top != null;
+        }
+
+        /// <summary>Returning from the background: the foreground activity restarts.</summary>
+        public static void MoveToForeground()
+        {
+            var top = Top;
+            if (top != null && !top.IsStarted)
+            {
+                ResumeTop();
+            }
+        }
+
+        /// <summary>The phone grants what the app asks for; the answer comes later, as on Android.</summary>
+        public static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
+        {
+            UiThread.Post(() =>
+            {
+                if (!activity.IsDestroyed)
+                {
+                    activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Permission.Granted).ToArray());
+                }
+            });
+        }
+    }
+}
+
+namespace Android.Content
+{
+    public partial class ActivityNotFoundException : Java.Lang.RuntimeException
+    {
+        public ActivityNotFoundException(string message)
+            : base(message)
+        {
+        }
+    }
+}

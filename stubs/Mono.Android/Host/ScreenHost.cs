@@ -1,0 +1,260 @@
+// Stand-in for the phone's screen and touch input: what is shown (activity, views, dialogs, toasts), taps and typing.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Android.App;
+using Android.Views;
+using Android.Widget;
+
+namespace Host
+{
+    public static class ScreenHost
+    {
+        static readonly List<Dialog> _Dialogs = new List<Dialog>();
+        static readonly List<(string Kind, string Text, long Until, bool Printed)> _Messages = new List<(string, string, long, bool)>();
+
+        internal static void AddDialog(Dialog dialog) => _Dialogs.Add(dialog);
+
+        internal static void RemoveDialog(Dialog dialog) => _Dialogs.Remove(dialog);
+
+        internal static Dialog TopDialog => _Dialogs.LastOrDefault(d => (d.Context as Activity) == null || (d.Context as Activity) == ActivityHost.Top);
+
+        internal static void DismissDialogsOf(Activity activity)
+        {
+            foreach (var dialog in _Dialogs.Where(d => d.Context == activity).ToList())
+            {
+                dialog.Dismiss();
+            }
+        }
+
+        /// <summary>Shows a transient message (a toast, a snackbar) for the given time; the next screen print shows it even if it has gone.</summary>
+        public static void ShowMessage(string kind, string text, int milliseconds)
+        {
+            lock (_Messages)
+            {
+                _Messages.Add((kind, text, Environment.TickCount64 + milliseconds, false));
+            }
+        }
+
+        /// <summary>Removes a message shown with ShowMessage (a dismissed snackbar).</summary>
+        public static void HideMessage(string kind, string text)
+        {
+            lock (_Messages)
+            {
+                int index = _Messages.FindIndex(m => m.Kind == kind && m.Text == text);
+                if (index >= 0)
+                {
+                    _Messages[index] = (kind, text, 0, _Messages[index].Printed);
+                }
+            }
+        }
+
+        /// <summary>The current screen, one line each: the activity, its shown views, dialogs and messages.</summary>
+        public static string Dump() => UiThread.Invoke(() =>
+        {
+            var sb = new StringBuilder();
+            var top = ActivityHost.Top;
+            sb.Append("screen ").Append(top == null ? "-" : top.GetType().Name).Append('\n');
+            if (top != null)
+            {
+                DumpView(sb, top.Window.DecorView, 1);
+            }
+            foreach (var dialog in _Dialogs)
+            {
+                sb.Append("dialog ").Append(dialog.GetType().Name).Append('\n');
+                DumpView(sb, dialog.DecorView, 1);
+            }
+            lock (_Messages)
+            {
+                long now = Environment.TickCount64;
+                for (int i = 0; i < _Messages.Count; i++)
+                {
+                    var m = _Messages[i];
+                    if (m.Until > now || !m.Printed)
+                    {
+                        sb.Append(m.Kind).Append(' ').Append(Quote(m.Text)).Append('\n');
+                        _Messages[i] = (m.Kind, m.Text, m.Until, true);
+                    }
+                }
+                _Messages.RemoveAll(m => m.Printed && m.Until <= now);
+            }
+            return sb.ToString();
+        });
+
+        static void DumpView(StringBuilder sb, View view, int depth)
+        {
+            sb.Append(' ', depth * 2).Append(Describe(view)).Append('\n');
+            if (view.Visibility == ViewStates.Visible && view is ViewGroup group)
+            {
+                for (int i = 0; i < group.ChildCount; i++)
+                {
+                    DumpView(sb, group.GetChildAt(i), depth + 1);
+                }
+            }
+        }
+
+        public static string Describe(View view)
+        {
+            var sb = new StringBuilder();
+            sb.Append(ViewNames.Get(view) ?? "-").Append(' ').Append(view.GetType().Name);
+            string text = TextOf(view);
+            if (text != null)
+            {
+                sb.Append(' ').Append(Quote(text));
+            }
+            sb.Append(view.Visibility == ViewStates.Visible ? " visible" : view.Visibility == ViewStates.Gone ? " gone" : " invisible");
+            sb.Append(view.Enabled ? " enabled" : " disabled");
+            var isChecked = Property(view, "Checked");
+            if (isChecked is bool c)
+            {
+                sb.Append(c ? " checked" : " unchecked");
+            }
+            if (view.Selected)
+            {
+                sb.Append(" selected");
+            }
+            if (Property(view, "CurrentItem") is int item)
+            {
+                sb.Append(" item=").Append(item);
+            }
+            return sb.ToString();
+        }
+
+        static string TextOf(View view)
+        {
+            if (view is TextView textView)
+            {
+                return textView.Text ?? "";
+            }
+            return Property(view, "Query") is string query ? query : null;
+        }
+
+        static object Property(View view, string name)
+        {
+            var property = view.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+            try
+            {
+                return property?.GetIndexParameters().Length == 0 ? property.GetValue(view) : null;
+            }
+            catch (TargetInvocationException)
+            {
+                return null;
+            }
+        }
+
+        static string Quote(string text)
+        {
+            return "\"" + (text ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r", "").Replace("\n", "\\n") + "\"";
+        }
+
+        /// <summary>The shown views of the front window (the top dialog, else the activity), in screen order.</summary>
+        static IEnumerable<View> ShownViews()
+        {
+            var dialog = TopDialog;
+            var root = dialog != null ? dialog.DecorView : ActivityHost.Top?.Window.DecorView;
+            return root == null ? Enumerable.Empty<View>() : Walk(root);
+        }
+
+        static IEnumerable<View> Walk(View view)
+        {
+            if (view.Visibility != ViewStates.Visible)
+            {
+                yield break;
+            }
+            yield return view;
+            if (view is ViewGroup group)
+            {
+                for (int i = 0; i < group.ChildCount; i++)
+                {
+                    foreach (var child in Walk(group.GetChildAt(i)))
+                    {
+                        yield return child;
+                    }
+                }
+            }
+        }
+
+        static View Find(string id)
+        {
+            return ShownViews().FirstOrDefault(v => ViewNames.Get(v) is string name && (name == id || name == "android:" + id))
+                ?? throw new InvalidOperationException("no shown view " + id);
+        }
+
+        /// <summary>A finger tap on the view (or on item N of a list or pager): the view, or the nearest one that takes clicks, gets the click.</summary>
+        public static string Tap(string id, int? item) => UiThread.Invoke(() =>
+        {
+            var view = Find(id);
+            if (item is int n)
+            {
+                var current = view.GetType().GetProperty("CurrentItem", BindingFlags.Public | BindingFlags.Instance);
+                if (current != null && current.CanWrite && current.PropertyType == typeof(int))
+                {
+                    current.SetValue(view, n);
+                }
+                var itemView = ItemView(view, n) ?? throw new InvalidOperationException(id + " has no item " + n);
+                var target = Walk(itemView).FirstOrDefault(v => v.HasOnClickListeners);
+                if (target == null)
+                {
+                    return "tap " + id + " " + n + ": item shown";
+                }
+                view = target;
+            }
+            else
+            {
+                while (view != null && !view.HasOnClickListeners && !view.Clickable)
+                {
+                    view = view.Parent as View;
+                }
+                if (view == null)
+                {
+                    return "tap " + id + ": nothing takes the tap";
+                }
+            }
+            if (!view.Enabled)
+            {
+                return "tap " + id + ": disabled";
+            }
+            view.PerformClick();
+            return null;
+        });
+
+        /// <summary>Item N of a list (the row bound for position N) or of a pager (page N).</summary>
+        static View ItemView(View list, int n)
+        {
+            var method = list.GetType().GetMethod("FindViewHolderForAdapterPosition", new[] { typeof(int) })
+                ?? list.GetType().GetMethod("FindViewHolderForLayoutPosition", new[] { typeof(int) });
+            if (method != null)
+            {
+                var holder = method.Invoke(list, new object[] { n });
+                if (holder?.GetType().GetProperty("ItemView")?.GetValue(holder) is View itemView)
+                {
+                    return itemView;
+                }
+            }
+            var page = list.GetType().GetMethod("GetPageView", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(int) }, null);
+            if (page != null)
+            {
+                return page.Invoke(list, new object[] { n }) as View;
+            }
+            return (list as ViewGroup)?.GetChildAt(n);
+        }
+
+        /// <summary>Typing into a text field: its text becomes TEXT.</summary>
+        public static string Type(string id, string text) => UiThread.Invoke(() =>
+        {
+            var view = Find(id);
+            if (view is not TextView textView)
+            {
+                return "type " + id + ": not a text field";
+            }
+            if (!view.Enabled)
+            {
+                return "type " + id + ": disabled";
+            }
+            textView.Text = text;
+            return null;
+        });
+    }
+}
