@@ -15,7 +15,6 @@ using Microsoft.AppCenter;
 using Naxam.Mapbox.Geojson;
 using Newtonsoft.Json;
 using Plugin.CurrentActivity;
-using ValneRio.AndroidNative.Services;
 using ValneRio.AndroidNative.UI.Activities;
 using ValneRio.AndroidNative.Utils;
 using ValneRio.Core.NetStandard;
@@ -611,9 +610,9 @@ namespace ValneRio.AndroidNative
 
         public void ShowToast(
             string message,
-            ToastMessageViewType type,
-            ToastMessageViewStyle style,
-            ToastMessageViewDuration duration,
+            ToastMessageViewType type = ToastMessageViewType.NotSet,
+            ToastMessageViewStyle style = ToastMessageViewStyle.Info,
+            ToastMessageViewDuration duration = ToastMessageViewDuration.Short,
             ToastMessageViewLineHeight lineHeight = ToastMessageViewLineHeight.Default,
             UI.Views.ToastMessageView.UrlTouchedEventHandler urlTouchedAction = null)
         {

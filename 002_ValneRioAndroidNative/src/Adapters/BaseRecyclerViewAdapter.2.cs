@@ -13,7 +13,8 @@ namespace ValneRio.AndroidNative.Adapters {
 		Header,
 		Footer,
 		Small,
-		SectionHeader
+		SectionHeader,
+		Normal = Default
 	}
 	public interface IBaseRecyclerViewAdapter {
 		/// <summary>

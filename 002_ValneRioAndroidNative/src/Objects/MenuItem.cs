@@ -36,4 +36,15 @@ namespace ValneRio.AndroidNative {
 		Support,
 		FirmwareUpdate
 	}
+
+	/// <summary>
+	/// One row of a menu list: its title, a drawable id for the icon (0 for none), and whether it
+	/// is shown as disabled.
+	/// </summary>
+	public class MenuItem {
+		public MenuItemType Type { get; set; }
+		public string Title { get; set; }
+		public int Icon { get; set; }
+		public bool Disabled { get; set; }
+	}
 }

@@ -111,6 +111,24 @@ namespace ValneRio.AndroidNative.Utils
 				progressView as UI.Views.ProgressView, primaryTextView as global::Android.Widget.TextView, secondaryTextView as global::Android.Widget.TextView);
 		}
 
+		/// <summary>
+		/// Without source views the detail opens without a shared-element transition.
+		/// </summary>
+		public void ShowStepsDetail()
+		{
+			Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity.StartActivity(new Intent(global::Android.App.Application.Context, typeof(StepsDetailActivity)));
+		}
+
+		/// <summary>
+		/// The picked country comes back as the "Country" extra of the current activity's
+		/// OnActivityResult (request code CountrySelectorActivity.CountrySelectorResultKey), not
+		/// through the handler.
+		/// </summary>
+		public void ShowCountrySelector(Action<Country> selectedHandler)
+		{
+			CountrySelectorActivity.StartActivityForResult();
+		}
+
 		public void ShowHeartRateDetail(object cardView, object titleTextView)
 		{
 			HeartRateDetailActivity.StartActivity(cardView as CardView, titleTextView as global::Android.Widget.TextView);

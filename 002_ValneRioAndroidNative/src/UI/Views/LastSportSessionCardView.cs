@@ -4,7 +4,7 @@ using Android.Content;
 using Android.Views;
 using ValneRio.AndroidNative.Utils;
 
-using PulseStyle = ValneRio.AndroidNative.UI.Style;
+using PulseStyle = ValneRio.AndroidNative.Style;
 using Loc = ValneRio.AndroidNative.Utils.Loc;
 using Registration = ValneRio.Core.NetStandard.Services.ContextService;
 using Android.Util;

@@ -138,7 +138,7 @@ namespace ValneRio.AndroidNative.UI.Views
         /// Selecting through the tab triggers OnTabSelected. Passing false to the pager skips the
         /// page animation.
         /// </summary>
-        public void SelectPage(int pageIndex, ViewPager viewPager)
+        public void SelectPage(int pageIndex, ViewPager viewPager = null)
         {
             var tab = GetTabAt(pageIndex);
             tab.Select();

@@ -9,7 +9,7 @@ using Android.Util;
 using Android.Views.Animations;
 using Android.Widget;
 
-using PulseStyle = ValneRio.AndroidNative.UI.Style;
+using PulseStyle = ValneRio.AndroidNative.Style;
 using Loc = ValneRio.AndroidNative.Utils.Loc;
 
 namespace ValneRio.AndroidNative.UI.Views

@@ -8,11 +8,4 @@ using ValneRio.Core.NetStandard.Utils;
 using ViewExtension = ValneRio.AndroidNative.Utils.ViewExtension;
 
 namespace ValneRio.AndroidNative.UI.Views {
-	/// <summary>
-	/// Size variants for the steps progress view.
-	/// </summary>
-	public enum StepsProgressViewStyle {
-		Small,
-		Large
-	}
 }
