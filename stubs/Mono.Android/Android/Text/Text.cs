@@ -32,6 +32,22 @@ namespace Android.Text
         ExclusiveInclusive = 34
     }
 
+    public static partial class TextUtils
+    {
+        public sealed partial class TruncateAt : Java.Lang.Object
+        {
+            public static TruncateAt Start { get; } = new TruncateAt();
+
+            public static TruncateAt Middle { get; } = new TruncateAt();
+
+            public static TruncateAt End { get; } = new TruncateAt();
+
+            public static TruncateAt Marquee { get; } = new TruncateAt();
+        }
+
+        public static bool IsEmpty(string str) => string.IsNullOrEmpty(str);
+    }
+
     public partial interface ISpanned : ICharSequence
     {
     }

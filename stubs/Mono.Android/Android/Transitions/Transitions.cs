@@ -14,7 +14,49 @@ namespace Android.Transitions
             public abstract Rect OnGetEpicenter(Transition transition);
         }
 
+        public partial interface ITransitionListener : Android.Runtime.IJavaObject
+        {
+            void OnTransitionCancel(Transition transition);
+
+            void OnTransitionEnd(Transition transition);
+
+            void OnTransitionPause(Transition transition);
+
+            void OnTransitionResume(Transition transition);
+
+            void OnTransitionStart(Transition transition);
+        }
+
         readonly List<object> _ExcludedTargets = new List<object>();
+        readonly List<ITransitionListener> _Listeners = new List<ITransitionListener>();
+
+        public Transition AddListener(ITransitionListener listener)
+        {
+            _Listeners.Add(listener);
+            return this;
+        }
+
+        public Transition RemoveListener(ITransitionListener listener)
+        {
+            _Listeners.Remove(listener);
+            return this;
+        }
+
+        // Runs the transition as the window shows or leaves: no frames, start now and end after its duration.
+        internal void Play()
+        {
+            foreach (var listener in _Listeners.ToArray())
+            {
+                listener.OnTransitionStart(this);
+            }
+            new Android.OS.Handler(Android.OS.Looper.MainLooper).PostDelayed(() =>
+            {
+                foreach (var listener in _Listeners.ToArray())
+                {
+                    listener.OnTransitionEnd(this);
+                }
+            }, Duration < 0 ? 300 : Duration);
+        }
 
         public long Duration { get; private set; } = -1;
 

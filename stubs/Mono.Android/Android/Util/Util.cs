@@ -24,6 +24,22 @@ namespace Android.Util
         Mm = 5
     }
 
+    public partial class TypedValue : Java.Lang.Object
+    {
+        public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics)
+        {
+            switch (unit)
+            {
+                case ComplexUnitType.Dip: return value * metrics.Density;
+                case ComplexUnitType.Sp: return value * metrics.ScaledDensity;
+                case ComplexUnitType.Pt: return value * metrics.Xdpi / 72f;
+                case ComplexUnitType.In: return value * metrics.Xdpi;
+                case ComplexUnitType.Mm: return value * metrics.Xdpi / 25.4f;
+                default: return value;
+            }
+        }
+    }
+
     public partial class DisplayMetrics : Java.Lang.Object
     {
         public float Density { get; set; } = 3f;

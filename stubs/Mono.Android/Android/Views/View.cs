@@ -224,6 +224,26 @@ namespace Android.Views
 
         public Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
 
+        public Android.Content.Res.ColorStateList ForegroundTintList { get; set; }
+
+        public ImportantForAutofill ImportantForAutofill { get; set; }
+
+        public int MinimumHeight { get; private set; }
+
+        public void SetMinimumHeight(int minHeight) => MinimumHeight = minHeight;
+
+        public bool HapticFeedbackEnabled { get; set; } = true;
+
+        public bool PerformHapticFeedback(FeedbackConstants feedbackConstant, FeedbackFlags flags) => HapticFeedbackEnabled || (flags & FeedbackFlags.IgnoreViewSetting) != 0;
+
+        public virtual void BringToFront()
+        {
+            if (Parent is ViewGroup parent)
+            {
+                parent.MoveToFront(this);
+            }
+        }
+
         public int PaddingLeft { get; private set; }
 
         public int PaddingTop { get; private set; }

@@ -55,6 +55,19 @@ namespace Android.Views
 
         public int IndexOfChild(View child) => _Children.IndexOf(child);
 
+        internal void MoveToFront(View child)
+        {
+            if (_Children.Remove(child))
+            {
+                _Children.Add(child);
+                RequestLayout();
+            }
+        }
+
+        public bool ClipChildren { get; private set; } = true;
+
+        public void SetClipChildren(bool clipChildren) => ClipChildren = clipChildren;
+
         public virtual void AddView(View child) => AddView(child, -1, child.LayoutParameters);
 
         public virtual void AddView(View child, int index) => AddView(child, index, child.LayoutParameters);

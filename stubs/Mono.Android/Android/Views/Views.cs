@@ -156,6 +156,32 @@ namespace Android.Views
         DrawsSystemBarBackgrounds = int.MinValue
     }
 
+    public enum FeedbackConstants
+    {
+        LongPress = 0,
+        VirtualKey = 1,
+        KeyboardTap = 3,
+        ClockTick = 4,
+        ContextClick = 6
+    }
+
+    [Flags]
+    public enum FeedbackFlags
+    {
+        IgnoreViewSetting = 1,
+        IgnoreGlobalSetting = 2
+    }
+
+    [Flags]
+    public enum ImportantForAutofill
+    {
+        Auto = 0,
+        Yes = 1,
+        No = 2,
+        YesExcludeDescendants = 4,
+        NoExcludeDescendants = 8
+    }
+
     public enum KeyEventActions
     {
         Down = 0,

@@ -15,6 +15,11 @@ namespace Android.Views
 
         public bool AllowReturnTransitionOverlap { get; set; } = true;
 
+        // The host calls these when the activity's window is shown (after its decor is attached) and when it leaves.
+        internal void RunEnterTransition() => EnterTransition?.Play();
+
+        internal void RunExitTransition() => ExitTransition?.Play();
+
         public WindowManagerFlags Flags { get; private set; }
 
         public void AddFlags(WindowManagerFlags flags) => Flags |= flags;

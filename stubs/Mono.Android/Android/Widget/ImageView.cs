@@ -31,6 +31,33 @@ namespace Android.Widget
         {
         }
 
+        public sealed partial class ScaleType : Java.Lang.Object
+        {
+            public static ScaleType Center { get; } = new ScaleType();
+
+            public static ScaleType CenterCrop { get; } = new ScaleType();
+
+            public static ScaleType CenterInside { get; } = new ScaleType();
+
+            public static ScaleType FitCenter { get; } = new ScaleType();
+
+            public static ScaleType FitXy { get; } = new ScaleType();
+        }
+
+        public ScaleType GetScaleType() => _ScaleType;
+
+        ScaleType _ScaleType = ScaleType.FitCenter;
+
+        public void SetScaleType(ScaleType scaleType) => _ScaleType = scaleType;
+
+        public Android.Content.Res.ColorStateList ImageTintList { get; set; }
+
+        public Color? ColorFilter { get; private set; }
+
+        public void SetColorFilter(Color color) => ColorFilter = color;
+
+        public void ClearColorFilter() => ColorFilter = null;
+
         public int ImageResource { get; private set; }
 
         public Drawable Drawable { get; private set; }

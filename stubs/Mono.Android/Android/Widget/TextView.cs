@@ -128,6 +128,22 @@ namespace Android.Widget
         public virtual void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
 
         public GravityFlags Gravity { get; set; }
+
+        public TextUtils.TruncateAt Ellipsize { get; set; }
+
+        public int MaxLines { get; private set; } = int.MaxValue;
+
+        public virtual void SetMaxLines(int maxLines) => MaxLines = maxLines;
+
+        public bool AllCaps { get; private set; }
+
+        public void SetAllCaps(bool allCaps) => AllCaps = allCaps;
+
+        public float LetterSpacing { get; set; }
+
+        public Color CurrentHintTextColor { get; private set; } = Color.Gray;
+
+        public void SetHintTextColor(Color color) => CurrentHintTextColor = color;
     }
 
     public partial class EditText : TextView

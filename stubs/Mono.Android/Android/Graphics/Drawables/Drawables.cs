@@ -83,6 +83,10 @@ namespace Android.Graphics.Drawables
 
         public void SetCornerRadius(float radius) => CornerRadius = radius;
 
+        public float[] CornerRadii { get; private set; }
+
+        public void SetCornerRadii(float[] radii) => CornerRadii = radii;
+
         public void SetStroke(int width, Color color)
         {
             StrokeWidth = width;
