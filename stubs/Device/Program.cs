@@ -1,0 +1,107 @@
+// The stand-in phone: starts the app (Application class and launcher activity), prints its screen and takes typed commands.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+
+namespace ValneRio.Device
+{
+    public static class Program
+    {
+        const string AppAssemblyName = "ValneRioAndroidNative";
+
+        public static int Main(string[] args)
+        {
+            // The app's own storage: its home, with Documents, where SpecialFolder.Personal/MyDocuments land.
+            var data = Environment.GetEnvironmentVariable("VALNERIO_DATA");
+            if (string.IsNullOrEmpty(data))
+            {
+                data = Path.Combine(Path.GetTempPath(), "valnerio-" + Environment.ProcessId);
+            }
+            data = Path.GetFullPath(data);
+            Directory.CreateDirectory(Path.Combine(data, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", data);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(data, ".config"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(data, ".local", "share"));
+            Directory.SetCurrentDirectory(data);
+
+            var output = Console.Out;
+            output.NewLine = "\n";
+            Host.UiThread.Crashed += e =>
+            {
+                output.WriteLine("crash " + e.GetType().Name + ": " + e.Message.Replace("\n", " "));
+                output.Flush();
+                Console.Error.WriteLine("FATAL EXCEPTION: main\n" + e);
+                Environment.Exit(1);
+            };
+
+            Host.Phone.Start(Assembly.Load(AppAssemblyName));
+            output.Write(Host.ScreenHost.Dump());
+            output.Flush();
+
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                {
+                    continue;
+                }
+                output.WriteLine("> " + line);
+                if (!Run(line, output))
+                {
+                    break;
+                }
+                output.Flush();
+            }
+            output.Flush();
+            Environment.Exit(0);
+            return 0;
+        }
+
+        /// <summary>Runs one command; false for quit.</summary>
+        static bool Run(string line, TextWriter output)
+        {
+            string[] parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            string message = null;
+            try
+            {
+                switch (parts[0])
+                {
+                    case "quit":
+                        return false;
+                    case "screen":
+                        output.Write(Host.ScreenHost.Dump());
+                        break;
+                    case "wait":
+                        double seconds = parts.Length > 1 ? double.Parse(parts[1], CultureInfo.InvariantCulture) : 1;
+                        Thread.Sleep(TimeSpan.FromSeconds(seconds));
+                        break;
+                    case "back":
+                        Host.UiThread.Invoke(Host.ActivityHost.Back);
+                        break;
+                    case "tap" when parts.Length >= 2:
+                        message = Host.ScreenHost.Tap(parts[1], parts.Length > 2 ? int.Parse(parts[2], CultureInfo.InvariantCulture) : null);
+                        break;
+                    case "type" when parts.Length >= 2:
+                        message = Host.ScreenHost.Type(parts[1], parts.Length > 2 ? parts[2] : "");
+                        break;
+                    default:
+                        message = "unknown command: " + line + " (tap ID [N], type ID TEXT, back, wait SECONDS, screen, quit)";
+                        break;
+                }
+            }
+            catch (Exception e) when (e is InvalidOperationException || e is FormatException)
+            {
+                message = e.Message;
+            }
+            Host.UiThread.WaitIdle();
+            if (message != null)
+            {
+                output.WriteLine("error " + message);
+            }
+            return true;
+        }
+    }
+}
