@@ -232,7 +232,7 @@ namespace ValneRio.AndroidNative.UI.Activities
         {
             // The stop request is not awaited and both callbacks are empty. Navigation goes ahead
             // whatever the watch replies.
-            _ = BLEService.Instance.StopCalibration(() => { }, () => { });
+            BLEService.Instance.StopCalibration(() => { }, () => { });
             // Outside a new registration, the flow returns to the screen that opened calibration.
             // Otherwise it continues to gender selection with the same view model.
             if (!_ViewModel.NewDeviceRegistration)
@@ -367,7 +367,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                                                             // requested, to show activity. If the request fails,
                                                             // they return to rest before the screen closes.
                                                             Animate();
-                                                            _ = BLEService.Instance.StartCalibrationAsync(() =>
+                                                            BLEService.Instance.StartCalibrationAsync(() =>
                                                             {
                                                                 StartCalibration();
                                                             }, () =>

@@ -179,7 +179,7 @@ namespace ValneRio.AndroidNative.UI.Activities
             _EmailUpdateCheckBox.Text = Loc.GetString("registration_form_email_update");
 
             _SkipButton = FindViewById<FixedMaterialButton>(Resource.Id.skipButton);
-            Style.StyleButton_Invert(_SkipButton, inset: 16);
+            Style.StyleButton_Invert(_SkipButton, size: 16);
             _SkipButton.Text = Loc.GetString("registration_form_skip");
 
             _NextButton = FindViewById<FixedMaterialButton>(Resource.Id.nextButton);
