@@ -483,7 +483,7 @@ namespace ValneRio.Services
         /// connection is torn down and the stored device is tried up to three times. A scan by name
         /// follows if a device name is stored.
         /// </summary>
-        public void ConnectDevice(bool initBtNotify, Action<ConnectResult> connectCallback = null, bool quickConnect = false, bool quickConnectRetry = false)
+        public void ConnectDevice(bool initBtNotify, Action<ConnectResult> connectCallback = null, bool quickConnect = false, bool wopDataSync = false)
         {
             this.initBtNotify = initBtNotify;
             this.initBtNotified = false;
