@@ -17,6 +17,7 @@ using ValneRio.Core.NetStandard.Models;
 using ValneRio.Core.NetStandard.Services;
 using ValneRio.Services;
 using Xamarin.Essentials;
+using DistanceUnits = ValneRio.Core.NetStandard.Models.DistanceUnits;
 using ValneRio.AndroidNative.UI.Views;
 using Google.Android.Material.BottomNavigation;
 using Plugin.CurrentActivity;
