@@ -101,6 +101,7 @@ namespace Host
             if (previous != null && !previous.IsFinishing)
             {
                 previous.PerformPause();
+                previous.Window.RunExitTransition();
             }
             _Stack.Add(activity);
             activity.PerformCreate(null);
@@ -133,6 +134,8 @@ namespace Host
         static void Show(Activity activity)
         {
             activity.Window.DecorView.DispatchAttachedToWindow();
+            activity.Window.DecorView.RequestLayout();
+            activity.Window.RunEnterTransition();
             activity.OnWindowFocusChanged(true);
         }
 
@@ -174,6 +177,7 @@ namespace Host
             if (wasTop)
             {
                 activity.PerformPause();
+                activity.Window.RunExitTransition();
             }
             Remove(activity);
             if (wasTop)

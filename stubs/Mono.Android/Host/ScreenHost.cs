@@ -59,12 +59,12 @@ namespace Host
             sb.Append("screen ").Append(top == null ? "-" : top.GetType().Name).Append('\n');
             if (top != null)
             {
-                DumpView(sb, top.Window.DecorView, 1);
+                DumpChildren(sb, top.Window.DecorView);
             }
             foreach (var dialog in _Dialogs)
             {
                 sb.Append("dialog ").Append(dialog.GetType().Name).Append('\n');
-                DumpView(sb, dialog.DecorView, 1);
+                DumpChildren(sb, dialog.DecorView);
             }
             lock (_Messages)
             {
@@ -82,6 +82,15 @@ namespace Host
             }
             return sb.ToString();
         });
+
+        static void DumpChildren(StringBuilder sb, View decor)
+        {
+            var group = (ViewGroup)decor;
+            for (int i = 0; i < group.ChildCount; i++)
+            {
+                DumpView(sb, group.GetChildAt(i), 1);
+            }
+        }
 
         static void DumpView(StringBuilder sb, View view, int depth)
         {
@@ -182,7 +191,7 @@ namespace Host
                 ?? throw new InvalidOperationException("no shown view " + id);
         }
 
-        /// <summary>A finger tap on the view (or on item N of a list or pager): the view, or the nearest one that takes clicks, gets the click.</summary>
+        /// <summary>A finger tap on the view (or on item N of a list or pager): a touch down and up, taken by the view or the nearest parent that handles touches.</summary>
         public static string Tap(string id, int? item) => UiThread.Invoke(() =>
         {
             var view = Find(id);
@@ -194,30 +203,19 @@ namespace Host
                     current.SetValue(view, n);
                 }
                 var itemView = ItemView(view, n) ?? throw new InvalidOperationException(id + " has no item " + n);
-                var target = Walk(itemView).FirstOrDefault(v => v.HasOnClickListeners);
-                if (target == null)
-                {
-                    return "tap " + id + " " + n + ": item shown";
-                }
-                view = target;
+                view = Walk(itemView).FirstOrDefault(v => v.HasOnClickListeners || v.Clickable) ?? itemView;
             }
-            else
+            long time = Android.OS.SystemClock.UptimeMillis();
+            var down = MotionEvent.Obtain(time, time, MotionEventActions.Down, 1, 1, 0);
+            for (var target = view; target != null; target = target.Parent as View)
             {
-                while (view != null && !view.HasOnClickListeners && !view.Clickable)
+                if (target.DispatchTouchEvent(down))
                 {
-                    view = view.Parent as View;
-                }
-                if (view == null)
-                {
-                    return "tap " + id + ": nothing takes the tap";
+                    target.DispatchTouchEvent(MotionEvent.Obtain(time, time + 60, MotionEventActions.Up, 1, 1, 0));
+                    return target.Enabled ? null : "tap " + id + ": disabled";
                 }
             }
-            if (!view.Enabled)
-            {
-                return "tap " + id + ": disabled";
-            }
-            view.PerformClick();
-            return null;
+            return "tap " + id + ": nothing takes the tap";
         });
 
         /// <summary>Item N of a list (the row bound for position N) or of a pager (page N).</summary>
