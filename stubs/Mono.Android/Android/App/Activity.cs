@@ -143,6 +143,29 @@ namespace Android.App
 
         public virtual View FindViewById(int id) => Window.FindViewById(id);
 
+        /// <summary>The view in this activity's window that has the focus, or null.</summary>
+        public View CurrentFocus => Focused(Window.DecorView);
+
+        static View Focused(View view)
+        {
+            if (view.IsFocused)
+            {
+                return view;
+            }
+            if (view is ViewGroup group)
+            {
+                for (int i = 0; i < group.ChildCount; i++)
+                {
+                    var found = Focused(group.GetChildAt(i));
+                    if (found != null)
+                    {
+                        return found;
+                    }
+                }
+            }
+            return null;
+        }
+
         public T FindViewById<T>(int id) where T : View => Window.FindViewById(id) as T;
 
         public void RunOnUiThread(Action action)

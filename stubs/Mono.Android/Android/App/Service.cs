@@ -58,10 +58,6 @@ namespace Android.App
         public void StopForeground(bool removeNotification)
         {
         }
-
-        public void StopForeground(StopForegroundFlags flags)
-        {
-        }
     }
 
     public enum StartCommandResult
@@ -77,16 +73,5 @@ namespace Android.App
     {
         Redelivery = 1,
         Retry = 2
-    }
-
-    [Flags]
-    public enum StopForegroundFlags
-    {
-        Detach = 2,
-        Remove = 1
-    }
-
-    public partial class Notification : Java.Lang.Object
-    {
     }
 }
