@@ -84,6 +84,7 @@ namespace Plugin.BLE
             {
                 throw new ArgumentException("Not a device of this adapter.", nameof(device));
             }
+            watch.Owner = this;
             await watch.ConnectAsync(cancellationToken);
             lock (connectedDevices)
             {
@@ -100,8 +101,8 @@ namespace Plugin.BLE
             var watch = WatchDevice.Known(deviceGuid);
             if (watch == null)
             {
-                // Nothing with that address answers: the connect waits until it is cancelled.
-                await Task.Delay(Timeout.Infinite, cancellationToken == default ? new CancellationTokenSource(30000).Token : cancellationToken);
+                // Nothing with that address answers.
+                await WatchDevice.NoAnswer(deviceGuid, cancellationToken);
             }
             await ConnectToDeviceAsync(watch, connectParameters, cancellationToken);
             return watch;
