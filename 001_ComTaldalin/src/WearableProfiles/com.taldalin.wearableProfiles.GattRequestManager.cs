@@ -4,7 +4,7 @@ using Android.Runtime;
 namespace Com.Taldalin.WearableProfiles {
 	// Metadata.xml XPath class reference: path="/api/package[@name='com.taldalin.wearableProfiles']/class[@name='GattRequestManager']"
 	[global::Android.Runtime.Register ("com/taldalin/wearableProfiles/GattRequestManager", DoNotGenerateAcw=true)]
-	public class GattRequestManager : global::Java.Lang.Object {
+	public partial class GattRequestManager : global::Java.Lang.Object {
 		/// <summary>
 		/// Cached marshalling delegate for the Java-to-managed path of getGattCallback. It is
 		/// created on first use so the delegate lives for the life of the process and the native

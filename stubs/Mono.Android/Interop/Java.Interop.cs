@@ -208,3 +208,37 @@ namespace Java.Interop
         }
     }
 }
+
+namespace Java.Interop
+{
+    /// <summary>Joins a binding's listener implementor to the events of its owner, as the generated events call it.</summary>
+    public static partial class EventHelper
+    {
+        public static void AddEventHandler<TInterface, TImplementor>(ref WeakReference implementor, Func<TImplementor> creator, Action<TInterface> setListener, Action<TImplementor> add)
+            where TImplementor : Java.Lang.Object, TInterface
+        {
+            var impl = implementor?.Target as TImplementor;
+            if (impl == null)
+            {
+                impl = creator();
+                implementor = new WeakReference(impl, true);
+                setListener(impl);
+            }
+            add(impl);
+        }
+
+        public static void RemoveEventHandler<TInterface, TImplementor>(ref WeakReference implementor, Func<TImplementor, bool> empty, Action<TInterface> unsetListener, Action<TImplementor> remove)
+            where TImplementor : Java.Lang.Object, TInterface
+        {
+            var impl = implementor?.Target as TImplementor;
+            if (impl == null)
+                return;
+            remove(impl);
+            if (empty(impl))
+            {
+                unsetListener(impl);
+                implementor = null;
+            }
+        }
+    }
+}

@@ -23,7 +23,7 @@ namespace Com.Taldalin.Ctrl.Notification
     /// app.
     /// </summary>
     [global::Android.Runtime.Register ("com/taldalin/ctrl/notification/NotificationController", DoNotGenerateAcw=true)]
-    public class NotificationController : global::Com.Taldalin.Wearable.Controller {
+    public partial class NotificationController : global::Com.Taldalin.Wearable.Controller {
         /// <summary>
         /// All static and instance invocations resolve through this one per-type cache of the Java
         /// class and its method IDs, so every "name.signature" key string below must match the Java
