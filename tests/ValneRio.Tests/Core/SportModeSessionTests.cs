@@ -10,6 +10,7 @@ namespace ValneRio.Tests.Core
     /// The sport-mode list (job A8) shows the sessions HealthDataService builds from the watch's
     /// flat sport-mode records.
     /// </summary>
+    [Collection("HealthDataService")]
     public class SportModeSessionTests
     {
         static SportModeData Record(DateTime at, SportModeState state, double steps = 0)

@@ -83,7 +83,7 @@ public class AzureCloudStorage : ICloudStorageService
                 // background task.
                 result = blob.Download();
 
-                using (var fileStream = System.IO.File.OpenWrite(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), destinationFileName)))
+                using (var fileStream = System.IO.File.Create(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), destinationFileName)))
                 {
                     result.Value.Content.CopyTo(fileStream);
                     fileStream.Close();

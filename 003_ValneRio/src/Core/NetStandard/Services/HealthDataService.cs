@@ -466,7 +466,7 @@ namespace ValneRio.Core.NetStandard.Services
                     d.DataSource == source
                     && d.StartDate.ToLocalTime() >= dateFrom
                     && d.StartDate.ToLocalTime() <= dateTo
-                    && (d.StartDate.Date.Hour != 0 || (d.StartDate.Date.Hour == 0 && d.Distance <= 5500)));
+                    && (d.StartDate.ToUniversalTime().Hour != 0 || (d.StartDate.Date.Hour == 0 && d.Distance <= 5500)));
 
             if (response.Any())
             {
