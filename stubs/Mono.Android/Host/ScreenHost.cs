@@ -251,6 +251,7 @@ namespace Host
             {
                 return "type " + id + ": disabled";
             }
+            view.RequestFocus();
             textView.Text = text;
             return null;
         });
