@@ -200,6 +200,8 @@ namespace Android.Views
 
         public bool KeepScreenOn { get; set; }
 
+        public bool SaveEnabled { get; set; } = true;
+
         public virtual float Alpha { get; set; } = 1f;
 
         public virtual float Rotation { get; set; }

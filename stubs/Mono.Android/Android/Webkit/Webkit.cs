@@ -71,6 +71,10 @@ namespace Android.Webkit
 
         public string Url { get; private set; }
 
+        public int InitialScale { get; private set; }
+
+        public void SetInitialScale(int scaleInPercent) => InitialScale = scaleInPercent;
+
         // The page's markup as loaded (for the host's screen dump).
         internal string Data { get; private set; }
 

@@ -119,6 +119,14 @@ namespace Android.Widget
 
         public virtual void SetTextColor(Color color) => CurrentTextColor = color;
 
+        public Android.Content.Res.ColorStateList TextColors { get; private set; }
+
+        public virtual void SetTextColor(Android.Content.Res.ColorStateList colors)
+        {
+            TextColors = colors;
+            CurrentTextColor = new Color(colors.DefaultColor);
+        }
+
         public float TextSize { get; set; } = 42f;
 
         public virtual void SetTextSize(ComplexUnitType unit, float size) => TextSize = unit == ComplexUnitType.Px ? size : size * (Resources?.DisplayMetrics?.ScaledDensity ?? 1f);

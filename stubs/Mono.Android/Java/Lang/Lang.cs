@@ -49,6 +49,17 @@ namespace Java.Lang
         }
     }
 
+    public partial class UnsupportedOperationException : RuntimeException
+    {
+        public UnsupportedOperationException()
+        {
+        }
+
+        public UnsupportedOperationException(string message) : base(message)
+        {
+        }
+    }
+
     public partial class IllegalArgumentException : RuntimeException
     {
         public IllegalArgumentException(string message) : base(message)

@@ -8,6 +8,8 @@ namespace Android.Graphics.Drawables
     {
         public Rect Bounds { get; set; } = new Rect();
 
+        public virtual int Alpha { get; set; } = 255;
+
         public void SetBounds(int left, int top, int right, int bottom) => Bounds = new Rect(left, top, right, bottom);
 
         public virtual void Draw(Canvas canvas)
