@@ -263,9 +263,9 @@ namespace Android.Views
         }
 
         // No measuring: an explicit size is kept, match_parent takes the parent's (or the screen's), wrap_content a fixed plain size.
-        public int Width => Size(LayoutParameters?.Width ?? ViewGroup.LayoutParams.WrapContent, true);
+        public int Width => Size(LayoutParameters?.Width ?? (Parent == null ? ViewGroup.LayoutParams.MatchParent : ViewGroup.LayoutParams.WrapContent), true);
 
-        public int Height => Size(LayoutParameters?.Height ?? ViewGroup.LayoutParams.WrapContent, false);
+        public int Height => Size(LayoutParameters?.Height ?? (Parent == null ? ViewGroup.LayoutParams.MatchParent : ViewGroup.LayoutParams.WrapContent), false);
 
         public int MeasuredWidth => Width;
 
@@ -273,6 +273,10 @@ namespace Android.Views
 
         int Size(int value, bool width)
         {
+            if (_Visibility == ViewStates.Gone)
+            {
+                return 0;
+            }
             if (value > 0 || (value == 0 && LayoutParameters != null))
             {
                 return value;
@@ -504,6 +508,16 @@ namespace Android.Views
                 {
                     RequestLayout();
                 }
+                List<(Action Action, long Delay)> queued;
+                lock (this)
+                {
+                    queued = _RunQueue;
+                    _RunQueue = null;
+                }
+                foreach (var item in queued ?? new List<(Action, long)>())
+                {
+                    PostDelayed(item.Action, item.Delay);
+                }
             }
         }
 
@@ -524,15 +538,23 @@ namespace Android.Views
         {
         }
 
-        public bool Post(Action action)
-        {
-            return new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(action);
-        }
+        List<(Action Action, long Delay)> _RunQueue;
+
+        // As on Android, actions posted before the view is attached wait and are posted when it attaches (so they run after the first layout).
+        public bool Post(Action action) => PostDelayed(action, 0);
 
         public bool PostDelayed(Java.Lang.IRunnable action, long delayMillis) => PostDelayed(action.Run, delayMillis);
 
         public bool PostDelayed(Action action, long delayMillis)
         {
+            lock (this)
+            {
+                if (!IsAttachedToWindow)
+                {
+                    (_RunQueue ??= new List<(Action, long)>()).Add((action, delayMillis));
+                    return true;
+                }
+            }
             return new Android.OS.Handler(Android.OS.Looper.MainLooper).PostDelayed(action, delayMillis);
         }
 
