@@ -7,6 +7,34 @@ using Android.Runtime;
 
 namespace Android.Views
 {
+    public partial interface IMenu : IJavaObject
+    {
+        IMenuItem Add(int groupId, int itemId, int order, string title);
+
+        IMenuItem FindItem(int id);
+
+        IMenuItem GetItem(int index);
+
+        int Size();
+
+        void Clear();
+    }
+
+    public partial interface IMenuItem : IJavaObject
+    {
+        int ItemId { get; }
+
+        int GroupId { get; }
+
+        int Order { get; }
+
+        Java.Lang.ICharSequence TitleFormatted { get; }
+
+        bool IsChecked { get; }
+
+        IMenuItem SetChecked(bool @checked);
+    }
+
     public partial class ViewTreeObserver : Java.Lang.Object
     {
         public partial interface IOnGlobalLayoutListener : IJavaObject
