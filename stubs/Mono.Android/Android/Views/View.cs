@@ -131,7 +131,11 @@ namespace Android.Views
         public View(Context context)
         {
             Context = context;
+            Clickable = ClickableByDefault;
         }
+
+        // Buttons and text fields take clicks without being told to, as their Android styles make them.
+        protected virtual bool ClickableByDefault => false;
 
         public View(Context context, IAttributeSet attrs) : this(context, attrs, 0)
         {
@@ -604,9 +608,10 @@ namespace Android.Views
             {
                 _Enabled = false;
             }
-            if (ReadAttribute(attrs, "clickable") == "true")
+            var clickable = ReadAttribute(attrs, "clickable");
+            if (clickable != null)
             {
-                Clickable = true;
+                Clickable = clickable == "true";
             }
         }
     }

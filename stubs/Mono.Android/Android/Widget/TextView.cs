@@ -171,6 +171,8 @@ namespace Android.Widget
         public EditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
+
+        protected override bool ClickableByDefault => true;
     }
 
     public partial class Button : TextView
@@ -194,5 +196,7 @@ namespace Android.Widget
         public Button(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
+
+        protected override bool ClickableByDefault => true;
     }
 }
