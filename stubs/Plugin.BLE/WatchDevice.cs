@@ -59,16 +59,20 @@ namespace Plugin.BLE
         }
 
         /// <summary>
-        /// The watches of the data file that are not away, the same object for the same id.
+        /// The watches of the data file that advertise: not away and not connected. The same
+        /// object comes back for the same id.
         /// </summary>
         internal static IEnumerable<WatchDevice> InRange()
         {
-            return Present().Where(w => !w.file.Away).ToList();
+            return Present().Where(w => !w.file.Away && w.State != DeviceState.Connected).ToList();
         }
 
+        /// <summary>
+        /// A watch that answers a connect by its id, connected already or not.
+        /// </summary>
         internal static WatchDevice Known(Guid id)
         {
-            return InRange().FirstOrDefault(w => w.Id == id);
+            return Present().FirstOrDefault(w => w.Id == id && !w.file.Away);
         }
 
         static List<WatchDevice> Present()

@@ -597,8 +597,10 @@ namespace ValneRio.Services
                                         ts.ShortToast(LocalizationService.Instance.GetLocalizedString("ble_service_connected_directly"), ToastMessageViewStyle.Info);
 
                                         // Success is reported through the service discovery step,
-                                        // not through connectCallback here.
+                                        // not through connectCallback here. Returning skips the
+                                        // fallback name scan, as in ScanForDevice.
                                         await ScanForServices(actionWhenServiceDiscovered);
+                                        return;
                                     }
                                 }
                                 else
@@ -617,9 +619,9 @@ namespace ValneRio.Services
                             this.adapter.DeviceDiscovered -= this.HandleDeviceDiscovered;
                             this.adapter.DeviceDiscovered -= this.HandleDeviceDiscoveredKnown;
 
-                            // This fallback scan runs even after a successful direct connect,
-                            // because the success path does not return early. Its 10-second
-                            // timeout reports NotConnected through Adapter_ScanTimeoutElapsed.
+                            // This fallback scan runs when the direct connect failed. Its
+                            // 10-second timeout reports NotConnected through
+                            // Adapter_ScanTimeoutElapsed.
                             if (!string.IsNullOrEmpty(SecureDataStorageService.Instance.DeviceName))
                             {
                                 // The handler is removed before it is added, so repeated connects
@@ -781,8 +783,7 @@ namespace ValneRio.Services
 
                                              LogService.Instance.LogWrite($"ScanForDevice.Scan services");
                                              await ScanForServices(actionWhenServiceDiscovered);
-                                             // Returning here skips the fallback name scan, which
-                                             // is the difference from ConnectDevice.
+                                             // Returning here skips the fallback name scan.
                                              return;
                                          }
                                      }
