@@ -59,11 +59,7 @@ namespace ComTaldalin.Example
                 }
             }
 
-            public void SetBluetoothGattServer(BluetoothGattServer p0)
-            {
-                Server = p0;
-                Console.WriteLine("L4 server " + (p0 == null ? "closed" : $"open with {p0.Services.Count} service(s)"));
-            }
+            public void SetBluetoothGattServer(BluetoothGattServer p0) => Server = p0;
 
             public void OnAllServicesChanged(bool p0) => Console.WriteLine("L4 all services added: " + p0);
         }
@@ -83,7 +79,6 @@ namespace ComTaldalin.Example
             wm.ScanDevice(false);
             wm.RemoteDevice = listener.Found.First();
             wm.Connect();
-            Console.WriteLine($"L1 connecting {wm.IsConnecting}");
             BluetoothAir.Flush();
             Console.WriteLine($"L1 watch version {wm.RemoteDeviceVersion}, MTU {wm.GATTMTU}, write type {wm.GATTWriteType}, LE device {wm.LERemoteDevice?.Address}, high priority accepted {wm.RequestConnectionPriority(1)}");
             wm.SwitchMode();
@@ -178,9 +173,12 @@ namespace ComTaldalin.Example
             var server = new TimeServer();
             LeServerManager.AddLeServers(context, new List<ILeServer> { server });
             BluetoothAir.Flush();
+            Console.WriteLine($"L4 server handed over with {server.Server.Services.Count} service(s)");
             LeServerManager.OnBluetoothStatusChange(false);
+            Console.WriteLine("L4 Bluetooth off: server " + (server.Server == null ? "taken back" : "kept"));
             LeServerManager.OnBluetoothStatusChange(true);
             BluetoothAir.Flush();
+            Console.WriteLine("L4 Bluetooth on: server " + (server.Server == null ? "missing" : "handed over again"));
 
             // End of L1: disconnect.
             wm.Disconnect();

@@ -29,8 +29,8 @@ namespace Taldalin.Wearable
         readonly HashSet<object> _Controllers = new HashSet<object>();
         readonly LinkedList<(string Tag, byte[] Piece)> _SendList = new LinkedList<(string, byte[])>();
         readonly Dogp.Reader _Reader = new Dogp.Reader();
-        readonly GattCallback _Callback;
         readonly ScanCallback _Scan;
+        GattCallback _Callback;
         Context _Context;
         bool _Available;
         bool _AutoReconnect;
@@ -49,7 +49,6 @@ namespace Taldalin.Wearable
 
         WearableManager()
         {
-            _Callback = new GattCallback(this);
             _Scan = new ScanCallback(this);
         }
 
@@ -182,7 +181,11 @@ namespace Taldalin.Wearable
                 return;
             }
             _Reader.Clear();
-            _Gatt = _RemoteDevice.ConnectGatt(_Context, false, _Callback);
+            // Each attempt has its own callback, so that late callbacks of an earlier link are told apart.
+            var callback = _Callback = new GattCallback(this);
+            var gatt = _RemoteDevice.ConnectGatt(_Context, false, callback);
+            if (_Callback == callback)
+                _Gatt = gatt;
         }
 
         public void disconnect()
@@ -213,6 +216,7 @@ namespace Taldalin.Wearable
             _AutoReconnect = false;
             var gatt = _Gatt;
             _Gatt = null;
+            _Callback = null;
             gatt?.Disconnect();
             gatt?.Close();
             lock (_Lock)
@@ -365,10 +369,13 @@ namespace Taldalin.Wearable
                 _Manager = manager;
             }
 
+            bool Stale => this != _Manager._Callback;
+
             public override void OnConnectionStateChange(BluetoothGatt gatt, GattStatus status, ProfileState newState)
             {
-                if (gatt != _Manager._Gatt)
+                if (Stale)
                     return;
+                _Manager._Gatt = gatt;
                 if (newState == ProfileState.Connected)
                     gatt.DiscoverServices();
                 else if (newState == ProfileState.Disconnected)
@@ -377,6 +384,8 @@ namespace Taldalin.Wearable
 
             public override void OnServicesDiscovered(BluetoothGatt gatt, GattStatus status)
             {
+                if (Stale)
+                    return;
                 var service = gatt.GetService(Dogp.Service);
                 var write = service?.GetCharacteristic(Dogp.Write);
                 if (service?.GetCharacteristic(Dogp.Read) == null || write == null)
@@ -384,6 +393,7 @@ namespace Taldalin.Wearable
                     // Not a Taldalin watch: no DOGP channel.
                     _Manager.SetState(STATE_CONNECT_FAIL);
                     _Manager._Gatt = null;
+                    _Manager._Callback = null;
                     gatt.Disconnect();
                     gatt.Close();
                     return;
@@ -394,6 +404,8 @@ namespace Taldalin.Wearable
 
             public override void OnMtuChanged(BluetoothGatt gatt, int mtu, GattStatus status)
             {
+                if (Stale)
+                    return;
                 if (status == GattStatus.Success)
                     _Manager._Mtu = mtu;
                 var read = gatt.GetService(Dogp.Service).GetCharacteristic(Dogp.Read);
@@ -405,6 +417,8 @@ namespace Taldalin.Wearable
 
             public override void OnDescriptorWrite(BluetoothGatt gatt, BluetoothGattDescriptor descriptor, GattStatus status)
             {
+                if (Stale)
+                    return;
                 if (status != GattStatus.Success)
                 {
                     _Manager.SetState(STATE_CONNECT_FAIL);
@@ -414,11 +428,15 @@ namespace Taldalin.Wearable
                 _Manager.Enqueue(Tag, "hello", _Manager._Version.ToString());
             }
 
-            public override void OnCharacteristicWrite(BluetoothGatt gatt, BluetoothGattCharacteristic characteristic, GattStatus status) => _Manager.Sent(status);
+            public override void OnCharacteristicWrite(BluetoothGatt gatt, BluetoothGattCharacteristic characteristic, GattStatus status)
+            {
+                if (!Stale)
+                    _Manager.Sent(status);
+            }
 
             public override void OnCharacteristicChanged(BluetoothGatt gatt, BluetoothGattCharacteristic characteristic)
             {
-                if (characteristic.Uuid.Equals(Dogp.Read))
+                if (!Stale && characteristic.Uuid.Equals(Dogp.Read))
                     _Manager.Received(characteristic.GetValue());
             }
         }

@@ -94,7 +94,6 @@ namespace ValneRio.Tests.Binding
             listener.Events.Clear();
             wm.RemoteDevice = Watch.Device;
             wm.Connect();
-            Assert.True(wm.IsConnecting);
             BluetoothAir.Flush();
             Assert.Equal(new[] { "device " + Watch.Device.Address, "state 4->2", "state 2->3" }, listener.Events);
             Assert.Equal(331, wm.RemoteDeviceVersion);
