@@ -43,6 +43,7 @@ namespace Plugin.BLE
             }
             lock (discoveredDevices) discoveredDevices.Clear();
             scanCancellation = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+            Trace.Message("Adapter: Starting a scan for devices.");
             var token = scanCancellation.Token;
             IsScanning = true;
             try
@@ -85,6 +86,7 @@ namespace Plugin.BLE
                 throw new ArgumentException("Not a device of this adapter.", nameof(device));
             }
             watch.Owner = this;
+            Trace.Message("Adapter: Connecting to {0}.", watch.Name);
             await watch.ConnectAsync(cancellationToken);
             lock (connectedDevices)
             {
@@ -113,6 +115,7 @@ namespace Plugin.BLE
             if (device is WatchDevice watch && watch.State != DeviceState.Disconnected)
             {
                 watch.Disconnect();
+                Trace.Message("Adapter: Disconnected from {0}.", watch.Name);
                 lock (connectedDevices) connectedDevices.Remove(watch);
                 DeviceDisconnected?.Invoke(this, new DeviceEventArgs { Device = watch });
             }
