@@ -505,24 +505,33 @@ namespace Plugin.BLE
         }
 
         /// <summary>
-        /// The fork's own update path: the watch takes the image in 20-byte pieces.
+        /// The fork's own update path: the watch takes the image in 20-byte pieces. Progress and
+        /// status come back through MainThreadCallback when the app has set it.
         /// </summary>
         public override void StartFirmwareUpdate(byte[] data, Action<float> progress, Action<FOTA_STATUS, string> status)
         {
+            void OnMain(Action action)
+            {
+                if (MainThreadCallback != null) MainThreadCallback(action); else action();
+            }
+
             Task.Run(async () =>
             {
                 if (State != DeviceState.Connected || data == null || data.Length == 0)
                 {
-                    status?.Invoke(FOTA_STATUS.UPDATE_FAILED, "No connection or no image");
+                    OnMain(() => status?.Invoke(FOTA_STATUS.UPDATE_FAILED, "No connection or no image"));
                     return;
                 }
-                for (var sent = 0; sent < data.Length; sent += 20)
+                // Progress is reported about every hundredth of the image.
+                var step = Math.Max(20, data.Length / 100 / 20 * 20);
+                for (var sent = 0; sent < data.Length; sent += step)
                 {
-                    await Task.Delay(1);
-                    progress?.Invoke(Math.Min(1f, (sent + 20) / (float)data.Length));
+                    await Task.Delay(5);
+                    var done = Math.Min(1f, (sent + step) / (float)data.Length);
+                    OnMain(() => progress?.Invoke(done));
                 }
                 Log($"firmware image written: {data.Length} bytes");
-                status?.Invoke(FOTA_STATUS.UPDATE_SUCCESS, "Update completed");
+                OnMain(() => status?.Invoke(FOTA_STATUS.UPDATE_SUCCESS, "Update completed"));
             });
         }
 
