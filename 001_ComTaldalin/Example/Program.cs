@@ -151,13 +151,14 @@ namespace ComTaldalin.Example
             grm.ReadCharacteristic(gatt, battery);
             time.SetValue(new byte[] { 0xEA, 0x07, 12, 18, 12, 30, 0, 5, 0, 0 });
             grm.WriteCharacteristic(gatt, time);
-            time.SetValue(new byte[] { 1, 2, 3 });
-            grm.WriteCharacteristic(gatt, time);
             grm.ReadCharacteristic(gatt, time);
             config.SetValue(BluetoothGattDescriptor.EnableNotificationValue);
             grm.WriteDescriptor(gatt, config);
             grm.ReadDescriptor(gatt, config);
             gatt.SetCharacteristicNotification(battery, true);
+            BluetoothAir.Flush();
+            time.SetValue(new byte[] { 1, 2, 3 });
+            grm.WriteCharacteristic(gatt, time);
             BluetoothAir.Flush();
             watch.Battery = 86;
             BluetoothAir.Flush();

@@ -202,13 +202,14 @@ namespace ValneRio.Tests.Binding
                 grm.ReadCharacteristic(gatt, battery);
                 time.SetValue(new byte[] { 0xEA, 0x07, 12, 18, 12, 30, 0, 5, 0, 0 });
                 grm.WriteCharacteristic(gatt, time);
-                time.SetValue(new byte[] { 1, 2, 3 });
-                grm.WriteCharacteristic(gatt, time);
                 grm.ReadCharacteristic(gatt, time);
                 config.SetValue(BluetoothGattDescriptor.EnableNotificationValue);
                 grm.WriteDescriptor(gatt, config);
                 grm.ReadDescriptor(gatt, config);
                 gatt.SetCharacteristicNotification(battery, true);
+                BluetoothAir.Flush();
+                time.SetValue(new byte[] { 1, 2, 3 });
+                grm.WriteCharacteristic(gatt, time);
                 BluetoothAir.Flush();
                 Watch.Battery = 40;
                 BluetoothAir.Flush();
@@ -221,8 +222,8 @@ namespace ValneRio.Tests.Binding
                 string b = StandInWatch.BatteryLevel.ToString(), t = StandInWatch.CurrentTime.ToString();
                 Assert.Equal(new[]
                 {
-                    $"read {b} 57 0", $"write {t} 0", $"write {t} 13", $"read {t} EA-07-0C-12-0C-1E-00-05-00-00 0",
-                    "dwrite 0", "dread 01-00", "changed 40", "rssi -58", "mtu 185"
+                    $"read {b} 57 0", $"write {t} 0", $"read {t} EA-07-0C-12-0C-1E-00-05-00-00 0",
+                    "dwrite 0", "dread 01-00", $"write {t} 13", "changed 40", "rssi -58", "mtu 185"
                 }, events);
             }
             finally
