@@ -644,9 +644,19 @@ namespace ValneRio.Services
                     DependencyContainer.Get<IDeviceService>().BeginInvokeOnMainThread(async () =>
                     {
                         IDevice device = null;
-                        // This path has no timeout or retry. An exception thrown here happens
-                        // inside the dispatched lambda, so the outer catch does not see it.
-                        device = await adapter.ConnectToKnownDeviceAsync(deviceGuid, new ConnectParameters(false, false));
+                        // This path has no timeout or retry. A failed connect is reported here,
+                        // since it happens inside the dispatched lambda, which the outer catch
+                        // does not see.
+                        try
+                        {
+                            device = await adapter.ConnectToKnownDeviceAsync(deviceGuid, new ConnectParameters(false, false));
+                        }
+                        catch (Exception ex)
+                        {
+                            LogService.Instance.LogWrite(ex.ToString());
+                            connectCallback?.Invoke(ConnectResult.NotConnected);
+                            return;
+                        }
                         if (device != null)
                         {
                             rensavelDevice = device;
