@@ -117,6 +117,10 @@ namespace ComTaldalin.Example
             nc.SendSmsMessage("+34600000001", "On my way");
             nc.SendCallMessage("+34600000001", "Bob", "", 1);
             nc.SendLowBatteryMessage("15", "%", "Phone", "Charge soon");
+            nc.SendReadMissedCallData();
+            var promo = new NotificationData { MsgId = NotificationController.GenMessageId(), PackageName = "com.example.shop", TickerText = "Sale" };
+            nc.SendNotfications(promo);
+            nc.SendDelNotfications(promo.MsgId);
             BluetoothAir.Flush();
             foreach (var n in watch.Notifications)
                 Console.WriteLine("L2 on the watch: " + n);

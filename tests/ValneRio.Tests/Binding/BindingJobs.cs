@@ -147,6 +147,9 @@ namespace ValneRio.Tests.Binding
             nc.SendNotfications(chat);
             nc.SendNotfications("com.example.mail", "Ann", "Report ready", 1797584400000L, new[] { "Ann", "Report ready" });
             nc.SendSmsMessage("+34600000001", "On my way");
+            var promo = new NotificationData { MsgId = NotificationController.GenMessageId(), PackageName = "com.example.shop", TickerText = "Sale" };
+            nc.SendNotfications(promo);
+            nc.SendDelNotfications(promo.MsgId);
             BluetoothAir.Flush();
 
             var onWatch = Watch.Notifications;
