@@ -347,8 +347,10 @@ namespace Taldalin.Wearable
                 SetState(STATE_NONE);
                 return;
             }
-            if (state == STATE_CONNECTING && !_Reconnecting)
+            if (state == STATE_CONNECTING)
             {
+                // A failed attempt, a reconnect included, ends the link.
+                _Reconnecting = false;
                 SetState(STATE_CONNECT_FAIL);
                 return;
             }
