@@ -18,6 +18,7 @@ using ValneRio.Core.NetStandard.Services;
 using ValneRio.Services;
 using Xamarin.Essentials;
 using DistanceUnits = ValneRio.Core.NetStandard.Models.DistanceUnits;
+using ConnectResult = ValneRio.Services.BLEService.ConnectResult;
 using ValneRio.AndroidNative.UI.Views;
 using Google.Android.Material.BottomNavigation;
 using Plugin.CurrentActivity;
