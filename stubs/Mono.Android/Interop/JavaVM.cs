@@ -141,8 +141,18 @@ namespace Java.Interop.StandIn
         internal static void Publish(IntPtr handle, Java.Lang.Object self)
         {
             lock (_Lock)
+            {
                 _Refs[handle] = new WeakReference(self);
+                // Now and then, drop the entries of collected objects.
+                if (++_Published % 4096 == 0)
+                {
+                    foreach (var dead in _Refs.Where(r => r.Value is WeakReference w && !w.IsAlive).Select(r => r.Key).ToList())
+                        _Refs.Remove(dead);
+                }
+            }
         }
+
+        static int _Published;
 
         public static object Deref(IntPtr handle)
         {
