@@ -46,9 +46,19 @@ namespace Android.Graphics
             public static Config Rgb565 { get; } = new Config();
         }
 
+        public sealed partial class CompressFormat : Java.Lang.Object
+        {
+            public static CompressFormat Png { get; } = new CompressFormat();
+
+            public static CompressFormat Jpeg { get; } = new CompressFormat();
+        }
+
         public int Width { get; private set; }
 
         public int Height { get; private set; }
+
+        // The stand-in keeps no pixels, so there is nothing to encode: nothing is written and the call reports failure.
+        public bool Compress(CompressFormat format, int quality, System.IO.Stream stream) => false;
 
         public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap { Width = width, Height = height };
     }

@@ -290,7 +290,7 @@ namespace Android.Views
                 var metrics = Resources?.DisplayMetrics;
                 return Parent is View parent ? (width ? parent.Width : parent.Height) : width ? metrics?.WidthPixels ?? 1080 : metrics?.HeightPixels ?? 2160;
             }
-            return width ? 300 : 120;
+            return width ? 300 : Math.Max(120, MinimumHeight);
         }
 
         public int Left => 0;

@@ -82,7 +82,8 @@ namespace Android.Views
             {
                 throw new Java.Lang.IllegalStateException("The specified child already has a parent. You must call removeView() on the child's parent first.");
             }
-            child.LayoutParameters = @params ?? child.LayoutParameters ?? GenerateDefaultLayoutParams();
+            @params ??= child.LayoutParameters ?? GenerateDefaultLayoutParams();
+            child.LayoutParameters = CheckLayoutParams(@params) ? @params : GenerateLayoutParams(@params);
             if (index < 0 || index > _Children.Count)
             {
                 _Children.Add(child);
@@ -124,6 +125,10 @@ namespace Android.Views
                 RemoveViewAt(_Children.Count - 1);
             }
         }
+
+        protected virtual bool CheckLayoutParams(LayoutParams p) => p != null;
+
+        protected virtual LayoutParams GenerateLayoutParams(LayoutParams p) => p;
 
         protected virtual LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
 

@@ -77,6 +77,10 @@ namespace Android.Widget
 
         public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
 
+        protected override bool CheckLayoutParams(ViewGroup.LayoutParams p) => p is LayoutParams;
+
+        protected override ViewGroup.LayoutParams GenerateLayoutParams(ViewGroup.LayoutParams p) => new LayoutParams(p);
+
         const int MatchParent = ViewGroup.LayoutParams.MatchParent;
         const int WrapContent = ViewGroup.LayoutParams.WrapContent;
 
@@ -138,6 +142,10 @@ namespace Android.Widget
 
         public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
 
+        protected override bool CheckLayoutParams(ViewGroup.LayoutParams p) => p is LayoutParams;
+
+        protected override ViewGroup.LayoutParams GenerateLayoutParams(ViewGroup.LayoutParams p) => new LayoutParams(p);
+
         public new partial class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height)
@@ -184,6 +192,10 @@ namespace Android.Widget
         }
 
         public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
+
+        protected override bool CheckLayoutParams(ViewGroup.LayoutParams p) => p is LayoutParams;
+
+        protected override ViewGroup.LayoutParams GenerateLayoutParams(ViewGroup.LayoutParams p) => new LayoutParams(p);
 
         public new partial class LayoutParams : MarginLayoutParams
         {

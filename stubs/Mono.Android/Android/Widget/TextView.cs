@@ -152,6 +152,10 @@ namespace Android.Widget
         public Color CurrentHintTextColor { get; private set; } = Color.Gray;
 
         public void SetHintTextColor(Color color) => CurrentHintTextColor = color;
+
+        public void SetHintTextColor(Android.Content.Res.ColorStateList colors) => CurrentHintTextColor = new Color(colors.DefaultColor);
+
+        public virtual void SetHeight(int pixels) => SetMinimumHeight(pixels);
     }
 
     public partial class EditText : TextView
