@@ -325,14 +325,13 @@ namespace Google.Android.Material.BottomNavigation
                 NavigationItemSelected?.Invoke(this, args);
                 if (NavigationItemSelected == null || args.Handled)
                 {
+                    _Rebuilding = true;
                     foreach (var other in _Menu.Items)
                     {
-                        if (other != item && other.IsChecked)
-                        {
-                            other.SetChecked(false);
-                        }
+                        other.SetChecked(other == item);
                     }
-                    item.SetChecked(true);
+                    _Rebuilding = false;
+                    RebuildItems();
                 }
             }
         }
