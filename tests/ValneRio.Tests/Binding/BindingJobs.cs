@@ -127,13 +127,16 @@ namespace ValneRio.Tests.Binding
             var nc = NotificationController.GetInstance(Context);
             wm.AddController(nc);
             var events = new List<string>();
-            nc.NotifyNotificationActionOperate += (s, e) =>
+            EventHandler<NotifyNotificationActionOperateEventArgs> action = (s, e) =>
             {
                 events.Add($"action {e.P0} {e.P1}");
                 nc.SendActionOperateResult(int.Parse(e.P0), true);
             };
-            nc.NotifyNotificationDeleted += (s, e) => events.Add("deleted " + e.P0);
-            nc.NotifyBlockListChanged += (s, e) => events.Add("blocked " + e.P0);
+            EventHandler<NotifyNotificationDeletedEventArgs> deleted = (s, e) => events.Add("deleted " + e.P0);
+            EventHandler<NotifyBlockListChangedEventArgs> blocked = (s, e) => events.Add("blocked " + e.P0);
+            nc.NotifyNotificationActionOperate += action;
+            nc.NotifyNotificationDeleted += deleted;
+            nc.NotifyBlockListChanged += blocked;
 
             var chat = new NotificationData
             {
@@ -165,6 +168,9 @@ namespace ValneRio.Tests.Binding
             Watch.DismissNotification(onWatch[1].Id);
             Watch.BlockApp("com.example.mail");
             BluetoothAir.Flush();
+            nc.NotifyNotificationActionOperate -= action;
+            nc.NotifyNotificationDeleted -= deleted;
+            nc.NotifyBlockListChanged -= blocked;
             Assert.Equal(new[] { $"action {chat.MsgId} reply", $"deleted {onWatch[1].Id}", "blocked com.example.mail" }, events);
             Assert.Equal(new[] { "notification", "actionresult", chat.MsgId.ToString(), "1" }, Watch.Received.Last());
         }
