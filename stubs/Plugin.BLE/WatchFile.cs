@@ -1,4 +1,4 @@
-// Stand-in for the watch's own memory: the watch data file (setting VR_WATCH_FILE) the stand-in watch answers from.
+// Stand-in for the watch's own memory: the watch data file (setting VALNERIO_WATCH) the stand-in watch answers from.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -83,8 +83,8 @@ namespace Plugin.BLE
             [JsonProperty("minutes")] public int Minutes { get; set; }
         }
 
-        public const string FileSetting = "VR_WATCH_FILE";
-        public const string LogSetting = "VR_WATCH_LOG";
+        public const string FileSetting = "VALNERIO_WATCH";
+        public const string LogSetting = "VALNERIO_WATCH_LOG";
 
         public static string FilePath
         {
@@ -92,7 +92,7 @@ namespace Plugin.BLE
         }
 
         /// <summary>
-        /// The log of what the watch received: VR_WATCH_LOG, else the data file's name plus ".log".
+        /// The log of what the watch received: VALNERIO_WATCH_LOG, else the data file's name plus ".log".
         /// </summary>
         public static string LogPath
         {

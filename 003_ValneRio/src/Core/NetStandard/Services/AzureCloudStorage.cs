@@ -19,9 +19,9 @@ public class AzureCloudStorage : ICloudStorageService
 {
     /// <summary>
     /// Connection string used to create a new BlobServiceClient on every transfer. The setting
-    /// VR_BLOB_CONNECTION_STRING points it at another store; the value below is the default.
+    /// VALNERIO_BLOB points it at another store; the value below is the default.
     /// </summary>
-    private static readonly string CS = Environment.GetEnvironmentVariable("VR_BLOB_CONNECTION_STRING") ?? @"BlobEndpoint=https://blob.storage.example/;QueueEndpoint=https://queue.storage.example/;FileEndpoint=https://file.storage.example/;TableEndpoint=https://table.storage.example/;SharedAccessSignature=YOUR_SAS_TOKEN";
+    private static readonly string CS = Environment.GetEnvironmentVariable("VALNERIO_BLOB") ?? @"BlobEndpoint=https://blob.storage.example/;QueueEndpoint=https://queue.storage.example/;FileEndpoint=https://file.storage.example/;TableEndpoint=https://table.storage.example/;SharedAccessSignature=YOUR_SAS_TOKEN";
     /// <summary>
     /// Maps both the remote and the local name of a download to its completion callback.
     /// </summary>
