@@ -26,8 +26,9 @@ namespace ValneRio.Device
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(data, ".local", "share"));
             Directory.SetCurrentDirectory(data);
 
-            var output = Console.Out;
-            output.NewLine = "\n";
+            // The screen goes to standard output; what the app itself prints (its log) goes to standard error, as logcat would.
+            var output = new StreamWriter(Console.OpenStandardOutput()) { NewLine = "\n", AutoFlush = true };
+            Console.SetOut(Console.Error);
             Host.UiThread.Crashed += e =>
             {
                 output.WriteLine("crash " + e.GetType().Name + ": " + e.Message.Replace("\n", " "));
@@ -92,9 +93,14 @@ namespace ValneRio.Device
                         break;
                 }
             }
-            catch (Exception e) when (e is InvalidOperationException || e is FormatException)
+            catch (Exception e) when (e is Host.CommandException || e is FormatException)
             {
                 message = e.Message;
+            }
+            catch (Exception e)
+            {
+                // An exception out of the app's own handlers ends the app, as on Android.
+                Host.UiThread.ReportCrash(e);
             }
             Host.UiThread.WaitIdle();
             if (message != null)

@@ -188,7 +188,7 @@ namespace Host
         static View Find(string id)
         {
             return ShownViews().FirstOrDefault(v => ViewNames.Get(v) is string name && (name == id || name == "android:" + id))
-                ?? throw new InvalidOperationException("no shown view " + id);
+                ?? throw new CommandException("no shown view " + id);
         }
 
         /// <summary>A finger tap on the view (or on item N of a list or pager): a touch down and up, taken by the view or the nearest parent that handles touches.</summary>
@@ -198,11 +198,21 @@ namespace Host
             if (item is int n)
             {
                 var current = view.GetType().GetProperty("CurrentItem", BindingFlags.Public | BindingFlags.Instance);
+                object before = null;
                 if (current != null && current.CanWrite && current.PropertyType == typeof(int))
                 {
+                    before = current.GetValue(view);
                     current.SetValue(view, n);
                 }
-                var itemView = ItemView(view, n) ?? throw new InvalidOperationException(id + " has no item " + n);
+                var itemView = ItemView(view, n);
+                if (itemView == null)
+                {
+                    if (before != null)
+                    {
+                        current.SetValue(view, before);
+                    }
+                    throw new CommandException(id + " has no item " + n);
+                }
                 view = Walk(itemView).FirstOrDefault(v => v.HasOnClickListeners || v.Clickable) ?? itemView;
             }
             long time = Android.OS.SystemClock.UptimeMillis();
@@ -255,5 +265,14 @@ namespace Host
             textView.Text = text;
             return null;
         });
+    }
+
+    /// <summary>A typed command that cannot be done on the current screen (no such view, no such item).</summary>
+    public sealed class CommandException : Exception
+    {
+        public CommandException(string message)
+            : base(message)
+        {
+        }
     }
 }

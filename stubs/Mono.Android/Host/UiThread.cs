@@ -60,7 +60,7 @@ namespace Host
             done.Wait();
             if (error != null)
             {
-                throw new AggregateException(error);
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
             }
             return result;
         }
@@ -86,7 +86,7 @@ namespace Host
         /// <summary>An exception escaped a message on the main thread: as on Android, the app dies.</summary>
         public static event Action<Exception> Crashed;
 
-        internal static void ReportCrash(Exception e)
+        public static void ReportCrash(Exception e)
         {
             var handler = Crashed;
             if (handler != null)
