@@ -315,6 +315,18 @@ namespace Com.Mapbox.Mapboxsdk.Maps
         {
         }
 
+        // What the map would show: its camera and lines.
+        public override string ToString()
+        {
+            if (_Map == null)
+            {
+                return "map not created";
+            }
+            var camera = _Map.CameraPosition;
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "camera {0:0.#####},{1:0.#####} zoom {2:0.#}, lines {3}", camera.Target.Latitude, camera.Target.Longitude, camera.Zoom,
+                string.Join(" ", _Map.Polylines.Select(p => p.Points.Count + " points")));
+        }
+
         public override bool OnTouchEvent(MotionEvent e)
         {
             if (e.Action == MotionEventActions.Up && Enabled && _Map != null)
