@@ -33,8 +33,6 @@ namespace AndroidX.RecyclerView.Widget
         {
         }
 
-        public Adapter GetAdapter() => _Adapter;
-
         public virtual void SetAdapter(Adapter adapter)
         {
             if (_Adapter != null)
@@ -52,8 +50,6 @@ namespace AndroidX.RecyclerView.Widget
             RequestUpdate();
         }
 
-        public LayoutManager GetLayoutManager() => _LayoutManager;
-
         public virtual void SetLayoutManager(LayoutManager layout)
         {
             _LayoutManager = layout;
@@ -61,13 +57,6 @@ namespace AndroidX.RecyclerView.Widget
         }
 
         public ViewHolder FindViewHolderForAdapterPosition(int position) => position >= 0 && position < _Holders.Count ? _Holders[position] : null;
-
-        public ViewHolder FindViewHolderForLayoutPosition(int position) => FindViewHolderForAdapterPosition(position);
-
-        public int GetChildAdapterPosition(View child)
-        {
-            return _Holders.FindIndex(h => h.ItemView == child);
-        }
 
         // As on Android, a change of data is laid out on the next pass of the UI thread, not at once.
         internal void RequestUpdate()
@@ -155,8 +144,6 @@ namespace AndroidX.RecyclerView.Widget
 
             public virtual int GetItemViewType(int position) => 0;
 
-            public virtual long GetItemId(int position) => NoPosition;
-
             public virtual void OnAttachedToRecyclerView(RecyclerView recyclerView)
             {
             }
@@ -203,8 +190,6 @@ namespace AndroidX.RecyclerView.Widget
 
             public int AdapterPosition => Position;
 
-            public int LayoutPosition => Position;
-
             public int ItemViewType { get; internal set; }
         }
 
@@ -222,26 +207,13 @@ namespace AndroidX.RecyclerView.Widget
 
     public partial class LinearLayoutManager : RecyclerView.LayoutManager
     {
-        public const int Horizontal = 0;
-        public const int Vertical = 1;
-
-        public LinearLayoutManager(Context context) : this(context, Vertical, false)
+        public LinearLayoutManager(Context context)
         {
-        }
-
-        public LinearLayoutManager(Context context, int orientation, bool reverseLayout)
-        {
-            Orientation = orientation;
-            ReverseLayout = reverseLayout;
         }
 
         protected LinearLayoutManager(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
-
-        public int Orientation { get; set; }
-
-        public bool ReverseLayout { get; set; }
     }
 
     public partial class GridLayoutManager : LinearLayoutManager

@@ -110,8 +110,6 @@ namespace AndroidX.ViewPager.Widget
 
         public void RemoveOnPageChangeListener(IOnPageChangeListener listener) => _Listeners.Remove(listener);
 
-        public void ClearOnPageChangeListeners() => _Listeners.Clear();
-
         // The view of page N, for the host's "tap ID N".
         internal View GetPageView(int position)
         {

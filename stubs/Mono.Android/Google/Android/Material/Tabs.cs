@@ -29,12 +29,7 @@ namespace Google.Android.Material.Tabs
     public partial class TabLayout : HorizontalScrollView
     {
         public const int GravityFill = 0;
-        public const int GravityCenter = 1;
-        public const int ModeScrollable = 0;
         public const int ModeFixed = 1;
-        public const int IndicatorGravityBottom = 0;
-        public const int IndicatorGravityCenter = 1;
-        public const int IndicatorGravityTop = 2;
         public const int IndicatorGravityStretch = 3;
 
         public partial interface IOnTabSelectedListener : IJavaObject
@@ -49,26 +44,6 @@ namespace Google.Android.Material.Tabs
         public partial class TabSelectedEventArgs : EventArgs
         {
             public TabSelectedEventArgs(Tab tab)
-            {
-                Tab = tab;
-            }
-
-            public Tab Tab { get; }
-        }
-
-        public partial class TabReselectedEventArgs : EventArgs
-        {
-            public TabReselectedEventArgs(Tab tab)
-            {
-                Tab = tab;
-            }
-
-            public Tab Tab { get; }
-        }
-
-        public partial class TabUnselectedEventArgs : EventArgs
-        {
-            public TabUnselectedEventArgs(Tab tab)
             {
                 Tab = tab;
             }
@@ -98,8 +73,6 @@ namespace Google.Android.Material.Tabs
             public string Text => _TextView.Text;
 
             public View CustomView { get; private set; }
-
-            public bool IsSelected => Parent != null && Parent.SelectedTabPosition == Position;
 
             public Tab SetText(string text)
             {
@@ -151,10 +124,6 @@ namespace Google.Android.Material.Tabs
         }
 
         public event EventHandler<TabSelectedEventArgs> TabSelected;
-
-        public event EventHandler<TabUnselectedEventArgs> TabUnselected;
-
-        public event EventHandler<TabReselectedEventArgs> TabReselected;
 
         public int TabGravity { get; set; }
 
@@ -237,10 +206,6 @@ namespace Google.Android.Material.Tabs
             }
         }
 
-        public void RemoveOnTabSelectedListener(IOnTabSelectedListener listener) => _Listeners.Remove(listener);
-
-        public void ClearOnTabSelectedListeners() => _Listeners.Clear();
-
         public void SelectTab(Tab tab)
         {
             var current = _Selected;
@@ -252,7 +217,6 @@ namespace Google.Android.Material.Tabs
                     {
                         listener.OnTabReselected(tab);
                     }
-                    TabReselected?.Invoke(this, new TabReselectedEventArgs(tab));
                 }
                 return;
             }
@@ -264,7 +228,6 @@ namespace Google.Android.Material.Tabs
                 {
                     listener.OnTabUnselected(current);
                 }
-                TabUnselected?.Invoke(this, new TabUnselectedEventArgs(current));
             }
             if (tab != null)
             {
