@@ -35,7 +35,7 @@ namespace Plugin.BLE
             get { lock (connectedDevices) return connectedDevices.ToList(); }
         }
 
-        public async Task StartScanningForDevicesAsync(Func<IDevice, bool> deviceFilter = null, CancellationToken cancellationToken = default)
+        public async Task StartScanningForDevicesAsync(Guid[] serviceUuids = null, Func<IDevice, bool> deviceFilter = null, bool allowDuplicatesKey = false, CancellationToken cancellationToken = default)
         {
             if (IsScanning)
             {

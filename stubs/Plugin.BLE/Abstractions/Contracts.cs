@@ -27,7 +27,7 @@ namespace Plugin.BLE.Abstractions.Contracts
         IReadOnlyList<IDevice> DiscoveredDevices { get; }
         IReadOnlyList<IDevice> ConnectedDevices { get; }
 
-        Task StartScanningForDevicesAsync(Func<IDevice, bool> deviceFilter = null, CancellationToken cancellationToken = default);
+        Task StartScanningForDevicesAsync(Guid[] serviceUuids = null, Func<IDevice, bool> deviceFilter = null, bool allowDuplicatesKey = false, CancellationToken cancellationToken = default);
         Task StopScanningForDevicesAsync();
         Task ConnectToDeviceAsync(IDevice device, ConnectParameters connectParameters = default, CancellationToken cancellationToken = default);
         Task<IDevice> ConnectToKnownDeviceAsync(Guid deviceGuid, ConnectParameters connectParameters = default, CancellationToken cancellationToken = default);
