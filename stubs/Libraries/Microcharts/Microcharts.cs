@@ -1,5 +1,6 @@
 // Stand-in for Microcharts (Entry, Chart, PointChart) and Microcharts.Droid (ChartView): plain holders of the chart data; nothing is drawn.
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Util;
 using SkiaSharp;
@@ -78,6 +79,12 @@ namespace Microcharts.Droid
                 _Chart = value;
                 Invalidate();
             }
+        }
+
+        // What the chart would show: each entry's label and value.
+        public override string ToString()
+        {
+            return _Chart?.Entries == null ? "no chart" : string.Join(", ", _Chart.Entries.Select(e => (e.Label ?? "") + " " + e.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)));
         }
     }
 }

@@ -50,14 +50,6 @@ namespace Android.Graphics
             return new Color((int)value);
         }
 
-        public static int GetAlphaComponent(int color) => (color >> 24) & 0xff;
-
-        public static int GetRedComponent(int color) => (color >> 16) & 0xff;
-
-        public static int GetGreenComponent(int color) => (color >> 8) & 0xff;
-
-        public static int GetBlueComponent(int color) => color & 0xff;
-
         public float GetHue()
         {
             ToHsv(out var h, out _, out _);
@@ -115,16 +107,6 @@ namespace Android.Graphics
         public static Color White => new Color(unchecked((int)0xffffffff));
 
         public static Color Gray => new Color(unchecked((int)0xff888888));
-
-        public static Color LightGray => new Color(unchecked((int)0xffcccccc));
-
-        public static Color DarkGray => new Color(unchecked((int)0xff444444));
-
-        public static Color Red => new Color(unchecked((int)0xffff0000));
-
-        public static Color Green => new Color(unchecked((int)0xff00ff00));
-
-        public static Color Blue => new Color(unchecked((int)0xff0000ff));
 
         public static implicit operator int(Color color) => color._Argb;
 

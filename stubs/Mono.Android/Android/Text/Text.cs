@@ -44,8 +44,6 @@ namespace Android.Text
 
             public static TruncateAt Marquee { get; } = new TruncateAt();
         }
-
-        public static bool IsEmpty(string str) => string.IsNullOrEmpty(str);
     }
 
     public partial interface ISpanned : ICharSequence

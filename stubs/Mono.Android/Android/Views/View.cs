@@ -190,8 +190,6 @@ namespace Android.Views
 
         public virtual bool Clickable { get; set; }
 
-        public virtual bool Focusable { get; set; }
-
         public bool IsFocused { get; private set; }
 
         public virtual bool RequestFocus()
@@ -199,8 +197,6 @@ namespace Android.Views
             IsFocused = true;
             return true;
         }
-
-        public virtual void ClearFocus() => IsFocused = false;
 
         public bool KeepScreenOn { get; set; }
 
@@ -213,16 +209,6 @@ namespace Android.Views
         public virtual float TranslationX { get; set; }
 
         public virtual float TranslationY { get; set; }
-
-        public virtual float ScaleX { get; set; } = 1f;
-
-        public virtual float ScaleY { get; set; } = 1f;
-
-        public virtual float Elevation { get; set; }
-
-        public string TransitionName { get; set; }
-
-        public string ContentDescription { get; set; }
 
         public Android.Graphics.Drawables.Drawable Background { get; set; }
 
@@ -476,8 +462,6 @@ namespace Android.Views
                 ScrollChange?.Invoke(this, new ScrollChangeEventArgs(this, x, y, oldX, oldY));
             }
         }
-
-        public void ScrollBy(int x, int y) => ScrollTo(ScrollX + x, ScrollY + y);
 
         protected virtual void OnScrollChanged(int l, int t, int oldl, int oldt)
         {

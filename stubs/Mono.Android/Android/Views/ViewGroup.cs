@@ -53,8 +53,6 @@ namespace Android.Views
 
         public View GetChildAt(int index) => index >= 0 && index < _Children.Count ? _Children[index] : null;
 
-        public int IndexOfChild(View child) => _Children.IndexOf(child);
-
         internal void MoveToFront(View child)
         {
             if (_Children.Remove(child))

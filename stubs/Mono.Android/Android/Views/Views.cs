@@ -99,10 +99,6 @@ namespace Android.Views
 
         public ViewPropertyAnimator TranslationY(float value) => Change(v => v.TranslationY = value);
 
-        public ViewPropertyAnimator ScaleX(float value) => Change(v => v.ScaleX = value);
-
-        public ViewPropertyAnimator ScaleY(float value) => Change(v => v.ScaleY = value);
-
         public ViewPropertyAnimator SetDuration(long duration)
         {
             _Duration = duration;
@@ -210,29 +206,8 @@ namespace Android.Views
         NoExcludeDescendants = 8
     }
 
-    public enum KeyEventActions
-    {
-        Down = 0,
-        Up = 1
-    }
-
     public partial class KeyEvent : Java.Lang.Object
     {
-        public KeyEvent(KeyEventActions action, Keycode code)
-        {
-            Action = action;
-            KeyCode = code;
-        }
-
-        public KeyEventActions Action { get; }
-
-        public Keycode KeyCode { get; }
-    }
-
-    public enum Keycode
-    {
-        Back = 4,
-        Enter = 66
     }
 
     public enum MotionEventActions
@@ -248,15 +223,9 @@ namespace Android.Views
     {
         float _X, _Y;
 
-        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent { Action = action, _X = x, _Y = y, DownTime = downTime, EventTime = eventTime };
+        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent { Action = action, _X = x, _Y = y };
 
         public MotionEventActions Action { get; private set; }
-
-        public MotionEventActions ActionMasked => Action;
-
-        public long DownTime { get; private set; }
-
-        public long EventTime { get; private set; }
 
         public float GetX() => _X;
 
@@ -264,14 +233,5 @@ namespace Android.Views
 
         public float RawX => _X;
 
-        public float RawY => _Y;
-
-        public float X => _X;
-
-        public float Y => _Y;
-
-        public void Recycle()
-        {
-        }
     }
 }

@@ -13,32 +13,6 @@ namespace Android.Widget
         Vertical = 1
     }
 
-    public enum LayoutRules
-    {
-        LeftOf = 0,
-        RightOf = 1,
-        Above = 2,
-        Below = 3,
-        AlignBaseline = 4,
-        AlignLeft = 5,
-        AlignTop = 6,
-        AlignRight = 7,
-        AlignBottom = 8,
-        AlignParentLeft = 9,
-        AlignParentTop = 10,
-        AlignParentRight = 11,
-        AlignParentBottom = 12,
-        CenterInParent = 13,
-        CenterHorizontal = 14,
-        CenterVertical = 15,
-        StartOf = 16,
-        EndOf = 17,
-        AlignStart = 18,
-        AlignEnd = 19,
-        AlignParentStart = 20,
-        AlignParentEnd = 21
-    }
-
     public partial class LinearLayout : ViewGroup
     {
         public LinearLayout(Context context) : base(context)
@@ -66,12 +40,6 @@ namespace Android.Widget
         }
 
         public Orientation Orientation { get; set; }
-
-        public float WeightSum { get; set; }
-
-        public GravityFlags Gravity { get; set; }
-
-        public void SetGravity(GravityFlags gravity) => Gravity = gravity;
 
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(Orientation == Orientation.Vertical ? MatchParent : WrapContent, WrapContent);
 
@@ -183,43 +151,8 @@ namespace Android.Widget
         {
         }
 
-        public RelativeLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
-        {
-        }
-
         public RelativeLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
-        }
-
-        public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
-
-        protected override bool CheckLayoutParams(ViewGroup.LayoutParams p) => p is LayoutParams;
-
-        protected override ViewGroup.LayoutParams GenerateLayoutParams(ViewGroup.LayoutParams p) => new LayoutParams(p);
-
-        public new partial class LayoutParams : MarginLayoutParams
-        {
-            readonly int[] _Rules = new int[22];
-
-            public LayoutParams(int width, int height) : base(width, height)
-            {
-            }
-
-            public LayoutParams(ViewGroup.LayoutParams source) : base(source)
-            {
-            }
-
-            public LayoutParams(Context c, IAttributeSet attrs) : base(c, attrs)
-            {
-            }
-
-            public void AddRule(LayoutRules verb) => _Rules[(int)verb] = -1;
-
-            public void AddRule(LayoutRules verb, int subject) => _Rules[(int)verb] = subject;
-
-            public void RemoveRule(LayoutRules verb) => _Rules[(int)verb] = 0;
-
-            public int[] GetRules() => (int[])_Rules.Clone();
         }
     }
 
@@ -241,8 +174,10 @@ namespace Android.Widget
         {
         }
 
-        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
-
-        public bool FullScroll(FocusSearchDirection direction) => true;
+        public bool FullScroll(FocusSearchDirection direction)
+        {
+            ScrollTo(0, direction == FocusSearchDirection.Down ? Math.Max(0, (GetChildAt(0)?.Height ?? 0) - Height) : 0);
+            return true;
+        }
     }
 }

@@ -115,17 +115,13 @@ namespace Android.Widget
 
         public virtual int Max { get; set; } = 100;
 
-        public virtual int Min { get; set; }
-
         public virtual int Progress
         {
             get => _Progress;
-            set => _Progress = Math.Clamp(value, Min, Math.Max(Min, Max));
+            set => _Progress = Math.Clamp(value, 0, Math.Max(0, Max));
         }
 
         public void SetProgress(int progress, bool animate) => Progress = progress;
-
-        public bool Indeterminate { get; set; }
     }
 
     public partial class HorizontalScrollView : FrameLayout
@@ -171,11 +167,9 @@ namespace Android.Widget
 
         public bool WrapSelectorWheel { get; set; }
 
-        public string[] GetDisplayedValues() => _DisplayedValues;
+        public string[] DisplayedValues { get; private set; }
 
-        string[] _DisplayedValues;
-
-        public void SetDisplayedValues(string[] displayedValues) => _DisplayedValues = displayedValues;
+        public void SetDisplayedValues(string[] displayedValues) => DisplayedValues = displayedValues;
     }
 
     public partial class DatePicker : FrameLayout
@@ -194,13 +188,6 @@ namespace Android.Widget
 
         public DateTime DateTime { get; set; } = DateTime.Today;
 
-        public int Year => DateTime.Year;
-
-        public int Month => DateTime.Month - 1;
-
-        public int DayOfMonth => DateTime.Day;
-
-        public void UpdateDate(int year, int month, int dayOfMonth) => DateTime = new DateTime(year, month + 1, dayOfMonth);
     }
 
     public partial class TimePicker : FrameLayout

@@ -82,8 +82,6 @@ namespace Java.Lang
 
         public double DoubleValue() => Convert.ToDouble(Value);
 
-        public long LongValue() => Convert.ToInt64(Value);
-
         public override string ToString() => Convert.ToString(Value, System.Globalization.CultureInfo.InvariantCulture);
     }
 
@@ -99,13 +97,6 @@ namespace Java.Lang
     public sealed partial class Float : Number
     {
         public Float(float value) : base(value)
-        {
-        }
-    }
-
-    public sealed partial class Double : Number
-    {
-        public Double(double value) : base(value)
         {
         }
     }

@@ -25,33 +25,13 @@ namespace Android.Views.InputMethods
         NotAlways = 2
     }
 
-    [Flags]
-    public enum ShowFlags
-    {
-        None = 0,
-        Implicit = 1,
-        Forced = 2
-    }
-
     public partial class InputMethodManager : Java.Lang.Object
     {
         InputMethodManager()
         {
         }
 
-        public bool IsAcceptingText { get; private set; }
-
-        public bool ShowSoftInput(View view, ShowFlags flags)
-        {
-            IsAcceptingText = view != null;
-            return IsAcceptingText;
-        }
-
-        public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags)
-        {
-            var wasShown = IsAcceptingText;
-            IsAcceptingText = false;
-            return wasShown;
-        }
+        // The stand-in phone shows no soft keyboard, so there is never one to hide.
+        public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags) => false;
     }
 }
