@@ -37,6 +37,11 @@ namespace ValneRio.Device
                 Environment.Exit(1);
             };
 
+            AppDomain.CurrentDomain.UnhandledException += (sender, e) =>
+            {
+                output.WriteLine("crash " + e.ExceptionObject.GetType().Name + ": " + (e.ExceptionObject as Exception)?.Message.Replace("\n", " "));
+            };
+
             Host.Phone.Start(Assembly.Load(AppAssemblyName));
             output.Write(Host.ScreenHost.Dump());
             output.Flush();
