@@ -42,6 +42,7 @@ namespace ValneRio.Device
                 output.WriteLine("crash " + e.ExceptionObject.GetType().Name + ": " + (e.ExceptionObject as Exception)?.Message.Replace("\n", " "));
             };
 
+            CreateCloudContainer();
             Host.Phone.Start(Assembly.Load(AppAssemblyName));
             output.Write(Host.ScreenHost.Dump());
             output.Flush();
@@ -66,6 +67,31 @@ namespace ValneRio.Device
             return 0;
         }
 
+        /// <summary>
+        /// Server-side setup, as the real cloud service has it: the blob container "storage" that the app's
+        /// blob paths need, made in the store VALNERIO_BLOB names (Azurite starts empty). No setting or no
+        /// answering server: nothing is done.
+        /// </summary>
+        static void CreateCloudContainer()
+        {
+            var connectionString = Environment.GetEnvironmentVariable("VALNERIO_BLOB");
+            if (string.IsNullOrEmpty(connectionString))
+            {
+                return;
+            }
+            try
+            {
+                var options = new Azure.Storage.Blobs.BlobClientOptions();
+                options.Retry.MaxRetries = 0;
+                options.Retry.NetworkTimeout = TimeSpan.FromSeconds(5);
+                new Azure.Storage.Blobs.BlobContainerClient(connectionString, "storage", options).CreateIfNotExists();
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("Phone: no cloud container: " + e.Message);
+            }
+        }
+
         /// <summary>Runs one command; false for quit.</summary>
         static bool Run(string line, TextWriter output)
         {
@@ -87,6 +113,12 @@ namespace ValneRio.Device
                     case "back":
                         Host.UiThread.Invoke(Host.ActivityHost.Back);
                         break;
+                    case "home":
+                        Host.Phone.Home();
+                        break;
+                    case "open":
+                        Host.Phone.Open();
+                        break;
                     case "tap" when parts.Length >= 2:
                         message = Host.ScreenHost.Tap(parts[1], parts.Length > 2 ? int.Parse(parts[2], CultureInfo.InvariantCulture) : null);
                         break;
@@ -94,7 +126,7 @@ namespace ValneRio.Device
                         message = Host.ScreenHost.Type(parts[1], parts.Length > 2 ? parts[2] : "");
                         break;
                     default:
-                        message = "unknown command: " + line + " (tap ID [N], type ID TEXT, back, wait SECONDS, screen, quit)";
+                        message = "unknown command: " + line + " (tap ID [N], type ID TEXT, back, home, open, wait SECONDS, screen, quit)";
                         break;
                 }
             }

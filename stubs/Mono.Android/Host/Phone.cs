@@ -19,11 +19,33 @@ namespace Host
                 var application = (Application)AppHost.Create(applicationType, null);
                 Application.Context = application;
                 application.OnCreate();
-                var launcher = AppHost.FindLauncherActivity() ?? throw new InvalidOperationException("no MainLauncher activity in " + appAssembly.GetName().Name);
-                var intent = new Intent(application, launcher).SetAction(Intent.ActionMain).AddFlags(ActivityFlags.NewTask);
-                application.StartActivity(intent);
+                Launch();
             });
             UiThread.WaitIdle();
         }
+
+        /// <summary>The launcher icon: starts the MainLauncher activity.</summary>
+        static void Launch()
+        {
+            var launcher = AppHost.FindLauncherActivity() ?? throw new InvalidOperationException("no MainLauncher activity in " + AppHost.AppAssembly.GetName().Name);
+            var intent = new Intent(Application.Context, launcher).SetAction(Intent.ActionMain).AddFlags(ActivityFlags.NewTask);
+            Application.Context.StartActivity(intent);
+        }
+
+        /// <summary>The home key: the app goes to the background, its activities stay.</summary>
+        public static void Home() => UiThread.Invoke(() => ActivityHost.MoveToBackground());
+
+        /// <summary>The app's icon: back to its last screen, or its launcher activity when it has none.</summary>
+        public static void Open() => UiThread.Invoke(() =>
+        {
+            if (ActivityHost.Top == null)
+            {
+                Launch();
+            }
+            else
+            {
+                ActivityHost.MoveToForeground();
+            }
+        });
     }
 }

@@ -19,7 +19,10 @@ namespace Host
 
         internal static void RemoveDialog(Dialog dialog) => _Dialogs.Remove(dialog);
 
-        internal static Dialog TopDialog => _Dialogs.LastOrDefault(d => (d.Context as Activity) == null || (d.Context as Activity) == ActivityHost.Top);
+        /// <summary>The activity on the screen: the top one while the app is in the foreground.</summary>
+        static Activity Shown => ActivityHost.Top is Activity top && top.IsStarted ? top : null;
+
+        internal static Dialog TopDialog => Shown == null ? null : _Dialogs.LastOrDefault(d => (d.Context as Activity) == null || (d.Context as Activity) == Shown);
 
         internal static void DismissDialogsOf(Activity activity)
         {
@@ -55,13 +58,13 @@ namespace Host
         public static string Dump() => UiThread.Invoke(() =>
         {
             var sb = new StringBuilder();
-            var top = ActivityHost.Top;
+            var top = Shown;
             sb.Append("screen ").Append(top == null ? "-" : top.GetType().Name).Append('\n');
             if (top != null)
             {
                 DumpChildren(sb, top.Window.DecorView);
             }
-            foreach (var dialog in _Dialogs)
+            foreach (var dialog in top == null ? new List<Dialog>() : _Dialogs)
             {
                 sb.Append("dialog ").Append(dialog.GetType().Name).Append('\n');
                 DumpChildren(sb, dialog.DecorView);
@@ -162,7 +165,7 @@ namespace Host
         static IEnumerable<View> ShownViews()
         {
             var dialog = TopDialog;
-            var root = dialog != null ? dialog.DecorView : ActivityHost.Top?.Window.DecorView;
+            var root = dialog != null ? dialog.DecorView : Shown?.Window.DecorView;
             return root == null ? Enumerable.Empty<View>() : Walk(root);
         }
 
