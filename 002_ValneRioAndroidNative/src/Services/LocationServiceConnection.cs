@@ -58,14 +58,17 @@ namespace ValneRio.AndroidNative
         public void OnServiceDisconnected(ComponentName name)
         {
             DisconnectService();
+            Binder = null;
         }
 
+        /// <summary>
+        /// Keeps the binder, so that the service can still be stopped after it is unbound.
+        /// </summary>
         public void DisconnectService()
         {
             LogService.Instance.LogWrite("LocationServiceConnection.Disconnected");
 
             ServiceRunning = false;
-            Binder = null;
         }
     }
 }
