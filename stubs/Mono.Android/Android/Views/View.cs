@@ -252,32 +252,48 @@ namespace Android.Views
             PaddingBottom = bottom;
         }
 
-        // No measuring: an explicit size is kept, match_parent takes the parent's (or the screen's), wrap_content a fixed plain size.
-        public int Width => Size(LayoutParameters?.Width ?? (Parent == null ? ViewGroup.LayoutParams.MatchParent : ViewGroup.LayoutParams.WrapContent), true);
+        // A plain measure: explicit sizes are kept, match_parent takes the parent's (or the screen's), wrap_content the content's
+        // (a container's children, else a fixed plain size), and 0dp with a weight a share of what its LinearLayout has left.
+        public int Width => Size(true);
 
-        public int Height => Size(LayoutParameters?.Height ?? (Parent == null ? ViewGroup.LayoutParams.MatchParent : ViewGroup.LayoutParams.WrapContent), false);
+        public int Height => Size(false);
 
         public int MeasuredWidth => Width;
 
         public int MeasuredHeight => Height;
 
-        int Size(int value, bool width)
+        internal int SizeSpec(bool width) => LayoutParameters == null ? (Parent == null ? ViewGroup.LayoutParams.MatchParent : ViewGroup.LayoutParams.WrapContent) : width ? LayoutParameters.Width : LayoutParameters.Height;
+
+        internal bool Wraps(bool width) => Parent != null && SizeSpec(width) == ViewGroup.LayoutParams.WrapContent;
+
+        int Size(bool width)
         {
+            int value = SizeSpec(width);
             if (_Visibility == ViewStates.Gone)
             {
                 return 0;
             }
-            if (value > 0 || (value == 0 && LayoutParameters != null))
+            if (value > 0)
             {
                 return value;
+            }
+            if (value == 0)
+            {
+                return Parent is Android.Widget.LinearLayout linear ? linear.WeightedShare(this, width) : 0;
             }
             if (value == ViewGroup.LayoutParams.MatchParent)
             {
                 var metrics = Resources?.DisplayMetrics;
-                return Parent is View parent ? (width ? parent.Width : parent.Height) : width ? metrics?.WidthPixels ?? 1080 : metrics?.HeightPixels ?? 2160;
+                if (Parent is not View parent)
+                {
+                    return width ? metrics?.WidthPixels ?? 1080 : metrics?.HeightPixels ?? 2160;
+                }
+                return parent.Wraps(width) ? MeasureContent(width) : width ? parent.Width : parent.Height;
             }
-            return width ? 300 : Math.Max(120, MinimumHeight);
+            return MeasureContent(width);
         }
+
+        protected internal virtual int MeasureContent(bool width) => width ? 300 : Math.Max(120, MinimumHeight);
 
         public int Left => 0;
 

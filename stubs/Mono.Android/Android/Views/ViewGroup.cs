@@ -124,6 +124,27 @@ namespace Android.Views
             }
         }
 
+        // A container wraps its children: the largest one on each axis (with its margins); an empty one keeps the plain size.
+        protected internal override int MeasureContent(bool width)
+        {
+            int size = -1;
+            foreach (var child in _Children)
+            {
+                if (child.Visibility != ViewStates.Gone)
+                {
+                    size = Math.Max(size, Outer(child, width));
+                }
+            }
+            return size < 0 ? base.MeasureContent(width) : size;
+        }
+
+        internal static int Outer(View child, bool width)
+        {
+            var margins = child.LayoutParameters as MarginLayoutParams;
+            int extra = margins == null ? 0 : width ? margins.LeftMargin + margins.RightMargin : margins.TopMargin + margins.BottomMargin;
+            return (width ? child.Width : child.Height) + extra;
+        }
+
         protected virtual bool CheckLayoutParams(LayoutParams p) => p != null;
 
         protected virtual LayoutParams GenerateLayoutParams(LayoutParams p) => p;

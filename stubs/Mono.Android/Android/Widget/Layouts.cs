@@ -41,6 +41,56 @@ namespace Android.Widget
 
         public Orientation Orientation { get; set; }
 
+        // Along its orientation a LinearLayout wraps the sum of its children; across it, the largest.
+        protected internal override int MeasureContent(bool width)
+        {
+            if (width != (Orientation == Orientation.Horizontal))
+            {
+                return base.MeasureContent(width);
+            }
+            int size = -1;
+            for (int i = 0; i < ChildCount; i++)
+            {
+                var child = GetChildAt(i);
+                if (child.Visibility != ViewStates.Gone)
+                {
+                    size = Math.Max(size, 0) + Outer(child, width);
+                }
+            }
+            return size < 0 ? base.MeasureContent(width) : size;
+        }
+
+        // A 0dp child with a weight gets its share of the room the other children leave.
+        internal int WeightedShare(View child, bool width)
+        {
+            var weight = (child.LayoutParameters as LayoutParams)?.Weight ?? 0;
+            if (weight <= 0 || width != (Orientation == Orientation.Horizontal) || Wraps(width))
+            {
+                return weight > 0 ? child.MeasureContent(width) : 0;
+            }
+            int used = 0;
+            float total = 0;
+            for (int i = 0; i < ChildCount; i++)
+            {
+                var other = GetChildAt(i);
+                var lp = other.LayoutParameters as LayoutParams;
+                if (other.Visibility == ViewStates.Gone)
+                {
+                    continue;
+                }
+                if (lp != null && lp.Weight > 0 && other.SizeSpec(width) == 0)
+                {
+                    total += lp.Weight;
+                    used += width ? lp.LeftMargin + lp.RightMargin : lp.TopMargin + lp.BottomMargin;
+                }
+                else
+                {
+                    used += Outer(other, width);
+                }
+            }
+            return (int)(Math.Max(0, (width ? Width : Height) - used) * weight / total);
+        }
+
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(Orientation == Orientation.Vertical ? MatchParent : WrapContent, WrapContent);
 
         public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
