@@ -217,6 +217,10 @@ namespace Host
                     throw new CommandException(id + " has no item " + n);
                 }
                 view = Walk(itemView).FirstOrDefault(v => v.HasOnClickListeners || v.Clickable) ?? itemView;
+                if (ScrollIntoView(itemView) && !view.HasOnClickListeners && !view.Clickable)
+                {
+                    return null;
+                }
             }
             long time = Android.OS.SystemClock.UptimeMillis();
             var down = MotionEvent.Obtain(time, time, MotionEventActions.Down, 1, 1, 0);
@@ -230,6 +234,31 @@ namespace Host
             }
             return "tap " + id + ": nothing takes the tap";
         });
+
+        /// <summary>A finger scrolling the enclosing ScrollView until the item sits in its middle (a scroll picker's choice); false when no ScrollView holds it.</summary>
+        static bool ScrollIntoView(View item)
+        {
+            int y = 0;
+            View view = item;
+            while (view.Parent is ViewGroup parent && parent is not ScrollView)
+            {
+                if (parent is LinearLayout linear && linear.Orientation == Orientation.Vertical)
+                {
+                    for (int i = 0; i < parent.ChildCount && parent.GetChildAt(i) != view; i++)
+                    {
+                        var sibling = parent.GetChildAt(i);
+                        y += sibling.Visibility == ViewStates.Gone ? 0 : sibling.Height;
+                    }
+                }
+                view = parent;
+            }
+            if (view.Parent is not ScrollView scroll)
+            {
+                return false;
+            }
+            scroll.ScrollTo(0, Math.Max(0, y + item.Height / 2 - scroll.Height / 2));
+            return true;
+        }
 
         /// <summary>Item N of a list (the row bound for position N) or of a pager (page N).</summary>
         static View ItemView(View list, int n)
