@@ -10,7 +10,7 @@ using Android.Widget;
 
 namespace Host
 {
-    public static class ScreenHost
+    public static partial class ScreenHost
     {
         static readonly List<Dialog> _Dialogs = new List<Dialog>();
         static readonly List<(string Kind, string Text, long Until, bool Printed)> _Messages = new List<(string, string, long, bool)>();
@@ -222,6 +222,11 @@ namespace Host
                     return null;
                 }
             }
+            else if (!view.HasOnClickListeners && !view.Clickable)
+            {
+                // The finger lands on the view's area: a child that takes touches gets them first.
+                view = Walk(view).FirstOrDefault(v => v.HasOnClickListeners || v.Clickable) ?? view;
+            }
             long time = Android.OS.SystemClock.UptimeMillis();
             var down = MotionEvent.Obtain(time, time, MotionEventActions.Down, 1, 1, 0);
             for (var target = view; target != null; target = target.Parent as View)
@@ -287,7 +292,7 @@ namespace Host
             var view = Find(id);
             if (view is not TextView textView)
             {
-                return "type " + id + ": not a text field";
+                return TurnDial(view, id, text);
             }
             if (!view.Enabled)
             {
