@@ -140,11 +140,11 @@ namespace ValneRio.AndroidNative
 
                 // The log upload runs only when a device id is stored, because that id is part of
                 // the remote file name. For example, with Log, user 42 and device ABC, the local
-                // file is "Log42.txt" and the remote name is "Log-42-ABC.data".
+                // file is LogService's "Log.txt" and the remote name is "Log-42-ABC.data".
                 if (!string.IsNullOrEmpty(SecureDataStorageService.Instance.DeviceId))
                 {
                     DataStorageService.Instance.CloudStorageService.UploadFile(
-                        $"{DataStorageType.Log}{ContextService.Instance.UserId}.txt",
+                        $"{DataStorageType.Log}.txt",
                         $"{DataStorageType.Log}-{ContextService.Instance.UserId}-{SecureDataStorageService.Instance.DeviceId}.data");
                 }
 
