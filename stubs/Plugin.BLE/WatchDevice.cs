@@ -272,7 +272,7 @@ namespace Plugin.BLE
                 var hand = d[0] == 0x72 ? "hour" : d[3] == 0x01 ? "minute" : d[3] == 0x00 ? "left subdial" : "right subdial";
                 if (hand == "hour") hourHand += steps;
                 if (hand == "minute") minuteHand += steps;
-                Log($"calibration {hand} hand {(steps > 0 ? "clockwise" : "counter-clockwise")} {d[4]}{(calibrating ? "" : " (not calibrating)")}");
+                Log($"calibration {hand} hand {(d[2] == 0 ? "clockwise" : "counter-clockwise")} {d[4]}{(calibrating ? "" : " (not calibrating)")}");
             }
         }
 
