@@ -32,11 +32,10 @@ namespace Plugin.CurrentActivity
 
         public void Init(Application application)
         {
-            if (_Application == application)
+            if (_Application != null)
             {
                 return;
             }
-            _Application?.UnregisterActivityLifecycleCallbacks(this);
             _Application = application;
             application.RegisterActivityLifecycleCallbacks(this);
         }

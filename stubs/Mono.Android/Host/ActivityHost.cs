@@ -71,7 +71,6 @@ namespace Host
                         {
                             Finish(a, now: true);
                         }
-                        target.PerformNewIntent(intent);
                         if (target == Top && previous != target)
                         {
                             ResumeTop();
@@ -82,16 +81,12 @@ namespace Host
                 }
                 else if (reuse)
                 {
-                    previous.PerformPause();
-                    previous.PerformNewIntent(intent);
-                    previous.PerformResume();
                     return;
                 }
             }
 
             var activity = (Activity)AppHost.Create(type, null);
             activity.Intent = intent;
-            activity.Title = attribute?.Label;
             activity._NoHistory = attribute?.NoHistory == true || (flags & ActivityFlags.NoHistory) != 0;
             if (requestCode >= 0)
             {
@@ -147,15 +142,6 @@ namespace Host
             }
             activity.IsFinishing = true;
             UiThread.Post(() => Finish(activity, now: true));
-        }
-
-        /// <summary>Finishes every activity (FinishAffinity): the app has no screen left.</summary>
-        public static void FinishAll()
-        {
-            foreach (var activity in _Stack.ToArray())
-            {
-                Finish(activity);
-            }
         }
 
         static void Finish(Activity activity, bool now)
@@ -215,11 +201,7 @@ namespace Host
                     top.PerformActivityResult(r.Request, r.Code, r.Data);
                 }
             }
-            if (!top.IsStarted)
-            {
-                top.PerformRestart();
-                top.PerformStart();
-            }
+            top.PerformStart();
             top.PerformResume();
             Show(top);
         }

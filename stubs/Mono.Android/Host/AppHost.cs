@@ -40,7 +40,7 @@ namespace Host
 
         public static string PackageName => Manifest.PackageName;
 
-        public static AssetManager Assets => _Assets ?? (_Assets = new AssetManager(Path.Combine(AppDir ?? AppContext.BaseDirectory, "Assets")));
+        public static AssetManager Assets => _Assets ?? (_Assets = new AssetManager());
 
         public static PackageManager PackageManager => _PackageManager ?? (_PackageManager = new PackageManager());
 
@@ -103,23 +103,13 @@ namespace Host
         {
             [Context.ClipboardService] = "Android.Content.ClipboardManager",
             [Context.InputMethodService] = "Android.Views.InputMethods.InputMethodManager",
-            [Context.LayoutInflaterService] = "Android.Views.LayoutInflater",
             [Context.LocationService] = "Android.Locations.LocationManager",
             [Context.NotificationService] = "Android.App.NotificationManager",
-            [Context.VibratorService] = "Android.OS.Vibrator",
-            [Context.PowerService] = "Android.OS.PowerManager",
-            [Context.ActivityService] = "Android.App.ActivityManager",
-            [Context.BluetoothService] = "Android.Bluetooth.BluetoothManager",
-            [Context.ConnectivityService] = "Android.Net.ConnectivityManager",
-            [Context.WindowService] = "Android.Views.WindowManagerImpl"
+            [Context.BluetoothService] = "Android.Bluetooth.BluetoothManager"
         };
 
         public static Java.Lang.Object GetSystemService(Context context, string name)
         {
-            if (name == Context.LayoutInflaterService)
-            {
-                return Android.Views.LayoutInflater.From(context);
-            }
             lock (_Services)
             {
                 if (_Services.TryGetValue(name, out var service))

@@ -28,7 +28,7 @@ namespace Host
         static void Launch()
         {
             var launcher = AppHost.FindLauncherActivity() ?? throw new InvalidOperationException("no MainLauncher activity in " + AppHost.AppAssembly.GetName().Name);
-            var intent = new Intent(Application.Context, launcher).SetAction(Intent.ActionMain).AddFlags(ActivityFlags.NewTask);
+            var intent = new Intent(Application.Context, launcher).AddFlags(ActivityFlags.NewTask);
             Application.Context.StartActivity(intent);
         }
 

@@ -157,8 +157,6 @@ namespace Host
 
         public string GetName(int id) => _Names.TryGetValue(id, out var n) ? n.Name : null;
 
-        public string GetTypeName(int id) => _Names.TryGetValue(id, out var n) ? n.Type : null;
-
         public string GetLayoutPath(int id)
         {
             if (!_Names.TryGetValue(id, out var n) || n.Type != "layout")
@@ -177,12 +175,6 @@ namespace Host
         {
             var element = Value(id);
             return element == null ? null : Resolve(Unescape(element.Value));
-        }
-
-        public string[] GetStringArray(int id)
-        {
-            var element = Value(id);
-            return element?.Elements("item").Select(i => Resolve(Unescape(i.Value))).ToArray();
         }
 
         public int? GetEnumValue(string name) => _EnumValues.TryGetValue(name, out int v) ? v : (int?)null;
@@ -230,68 +222,6 @@ namespace Host
                 }
             }
             return sb.ToString();
-        }
-
-        /// <summary>Java's String.format for the %s/%d/%1$s forms string resources use.</summary>
-        public static string FormatJava(string format, object[] args)
-        {
-            int next = 0;
-            return Regex.Replace(format, @"%(?:(\d+)\$)?([-#+ 0,(]*\d*(?:\.\d+)?)([sdfx%])", m =>
-            {
-                if (m.Groups[3].Value == "%")
-                {
-                    return "%";
-                }
-                int index = m.Groups[1].Success ? int.Parse(m.Groups[1].Value) - 1 : next++;
-                object arg = index < args.Length ? args[index] : null;
-                if (m.Groups[3].Value == "f" && double.TryParse(arg?.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out double d))
-                {
-                    var precision = Regex.Match(m.Groups[2].Value, @"\.(\d+)");
-                    return d.ToString("F" + (precision.Success ? precision.Groups[1].Value : "6"), CultureInfo.InvariantCulture);
-                }
-                return Convert.ToString(arg, CultureInfo.InvariantCulture);
-            });
-        }
-
-        public static float? ParseDimension(string value, DisplayMetrics metrics)
-        {
-            if (value == null)
-            {
-                return null;
-            }
-            var m = Regex.Match(value.Trim(), @"^(-?[\d.]+)\s*(dp|dip|sp|px|pt)?$");
-            if (!m.Success)
-            {
-                return null;
-            }
-            float number = float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture);
-            switch (m.Groups[2].Value)
-            {
-                case "dp":
-                case "dip": return number * metrics.Density;
-                case "sp": return number * metrics.ScaledDensity;
-                case "pt": return number * metrics.Xdpi / 72f;
-                default: return number;
-            }
-        }
-
-        /// <summary>"#RGB", "#ARGB", "#RRGGBB" or "#AARRGGBB" → ARGB.</summary>
-        public static int? ParseColor(string value)
-        {
-            if (value == null || !value.StartsWith("#"))
-            {
-                return null;
-            }
-            string hex = value.Substring(1);
-            if (hex.Length == 3 || hex.Length == 4)
-            {
-                hex = string.Concat(hex.Select(c => new string(c, 2)));
-            }
-            if (!uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint argb))
-            {
-                return null;
-            }
-            return (int)(hex.Length == 6 ? 0xff000000 | argb : argb);
         }
     }
 }

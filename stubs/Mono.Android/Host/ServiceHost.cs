@@ -53,20 +53,6 @@ namespace Host
             return intent.Component;
         }
 
-        public static bool StopService(Intent intent)
-        {
-            var type = TypeOf(intent);
-            UiThread.Post(() =>
-            {
-                if (_Running.TryGetValue(type, out var running))
-                {
-                    running.Started = false;
-                    DestroyIfUnused(type, running);
-                }
-            });
-            return true;
-        }
-
         public static bool BindService(Intent intent, IServiceConnection connection, Bind flags)
         {
             var type = TypeOf(intent);
@@ -96,10 +82,6 @@ namespace Host
                 throw new Java.Lang.IllegalArgumentException("Service not registered: " + connection);
             }
             entry.Value.Connections.Remove(connection);
-            if (entry.Value.Connections.Count == 0)
-            {
-                entry.Value.Service.OnUnbind(null);
-            }
             DestroyIfUnused(entry.Key, entry.Value);
         }
 

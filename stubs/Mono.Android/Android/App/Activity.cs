@@ -67,17 +67,9 @@ namespace Android.App
             Application?.DispatchLifecycle(c => c.OnActivityStarted(this));
         }
 
-        protected virtual void OnRestart()
-        {
-        }
-
         protected virtual void OnResume()
         {
             Application?.DispatchLifecycle(c => c.OnActivityResumed(this));
-        }
-
-        protected virtual void OnPostResume()
-        {
         }
 
         protected virtual void OnPause()
@@ -93,10 +85,6 @@ namespace Android.App
         protected virtual void OnDestroy()
         {
             Application?.DispatchLifecycle(c => c.OnActivityDestroyed(this));
-        }
-
-        protected virtual void OnNewIntent(Intent intent)
-        {
         }
 
         protected virtual void OnSaveInstanceState(Bundle outState)
@@ -202,8 +190,6 @@ namespace Android.App
 
         public virtual void Finish() => Host.ActivityHost.Finish(this);
 
-        public virtual void FinishAffinity() => Host.ActivityHost.FinishAll();
-
         public virtual void FinishAfterTransition() => Finish();
 
         public virtual void OverridePendingTransition(int enterAnim, int exitAnim)
@@ -214,19 +200,9 @@ namespace Android.App
         {
         }
 
-        public virtual void PostponeEnterTransition()
-        {
-        }
-
-        public virtual void StartPostponedEnterTransition()
-        {
-        }
-
         public void RequestPermissions(string[] permissions, int requestCode) => Host.ActivityHost.RequestPermissions(this, permissions, requestCode);
 
         public bool ShouldShowRequestPermissionRationale(string permission) => false;
-
-        public virtual bool MoveTaskToBack(bool nonRoot) => Host.ActivityHost.MoveToBackground();
 
         internal bool IsStarted { get; private set; }
 
@@ -234,8 +210,6 @@ namespace Android.App
 
         // Host entry points: the protected lifecycle, called by Host.ActivityHost in Android's order.
         internal void PerformCreate(Bundle state) => OnCreate(state);
-
-        internal void PerformRestart() => OnRestart();
 
         internal void PerformStart()
         {
@@ -252,7 +226,6 @@ namespace Android.App
             {
                 IsResumed = true;
                 OnResume();
-                OnPostResume();
             }
         }
 
@@ -277,7 +250,6 @@ namespace Android.App
 
         internal void PerformDestroy() => OnDestroy();
 
-        internal void PerformNewIntent(Intent intent) => OnNewIntent(intent);
         internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
     }
 

@@ -8,7 +8,6 @@ namespace Android.App
 {
     public partial class AlertDialog : Dialog
     {
-        readonly LinearLayout _Root;
         readonly TextView _Title;
         readonly TextView _Message;
         readonly Button _Positive;
@@ -16,14 +15,9 @@ namespace Android.App
         readonly Button _Neutral;
 
         protected internal AlertDialog(Context context)
-            : this(context, 0)
+            : base(context)
         {
-        }
-
-        protected internal AlertDialog(Context context, int themeResId)
-            : base(context, themeResId)
-        {
-            var root = _Root = new LinearLayout(context) { Orientation = Orientation.Vertical };
+            var root = new LinearLayout(context) { Orientation = Orientation.Vertical };
             _Title = Add(root, new TextView(context), "alertTitle");
             _Message = Add(root, new TextView(context), "message");
             var buttons = new LinearLayout(context) { Orientation = Orientation.Horizontal };
@@ -31,7 +25,7 @@ namespace Android.App
             _Neutral = AddButton(buttons, "button3", (int)DialogButtonType.Neutral);
             _Negative = AddButton(buttons, "button2", (int)DialogButtonType.Negative);
             _Positive = AddButton(buttons, "button1", (int)DialogButtonType.Positive);
-            base.SetContentView(root);
+            SetContentView(root);
         }
 
         static T Add<T>(ViewGroup parent, T view, string name) where T : View
@@ -55,9 +49,8 @@ namespace Android.App
 
         internal readonly EventHandler<DialogClickEventArgs>[] Handlers = new EventHandler<DialogClickEventArgs>[3];
 
-        public override void SetTitle(string title)
+        public void SetTitle(string title)
         {
-            base.SetTitle(title);
             _Title.Text = title;
             _Title.Visibility = string.IsNullOrEmpty(title) ? ViewStates.Gone : ViewStates.Visible;
         }
@@ -93,22 +86,12 @@ namespace Android.App
             readonly Context _Context;
             string _Title;
             string _Message;
-            bool _Cancelable = true;
-            View _View;
             readonly (string Text, EventHandler<DialogClickEventArgs> Handler)?[] _Buttons = new (string, EventHandler<DialogClickEventArgs>)?[3];
-            EventHandler _OnDismiss;
 
             public Builder(Context context)
             {
                 _Context = context;
             }
-
-            public Builder(Context context, int themeResId)
-                : this(context)
-            {
-            }
-
-            public Context Context => _Context;
 
             public Builder SetTitle(string title)
             {
@@ -116,31 +99,9 @@ namespace Android.App
                 return this;
             }
 
-            public Builder SetTitle(int titleId) => SetTitle(_Context.GetString(titleId));
-
             public Builder SetMessage(string message)
             {
                 _Message = message;
-                return this;
-            }
-
-            public Builder SetMessage(int messageId) => SetMessage(_Context.GetString(messageId));
-
-            public Builder SetCancelable(bool cancelable)
-            {
-                _Cancelable = cancelable;
-                return this;
-            }
-
-            public Builder SetView(View view)
-            {
-                _View = view;
-                return this;
-            }
-
-            public Builder SetOnDismissListener(EventHandler handler)
-            {
-                _OnDismiss = handler;
                 return this;
             }
 
@@ -154,12 +115,6 @@ namespace Android.App
 
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, text, handler);
 
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, text, handler);
-
-            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(_Context.GetString(textId), handler);
-
-            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(_Context.GetString(textId), handler);
-
             public AlertDialog Create()
             {
                 var dialog = new AlertDialog(_Context);
@@ -171,7 +126,6 @@ namespace Android.App
                 {
                     dialog.SetMessage(_Message);
                 }
-                dialog.SetCancelable(_Cancelable);
                 for (int i = 0; i < 3; i++)
                 {
                     if (_Buttons[i] is (string, EventHandler<DialogClickEventArgs>) b)
@@ -179,21 +133,6 @@ namespace Android.App
                         dialog.SetButton(-i - 1, b.Text, b.Handler);
                     }
                 }
-                if (_View != null)
-                {
-                    dialog._Root.AddView(_View, 2);
-                }
-                if (_OnDismiss != null)
-                {
-                    dialog.DismissEvent += _OnDismiss;
-                }
-                return dialog;
-            }
-
-            public AlertDialog Show()
-            {
-                var dialog = Create();
-                dialog.Show();
                 return dialog;
             }
         }

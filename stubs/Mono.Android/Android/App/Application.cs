@@ -41,23 +41,11 @@ namespace Android.App
         {
         }
 
-        public virtual void OnTrimMemory(TrimMemory level)
-        {
-        }
-
         public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback)
         {
             lock (_LifecycleCallbacks)
             {
                 _LifecycleCallbacks.Add(callback);
-            }
-        }
-
-        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback)
-        {
-            lock (_LifecycleCallbacks)
-            {
-                _LifecycleCallbacks.Remove(callback);
             }
         }
 
@@ -92,14 +80,4 @@ namespace Android.App
         }
     }
 
-    public enum TrimMemory
-    {
-        Complete = 80,
-        Moderate = 60,
-        Background = 40,
-        UiHidden = 20,
-        RunningCritical = 15,
-        RunningLow = 10,
-        RunningModerate = 5
-    }
 }

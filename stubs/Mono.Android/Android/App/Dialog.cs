@@ -31,22 +31,9 @@ namespace Android.App
 
         public bool IsShowing { get; private set; }
 
-        public bool Cancelable { get; private set; } = true;
-
         internal View DecorView => _Decor;
 
-        internal string TitleText { get; set; }
-
         public event EventHandler DismissEvent;
-
-        public event EventHandler CancelEvent;
-
-        public event EventHandler ShowEvent;
-
-        public virtual void SetTitle(string title)
-        {
-            TitleText = title;
-        }
 
         public virtual void SetContentView(View view)
         {
@@ -54,49 +41,15 @@ namespace Android.App
             _Decor.AddView(view);
         }
 
-        public virtual void SetContentView(int layoutResID)
-        {
-            SetContentView(LayoutInflater.From(Context).Inflate(layoutResID, _Decor, false));
-        }
-
-        public virtual View FindViewById(int id) => _Decor.FindViewById(id);
-
-        public T FindViewById<T>(int id) where T : View => _Decor.FindViewById(id) as T;
-
-        public void SetCancelable(bool flag)
-        {
-            Cancelable = flag;
-        }
-
-        public void SetCanceledOnTouchOutside(bool cancel)
-        {
-        }
-
-        protected virtual void OnCreate(Android.OS.Bundle savedInstanceState)
-        {
-        }
-
-        bool _Created;
-
         public virtual void Show()
         {
             if (IsShowing)
             {
                 return;
             }
-            if (!_Created)
-            {
-                _Created = true;
-                OnCreate(null);
-            }
             IsShowing = true;
             Host.ScreenHost.AddDialog(this);
             _Decor.DispatchAttachedToWindow();
-            var handler = ShowEvent;
-            if (handler != null)
-            {
-                new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() => handler(this, EventArgs.Empty));
-            }
         }
 
         /// <summary>Hides the dialog; as on Android, DismissEvent is posted, not raised here.</summary>
@@ -112,26 +65,9 @@ namespace Android.App
             new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() => DismissEvent?.Invoke(this, EventArgs.Empty));
         }
 
-        public virtual void Cancel()
-        {
-            if (IsShowing)
-            {
-                new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() => CancelEvent?.Invoke(this, EventArgs.Empty));
-            }
-            Dismiss();
-        }
+        public virtual void Cancel() => Dismiss();
 
-        public virtual void Hide()
-        {
-            Dismiss();
-        }
-
-        public virtual void OnBackPressed()
-        {
-            if (Cancelable)
-            {
-                Cancel();
-            }
-        }
+        /// <summary>The back key while the dialog shows: it is cancelled.</summary>
+        internal void OnBackPressed() => Cancel();
     }
 }

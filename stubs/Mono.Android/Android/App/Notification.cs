@@ -10,10 +10,6 @@ namespace Android.App
 
         public string Title { get; private set; }
 
-        public string Text { get; private set; }
-
-        public int SmallIcon { get; private set; }
-
         public bool Ongoing { get; private set; }
 
         public partial class Builder : Java.Lang.Object
@@ -31,17 +27,7 @@ namespace Android.App
                 return this;
             }
 
-            public Builder SetContentText(string text)
-            {
-                _Notification.Text = text;
-                return this;
-            }
-
-            public Builder SetSmallIcon(int icon)
-            {
-                _Notification.SmallIcon = icon;
-                return this;
-            }
+            public Builder SetSmallIcon(int icon) => this;
 
             public Builder SetOngoing(bool ongoing)
             {
@@ -90,6 +76,5 @@ namespace Android.App
 
         public void CreateNotificationChannel(NotificationChannel channel) => _Channels[channel.Id] = channel;
 
-        public NotificationChannel GetNotificationChannel(string channelId) => _Channels.TryGetValue(channelId, out var channel) ? channel : null;
     }
 }

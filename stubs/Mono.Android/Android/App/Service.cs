@@ -34,22 +34,11 @@ namespace Android.App
             return null;
         }
 
-        public virtual bool OnUnbind(Intent intent)
-        {
-            return false;
-        }
-
         public virtual void OnDestroy()
         {
         }
 
-        public virtual void OnTaskRemoved(Intent rootIntent)
-        {
-        }
-
         public void StopSelf() => Host.ServiceHost.Stop(this);
-
-        public void StopSelf(int startId) => Host.ServiceHost.Stop(this);
 
         public void StartForeground(int id, Notification notification)
         {

@@ -9,7 +9,6 @@ namespace Android.Content
 
         public ClipData PrimaryClip { get; set; }
 
-        public bool HasPrimaryClip => PrimaryClip != null;
     }
 
     public partial class ClipData : Java.Lang.Object

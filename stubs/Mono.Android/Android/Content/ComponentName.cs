@@ -23,6 +23,5 @@ namespace Android.Content
 
         internal Type Type { get; }
 
-        public string ShortClassName => ClassName;
     }
 }

@@ -11,16 +11,9 @@ namespace Android.Content
     {
         public const string ClipboardService = "clipboard";
         public const string InputMethodService = "input_method";
-        public const string LayoutInflaterService = "layout_inflater";
         public const string LocationService = "location";
         public const string NotificationService = "notification";
-        public const string VibratorService = "vibrator";
-        public const string WindowService = "window";
-        public const string PowerService = "power";
-        public const string ActivityService = "activity";
         public const string BluetoothService = "bluetooth";
-        public const string ConnectivityService = "connectivity";
-
         protected Context()
         {
         }
@@ -34,23 +27,17 @@ namespace Android.Content
 
         public virtual string PackageName => Host.AppHost.PackageName;
 
-        public virtual Context ApplicationContext => Android.App.Application.Context;
-
         public virtual AssetManager Assets => Host.AppHost.Assets;
 
         public virtual PackageManager PackageManager => Host.AppHost.PackageManager;
 
         public virtual ContentResolver ContentResolver => Host.AppHost.ContentResolver;
 
-        public virtual Resources.Theme Theme => Resources.NewTheme();
-
         public virtual void SetTheme(int resid)
         {
         }
 
         public string GetString(int resId) => Resources.GetString(resId);
-
-        public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
 
         public virtual void StartActivity(Intent intent) => Host.ActivityHost.StartActivity(null, intent, -1, null);
 
@@ -60,8 +47,6 @@ namespace Android.Content
 
         public virtual ComponentName StartForegroundService(Intent service) => Host.ServiceHost.StartService(service, true);
 
-        public virtual bool StopService(Intent service) => Host.ServiceHost.StopService(service);
-
         public virtual bool BindService(Intent service, IServiceConnection conn, Bind flags) => Host.ServiceHost.BindService(service, conn, flags);
 
         public virtual void UnbindService(IServiceConnection conn) => Host.ServiceHost.UnbindService(conn);
@@ -70,9 +55,6 @@ namespace Android.Content
 
         public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray(Resources, set, attrs);
 
-        public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs) => new TypedArray(Resources, set, attrs);
-
-        public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray(Resources, null, attrs);
     }
 
     [Flags]

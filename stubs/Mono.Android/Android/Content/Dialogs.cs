@@ -10,21 +10,6 @@ namespace Android.Content
         void Dismiss();
     }
 
-    public partial interface IDialogInterfaceOnClickListener : Android.Runtime.IJavaObject
-    {
-        void OnClick(IDialogInterface dialog, int which);
-    }
-
-    public partial interface IDialogInterfaceOnDismissListener : Android.Runtime.IJavaObject
-    {
-        void OnDismiss(IDialogInterface dialog);
-    }
-
-    public partial interface IDialogInterfaceOnCancelListener : Android.Runtime.IJavaObject
-    {
-        void OnCancel(IDialogInterface dialog);
-    }
-
     public partial class DialogClickEventArgs : EventArgs
     {
         public DialogClickEventArgs(int which)

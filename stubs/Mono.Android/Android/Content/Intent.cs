@@ -7,16 +7,11 @@ namespace Android.Content
     public partial class Intent : Java.Lang.Object
     {
         public const string ActionView = "android.intent.action.VIEW";
-        public const string ActionSend = "android.intent.action.SEND";
         public const string ActionSendto = "android.intent.action.SENDTO";
         public const string ActionCall = "android.intent.action.CALL";
-        public const string ActionDial = "android.intent.action.DIAL";
-        public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionChooser = "android.intent.action.CHOOSER";
-        public const string ActionGetContent = "android.intent.action.GET_CONTENT";
         public const string ExtraText = "android.intent.extra.TEXT";
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
-        public const string ExtraEmail = "android.intent.extra.EMAIL";
         public const string ExtraIntent = "android.intent.extra.INTENT";
         public const string ExtraTitle = "android.intent.extra.TITLE";
 
@@ -65,10 +60,6 @@ namespace Android.Content
 
         public ComponentName Component { get; set; }
 
-        public Bundle Extras => _Extras == null ? null : new Bundle(_Extras);
-
-        Bundle Bag => _Extras ?? (_Extras = new Bundle());
-
         public Intent SetAction(string action)
         {
             Action = action;
@@ -78,12 +69,6 @@ namespace Android.Content
         public Intent SetData(Android.Net.Uri data)
         {
             Data = data;
-            return this;
-        }
-
-        public Intent SetType(string type)
-        {
-            Type = type;
             return this;
         }
 
@@ -99,20 +84,6 @@ namespace Android.Content
             return this;
         }
 
-        public Intent SetClass(Context packageContext, Type type)
-        {
-            Component = new ComponentName(packageContext, type);
-            return this;
-        }
-
-        public Intent SetComponent(ComponentName component)
-        {
-            Component = component;
-            return this;
-        }
-
-        public bool HasExtra(string name) => _Extras != null && _Extras.ContainsKey(name);
-
         Intent Put(string name, object value)
         {
             Bag._Values[name] = value;
@@ -121,61 +92,23 @@ namespace Android.Content
 
         public Intent PutExtra(string name, string value) => Put(name, value);
 
-        public Intent PutExtra(string name, int value) => Put(name, value);
-
         public Intent PutExtra(string name, bool value) => Put(name, value);
-
-        public Intent PutExtra(string name, long value) => Put(name, value);
-
-        public Intent PutExtra(string name, double value) => Put(name, value);
-
-        public Intent PutExtra(string name, float value) => Put(name, value);
-
-        public Intent PutExtra(string name, string[] value) => Put(name, value);
-
-        public Intent PutExtra(string name, Bundle value) => Put(name, value);
 
         public Intent PutExtra(string name, Intent value) => Put(name, value);
 
-        public Intent PutExtras(Bundle extras)
-        {
-            if (extras != null)
-            {
-                foreach (var pair in extras._Values)
-                {
-                    Bag._Values[pair.Key] = pair.Value;
-                }
-            }
-            return this;
-        }
+        Bundle Bag => _Extras ?? (_Extras = new Bundle());
 
         object Get(string name) => _Extras != null && _Extras._Values.TryGetValue(name, out var v) ? v : null;
 
         public string GetStringExtra(string name) => Get(name) as string;
 
-        public string[] GetStringArrayExtra(string name) => Get(name) as string[];
-
-        public int GetIntExtra(string name, int defaultValue) => Get(name) is int v ? v : defaultValue;
-
         public bool GetBooleanExtra(string name, bool defaultValue) => Get(name) is bool v ? v : defaultValue;
-
-        public long GetLongExtra(string name, long defaultValue) => Get(name) is long v ? v : defaultValue;
-
-        public double GetDoubleExtra(string name, double defaultValue) => Get(name) is double v ? v : defaultValue;
-
-        public float GetFloatExtra(string name, float defaultValue) => Get(name) is float v ? v : defaultValue;
-
-        public Bundle GetBundleExtra(string name) => Get(name) as Bundle;
 
         public static Intent CreateChooser(Intent target, string title)
         {
             return new Intent(ActionChooser).PutExtra(ExtraIntent, target).PutExtra(ExtraTitle, title);
         }
 
-        public static Intent CreateChooser(Intent target, Java.Lang.ICharSequence title)
-        {
-            return CreateChooser(target, title?.ToString());
-        }
     }
 
     [Flags]

@@ -22,22 +22,5 @@ namespace Android.OS
             }
         }
 
-        public bool ContainsKey(string key) => _Values.ContainsKey(key);
-
-        public void PutString(string key, string value) => _Values[key] = value;
-
-        public void PutInt(string key, int value) => _Values[key] = value;
-
-        public void PutBoolean(string key, bool value) => _Values[key] = value;
-
-        public void PutLong(string key, long value) => _Values[key] = value;
-
-        public string GetString(string key) => _Values.TryGetValue(key, out var v) ? v as string : null;
-
-        public int GetInt(string key, int defaultValue = 0) => _Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-
-        public bool GetBoolean(string key, bool defaultValue = false) => _Values.TryGetValue(key, out var v) && v is bool b ? b : defaultValue;
-
-        public long GetLong(string key, long defaultValue = 0) => _Values.TryGetValue(key, out var v) && v is long l ? l : defaultValue;
     }
 }

@@ -31,14 +31,5 @@ namespace Android.OS
             return true;
         }
 
-        public void RemoveCallbacks(Action action)
-        {
-            _Looper.Remove(this, action);
-        }
-
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token)
-        {
-            _Looper.Remove(this, null);
-        }
     }
 }

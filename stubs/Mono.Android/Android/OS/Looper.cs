@@ -64,14 +64,6 @@ namespace Android.OS
             }
         }
 
-        internal void Remove(Handler handler, Action action)
-        {
-            lock (_Lock)
-            {
-                _Queue.RemoveAll(m => m.Handler == handler && (action == null || m.Action == action));
-            }
-        }
-
         /// <summary>True when nothing is due now and no message is running.</summary>
         internal bool IsIdle
         {

@@ -8,5 +8,6 @@ namespace Android.OS
         public static long ElapsedRealtime() => Environment.TickCount64;
 
         public static long UptimeMillis() => Environment.TickCount64;
+
     }
 }

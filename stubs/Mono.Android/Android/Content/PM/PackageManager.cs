@@ -9,17 +9,15 @@ namespace Android.Content.PM
         {
         }
 
-        public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+        public PackageInfo GetPackageInfo(string packageName, int flags)
         {
             var manifest = Host.AppHost.Manifest;
             if (packageName != manifest.PackageName)
             {
                 throw new NameNotFoundException(packageName);
             }
-            return new PackageInfo { PackageName = manifest.PackageName, VersionName = manifest.VersionName, VersionCode = manifest.VersionCode, LongVersionCode = manifest.VersionCode };
+            return new PackageInfo { PackageName = manifest.PackageName, VersionName = manifest.VersionName, VersionCode = manifest.VersionCode };
         }
-
-        public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
 
         public partial class NameNotFoundException : Java.Lang.Exception
         {
@@ -38,18 +36,5 @@ namespace Android.Content.PM
 
         [Obsolete]
         public int VersionCode { get; set; }
-
-        public long LongVersionCode { get; set; }
-    }
-
-    [Flags]
-    public enum PackageInfoFlags
-    {
-        Activities = 1,
-        Receivers = 2,
-        Services = 4,
-        Providers = 8,
-        Permissions = 4096,
-        MetaData = 128
     }
 }

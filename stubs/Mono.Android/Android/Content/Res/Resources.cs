@@ -29,33 +29,9 @@ namespace Android.Content.Res
             return _Table?.GetIdentifier(name, defType) ?? 0;
         }
 
-        public string GetResourceEntryName(int resid) => _Table?.GetName(resid) ?? throw new NotFoundException("Resource ID #0x" + resid.ToString("x"));
-
         public string GetString(int id)
         {
             return _Table?.GetString(id) ?? throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
-        }
-
-        public string GetString(int id, params Java.Lang.Object[] formatArgs)
-        {
-            return Host.ResourceTable.FormatJava(GetString(id), formatArgs);
-        }
-
-        public string[] GetStringArray(int id)
-        {
-            return _Table?.GetStringArray(id) ?? throw new NotFoundException("String array resource ID #0x" + id.ToString("x"));
-        }
-
-        public Theme NewTheme() => new Theme(this);
-
-        public partial class Theme : Java.Lang.Object
-        {
-            internal Theme(Resources resources)
-            {
-                Resources = resources;
-            }
-
-            public Resources Resources { get; }
         }
 
         public partial class NotFoundException : Java.Lang.RuntimeException

@@ -38,13 +38,7 @@ namespace Android.Content.Res
             }
         }
 
-        public int Length => _Values.Length;
-
-        public Resources Resources => _Resources;
-
         string Raw(int index) => index >= 0 && index < _Values.Length ? _Values[index] : null;
-
-        public bool HasValue(int index) => Raw(index) != null;
 
         public string GetString(int index)
         {
@@ -52,11 +46,8 @@ namespace Android.Content.Res
             return value != null && value.StartsWith("@") ? _Resources.Table?.Resolve(value) : value;
         }
 
-        public Java.Lang.ICharSequence GetText(int index) => GetString(index) is string s ? new Java.Lang.String(s) : null;
-
-        public bool GetBoolean(int index, bool defValue) => bool.TryParse(GetString(index), out var v) ? v : defValue;
-
-        public int GetInt(int index, int defValue)
+        /// <summary>A number, or the value of an enum name the app's attrs.xml declares.</summary>
+        public int GetInteger(int index, int defValue)
         {
             var value = GetString(index);
             if (value == null)
@@ -68,28 +59,6 @@ namespace Android.Content.Res
                 return v;
             }
             return _Resources.Table?.GetEnumValue(value) ?? defValue;
-        }
-
-        public int GetInteger(int index, int defValue) => GetInt(index, defValue);
-
-        public float GetFloat(int index, float defValue) => float.TryParse(GetString(index), NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : defValue;
-
-        public float GetDimension(int index, float defValue) => Host.ResourceTable.ParseDimension(GetString(index), _Resources.DisplayMetrics) ?? defValue;
-
-        public int GetDimensionPixelSize(int index, int defValue) => (int)Math.Round(GetDimension(index, defValue));
-
-        public int GetDimensionPixelOffset(int index, int defValue) => (int)GetDimension(index, defValue);
-
-        public int GetColor(int index, int defValue) => Host.ResourceTable.ParseColor(GetString(index)) ?? defValue;
-
-        public int GetResourceId(int index, int defValue)
-        {
-            var value = Raw(index);
-            return value != null && value.StartsWith("@") ? (_Resources.Table?.GetIdentifier(value, null) ?? defValue) : defValue;
-        }
-
-        public void Recycle()
-        {
         }
     }
 }

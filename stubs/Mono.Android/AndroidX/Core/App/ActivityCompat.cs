@@ -18,8 +18,6 @@ namespace AndroidX.Core.App
 
         public static ActivityOptionsCompat MakeSceneTransitionAnimation(Android.App.Activity activity, params Java.Lang.Object[] sharedElements) => new ActivityOptionsCompat();
 
-        public static ActivityOptionsCompat MakeBasic() => new ActivityOptionsCompat();
-
         public Bundle ToBundle() => new Bundle();
     }
 }

@@ -9,6 +9,5 @@ namespace AndroidX.Core.Content
         /// <summary>The stand-in phone grants the app every permission it asks for.</summary>
         public static Permission CheckSelfPermission(Context context, string permission) => Permission.Granted;
 
-        public static void StartForegroundService(Context context, Intent intent) => context.StartForegroundService(intent);
     }
 }

@@ -27,27 +27,13 @@ namespace AndroidX.Fragment.App
 
         public View View { get; internal set; }
 
-        public Bundle Arguments { get; set; }
-
-        public bool IsAdded => FragmentManager != null;
-
-        public bool IsResumed { get; internal set; }
+        internal bool IsResumed { get; set; }
 
         public string Tag { get; internal set; }
 
         public FragmentManager FragmentManager { get; internal set; }
 
-        public FragmentManager ParentFragmentManager => FragmentManager;
-
         public Context RequireContext() => Context ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not attached to a context.");
-
-        public FragmentActivity RequireActivity() => Activity ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not attached to an activity.");
-
-        public string GetString(int resId) => RequireContext().GetString(resId);
-
-        public virtual void OnAttach(Context context)
-        {
-        }
 
         public virtual void OnCreate(Bundle savedInstanceState)
         {
@@ -86,19 +72,10 @@ namespace AndroidX.Fragment.App
         {
         }
 
-        public virtual void OnDetach()
-        {
-        }
-
-        public virtual void OnActivityResult(int requestCode, [GeneratedEnum] Android.App.Result resultCode, Intent data)
-        {
-        }
-
         /// <summary>Attach, create and build the view (what FragmentManager does when a fragment is added).</summary>
         internal View PerformCreateView(FragmentManager manager, ViewGroup container)
         {
             FragmentManager = manager;
-            OnAttach(manager.Host);
             OnCreate(null);
             View = OnCreateView(LayoutInflater.From(manager.Host), container, null);
             if (View != null)
@@ -124,7 +101,6 @@ namespace AndroidX.Fragment.App
                 OnDestroyView();
             }
             OnDestroy();
-            OnDetach();
             View = null;
             FragmentManager = null;
         }

@@ -21,9 +21,6 @@ namespace AndroidX.Fragment.App
 
         public virtual void SupportFinishAfterTransition() => FinishAfterTransition();
 
-        public virtual void SupportPostponeEnterTransition() => PostponeEnterTransition();
-
-        public virtual void SupportStartPostponedEnterTransition() => StartPostponedEnterTransition();
     }
 }
 
