@@ -66,15 +66,11 @@ namespace Host
                     bool keep = mode != LaunchMode.Multiple || (flags & ActivityFlags.SingleTop) != 0;
                     if (keep)
                     {
-                        var target = _Stack[existing];
                         foreach (var a in toFinish.AsEnumerable().Reverse())
                         {
-                            Finish(a, now: true);
+                            Finish(a, now: true, resumeBelow: false);
                         }
-                        if (target == Top && previous != target)
-                        {
-                            ResumeTop();
-                        }
+                        ResumeTop();
                         return;
                     }
                     toFinish.Add(_Stack[existing]);
@@ -144,7 +140,7 @@ namespace Host
             UiThread.Post(() => Finish(activity, now: true));
         }
 
-        static void Finish(Activity activity, bool now)
+        static void Finish(Activity activity, bool now, bool resumeBelow = true)
         {
             if (!_Stack.Contains(activity))
             {
@@ -166,7 +162,7 @@ namespace Host
                 activity.Window.RunExitTransition();
             }
             Remove(activity);
-            if (wasTop)
+            if (wasTop && resumeBelow)
             {
                 ResumeTop();
             }
@@ -201,9 +197,12 @@ namespace Host
                     top.PerformActivityResult(r.Request, r.Code, r.Data);
                 }
             }
-            top.PerformStart();
-            top.PerformResume();
-            Show(top);
+            if (!top.IsResumed)
+            {
+                top.PerformStart();
+                top.PerformResume();
+                Show(top);
+            }
         }
 
         /// <summary>The back key: an open dialog takes it first, else the foreground activity.</summary>
