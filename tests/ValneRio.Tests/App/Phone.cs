@@ -1,5 +1,6 @@
 // Test helper: runs the stand-in phone (stubs/Device, built beside the tests) as its own process and returns what it printed.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -18,6 +19,12 @@ namespace ValneRio.Tests.App
         /// <summary>Starts the app on the phone, types the commands (one a line) and returns the phone's output once it has quit.</summary>
         public static string Run(string commands, string dataFolder = null, int timeoutSeconds = 120)
         {
+            return Run(commands, dataFolder, null, timeoutSeconds);
+        }
+
+        /// <summary>As Run, with the phone's settings (environment variables such as VALNERIO_WATCH) given.</summary>
+        public static string Run(string commands, string dataFolder, IDictionary<string, string> settings, int timeoutSeconds = 120)
+        {
             var psi = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
             {
                 RedirectStandardInput = true,
@@ -28,6 +35,10 @@ namespace ValneRio.Tests.App
             };
             psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Device.dll"));
             psi.Environment["VALNERIO_DATA"] = dataFolder ?? NewDataFolder();
+            foreach (var setting in settings ?? new Dictionary<string, string>())
+            {
+                psi.Environment[setting.Key] = setting.Value;
+            }
             using var process = Process.Start(psi);
             var output = process.StandardOutput.ReadToEndAsync();
             var error = process.StandardError.ReadToEndAsync();
