@@ -42,7 +42,6 @@ namespace ValneRio.AndroidNative {
 	/// is shown as disabled.
 	/// </summary>
 	public class MenuItem {
-		public MenuItemType Type { get; set; }
 		public string Title { get; set; }
 		public int Icon { get; set; }
 		public bool Disabled { get; set; }

@@ -51,16 +51,6 @@ namespace ValneRio.AndroidNative.UI.Views
             _FillPaint.AntiAlias = true;
         }
 
-        public int PageCount
-        {
-            get { return _ViewPager?.Adapter?.Count ?? 0; }
-        }
-
-        public int CurrentPage
-        {
-            get { return _CurrentPage; }
-        }
-
         public void SetSnap(bool snap)
         {
             _Snap = snap;
@@ -134,7 +124,7 @@ namespace ValneRio.AndroidNative.UI.Views
         {
             base.OnDraw(canvas);
 
-            var count = PageCount;
+            var count = _ViewPager?.Adapter?.Count ?? 0;
             if (count == 0)
             {
                 return;

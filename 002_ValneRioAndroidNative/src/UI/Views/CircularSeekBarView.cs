@@ -31,7 +31,7 @@ namespace ValneRio.AndroidNative.UI.Views
         private Paint _CirclePaint;
         private Paint _CircleProgressPaint;
         private Paint _PointerPaint;
-        private int _Max = 100;
+        private const int _Max = 100;
         private int _Progress;
         private bool _LockEnabled = true;
 
@@ -93,30 +93,6 @@ namespace ValneRio.AndroidNative.UI.Views
         public void setOnSeekBarChangeListener(OnCircularSeekBarChangeListener listener)
         {
             _Listener = listener;
-        }
-
-        public int getMax()
-        {
-            return _Max;
-        }
-
-        public void setMax(int max)
-        {
-            _Max = max;
-            setProgress(Math.Min(_Progress, max));
-        }
-
-        public int getProgress()
-        {
-            return _Progress;
-        }
-
-        /// <summary>
-        /// Sets the progress from code; the listener hears it with fromUser false.
-        /// </summary>
-        public void setProgress(int progress)
-        {
-            SetProgress(progress, false);
         }
 
         private void SetProgress(int progress, bool fromUser)
