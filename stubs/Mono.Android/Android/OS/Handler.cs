@@ -7,29 +7,21 @@ namespace Android.OS
     {
         readonly Looper _Looper;
 
-        public Handler()
-            : this(Looper.MyLooper() ?? Looper.MainLooper)
-        {
-        }
-
         public Handler(Looper looper)
         {
             _Looper = looper;
         }
 
-        public Looper Looper => _Looper;
-
         public bool Post(Action action)
         {
-            _Looper.Enqueue(this, action, Looper.Now);
+            _Looper.Enqueue(action, Looper.Now);
             return true;
         }
 
         public bool PostDelayed(Action action, long delayMillis)
         {
-            _Looper.Enqueue(this, action, Looper.Now + Math.Max(0, delayMillis));
+            _Looper.Enqueue(action, Looper.Now + Math.Max(0, delayMillis));
             return true;
         }
-
     }
 }

@@ -13,12 +13,9 @@ namespace Android.OS
         static Looper _MainLooper;
 
         readonly object _Lock = new object();
-        readonly List<(long Due, long Seq, Handler Handler, Action Action)> _Queue = new List<(long, long, Handler, Action)>();
+        readonly List<(long Due, long Seq, Action Action)> _Queue = new List<(long, long, Action)>();
         long _Seq;
-        bool _Quit;
         int _Busy;
-
-        public Thread Thread { get; private set; }
 
         public static Looper MainLooper => _MainLooper;
 
@@ -28,7 +25,7 @@ namespace Android.OS
         {
             if (_ThreadLooper == null)
             {
-                _ThreadLooper = new Looper { Thread = Thread.CurrentThread };
+                _ThreadLooper = new Looper();
             }
         }
 
@@ -38,28 +35,19 @@ namespace Android.OS
             _MainLooper = _ThreadLooper;
         }
 
-        /// <summary>Runs the calling thread's queue until Quit.</summary>
+        /// <summary>Runs the calling thread's queue (for good).</summary>
         public static void Loop()
         {
             _ThreadLooper.RunLoop();
         }
 
-        public void Quit()
-        {
-            lock (_Lock)
-            {
-                _Quit = true;
-                Monitor.PulseAll(_Lock);
-            }
-        }
-
         internal static long Now => Environment.TickCount64;
 
-        internal void Enqueue(Handler handler, Action action, long due)
+        internal void Enqueue(Action action, long due)
         {
             lock (_Lock)
             {
-                _Queue.Add((due, _Seq++, handler, action));
+                _Queue.Add((due, _Seq++, action));
                 Monitor.PulseAll(_Lock);
             }
         }
@@ -86,10 +74,6 @@ namespace Android.OS
                 {
                     while (true)
                     {
-                        if (_Quit)
-                        {
-                            return;
-                        }
                         int best = -1;
                         for (int i = 0; i < _Queue.Count; i++)
                         {
