@@ -1,4 +1,4 @@
-// Stand-in for Android.Views.InputMethods: the soft keyboard's state, shown or hidden.
+// Stand-in for Android.Views.InputMethods: the stand-in phone shows no soft keyboard, so hiding one does nothing.
 using System;
 using Android.OS;
 
