@@ -21,9 +21,6 @@ namespace Host
         /// <summary>The foreground activity (null when the app has none).</summary>
         public static Activity Top => _Stack.Count > 0 ? _Stack[_Stack.Count - 1] : null;
 
-        /// <summary>Intents the app sent outside itself (browser, mail, phone), newest last.</summary>
-        public static readonly List<Intent> ExternalIntents = new List<Intent>();
-
         /// <summary>As on Android, the start happens later on the main thread, not inside the caller.</summary>
         public static void StartActivity(Activity from, Intent intent, int requestCode, Bundle options)
         {
@@ -34,7 +31,7 @@ namespace Host
             var type = intent.Component?.Type;
             if (type == null)
             {
-                UiThread.Post(() => ExternalIntents.Add(intent));
+                // Another app's activity (browser, mail, phone): no such app on this phone.
                 return;
             }
             if (!typeof(Activity).IsAssignableFrom(type))
