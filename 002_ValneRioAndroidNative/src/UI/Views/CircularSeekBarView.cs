@@ -95,6 +95,16 @@ namespace ValneRio.AndroidNative.UI.Views
             _Listener = listener;
         }
 
+        public int getMax()
+        {
+            return _Max;
+        }
+
+        public int getProgress()
+        {
+            return _Progress;
+        }
+
         private void SetProgress(int progress, bool fromUser)
         {
             if (_Progress == progress)
