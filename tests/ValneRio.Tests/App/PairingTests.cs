@@ -1,4 +1,4 @@
-// A3 pair a watch: the app on the stand-in phone scans (nothing in range, then two watches as cards), the picked watch is stored, its health data comes from the cloud (Azurite) and the next start connects to it.
+// A3 pair a watch: the app on the stand-in phone scans (nothing in range, then two watches as cards), the watch picked last (after going back from a first pick) is stored, its health data comes from the cloud (Azurite) and the next start connects to it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,7 +37,7 @@ namespace ValneRio.Tests.App
             container.GetBlobClient($"Rensavel/{id}/HealthData-1-{id}.data").Upload(BinaryData.FromString("health backup"), true);
             File.WriteAllText(settings["VALNERIO_WATCH"], "[{\"name\": \"SMW2\", \"id\": \"C0:FF:EE:00:00:01\"}, {\"name\": \"SMW1\", \"id\": \"C0:FF:EE:00:00:02\"}]");
 
-            string[] paired = Phone.Run(scan + "wait 2\ntap scan_button\nwait 2\nscreen\ntap viewpager 1\nwait 2\nscreen\n", data, settings).Split("> screen\n");
+            string[] paired = Phone.Run(scan + "wait 2\ntap scan_button\nwait 2\nscreen\ntap viewpager 0\nwait 2\nback\nwait 3\ntap viewpager 1\nwait 2\nscreen\n", data, settings).Split("> screen\n");
             Assert.Contains("textview_activity_title TextView \"Select your watch\"", paired[1]);
             Assert.Contains("View_Fragment_Device_TitleTextView TextView \"SMW2\"", paired[1]);
             Assert.Contains("View_Fragment_Device_TitleTextView TextView \"SMW1\"", paired[1]);
