@@ -135,6 +135,9 @@ namespace ValneRio.AndroidNative.UI.Activities
         {
             base.OnPause();
 
+            // Cleared as the screen is left, so cloud transfers run again on the screens after it.
+            BLEService.Instance.FWUpdate = false;
+
             _YesButton.Click -= _YesButton_Click;
             _NoButton.Click -= _NoButton_Click;
             _StartButton.Click -= _StartButton_Click;

@@ -172,10 +172,11 @@ namespace ValneRio.AndroidNative.UI.Activities
             // reconnect both use this watch.
             SecureDataStorageService.Instance.DeviceId = item.DeviceId;
             SecureDataStorageService.Instance.DeviceName = item.DeviceName;
-            BLEService.Instance.FWUpdate = false;
 
             if (!_ViewModel.NewDeviceRegistration)
             {
+                BLEService.Instance.FWUpdate = false;
+
                 ShowWait();
 
                 // This callback can run more than once. Connected syncs the watch clock to the
