@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.Views;
 using Android.Widget;
@@ -140,7 +141,19 @@ namespace Host
             {
                 return textView.Text ?? "";
             }
+            if (view is Android.Webkit.WebView web)
+            {
+                // A page's visible text, or its address when it was loaded from one.
+                return web.Data == null ? web.Url : VisibleText(web.Data);
+            }
             return Property(view, "Query") is string query ? query : null;
+        }
+
+        static string VisibleText(string html)
+        {
+            string text = Regex.Replace(html, @"<(script|style)\b.*?</\1\s*>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            text = Regex.Replace(text, @"<[^>]*>", " ");
+            return Regex.Replace(System.Net.WebUtility.HtmlDecode(text), @"\s+", " ").Trim();
         }
 
         static object Property(View view, string name)
@@ -265,7 +278,7 @@ namespace Host
             return true;
         }
 
-        /// <summary>Item N of a list (the row bound for position N) or of a pager (page N).</summary>
+        /// <summary>Item N of a list (the row bound for position N), of a pager (page N), or else the N-th shown child.</summary>
         static View ItemView(View list, int n)
         {
             var method = list.GetType().GetMethod("FindViewHolderForAdapterPosition", new[] { typeof(int) })
@@ -283,7 +296,17 @@ namespace Host
             {
                 return page.Invoke(list, new object[] { n }) as View;
             }
-            return (list as ViewGroup)?.GetChildAt(n);
+            // Else the N-th shown child.
+            var group = list as ViewGroup;
+            for (int i = 0, shown = 0; group != null && i < group.ChildCount; i++)
+            {
+                var child = group.GetChildAt(i);
+                if (child.Visibility != ViewStates.Gone && shown++ == n)
+                {
+                    return child;
+                }
+            }
+            return null;
         }
 
         /// <summary>Typing into a text field: its text becomes TEXT.</summary>
