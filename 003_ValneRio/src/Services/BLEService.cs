@@ -456,6 +456,8 @@ namespace ValneRio.Services
             adapter.DeviceDiscovered -= this.HandleDeviceDiscovered;
             adapter.DeviceDiscovered -= this.HandleDeviceDiscoveredSimple;
             adapter.DeviceDiscovered -= this.HandleDeviceDiscoveredKnown;
+            // A connect's scan-timeout handler would otherwise answer this scan's timeout.
+            adapter.ScanTimeoutElapsed -= Adapter_ScanTimeoutElapsed;
             await adapter.StopScanningForDevicesAsync();
 
             adapter.DeviceDiscovered += this.HandleDeviceDiscoveredSimple;
