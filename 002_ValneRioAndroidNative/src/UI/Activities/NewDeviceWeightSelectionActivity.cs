@@ -15,8 +15,8 @@ namespace ValneRio.AndroidNative.UI.Activities
 {
     /// <summary>
     /// Body weight step of the set-up, also opened from the settings' body measurements: the
-    /// weight is typed in the user's unit (kg or lbs) and kept in kilograms. Set-up goes on to the
-    /// height; editing saves and closes.
+    /// weight is typed in the user's unit (kg or lbs) and kept in kilograms. Both go on to the
+    /// height; editing saves first.
     /// </summary>
     [Activity(WindowSoftInputMode = SoftInput.AdjustResize)]
     public class NewDeviceWeightSelectionActivity : BaseActivity
@@ -120,14 +120,14 @@ namespace ValneRio.AndroidNative.UI.Activities
 
             _ViewModel.Registration.Weight = InPounds ? (int)Math.Round(weight / _PoundsPerKilogram) : weight;
 
+            // Editing goes on to the height too (the rest of the body measurements), which saves
+            // and closes in its turn; the weight is saved here and this screen closes.
+            NavigationService.Instance.ShowNewDeviceHeightSelection(_ViewModel);
+
             if (!_ViewModel.NewDeviceRegistration)
             {
                 await _ViewModel.SaveGoalsAsync();
                 Finish();
-            }
-            else
-            {
-                NavigationService.Instance.ShowNewDeviceHeightSelection(_ViewModel);
             }
         }
     }
