@@ -1,4 +1,4 @@
-// Stand-in for the phone's screen and touch input: what is shown (activity, views, dialogs, toasts), taps and typing.
+// Stand-in for the phone's screen and touch input: what is shown (activity, views, dialogs), taps and typing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +14,6 @@ namespace Host
     public static partial class ScreenHost
     {
         static readonly List<Dialog> _Dialogs = new List<Dialog>();
-        static readonly List<(string Kind, string Text, long Until, bool Printed)> _Messages = new List<(string, string, long, bool)>();
 
         internal static void AddDialog(Dialog dialog) => _Dialogs.Add(dialog);
 
@@ -33,29 +32,7 @@ namespace Host
             }
         }
 
-        /// <summary>Shows a transient message (a toast, a snackbar) for the given time; the next screen print shows it even if it has gone.</summary>
-        public static void ShowMessage(string kind, string text, int milliseconds)
-        {
-            lock (_Messages)
-            {
-                _Messages.Add((kind, text, Environment.TickCount64 + milliseconds, false));
-            }
-        }
-
-        /// <summary>Removes a message shown with ShowMessage (a dismissed snackbar).</summary>
-        public static void HideMessage(string kind, string text)
-        {
-            lock (_Messages)
-            {
-                int index = _Messages.FindIndex(m => m.Kind == kind && m.Text == text);
-                if (index >= 0)
-                {
-                    _Messages[index] = (kind, text, 0, _Messages[index].Printed);
-                }
-            }
-        }
-
-        /// <summary>The current screen, one line each: the activity, its shown views, dialogs and messages.</summary>
+        /// <summary>The current screen, one line each: the activity, its shown views, then the open dialogs.</summary>
         public static string Dump() => UiThread.Invoke(() =>
         {
             var sb = new StringBuilder();
@@ -69,20 +46,6 @@ namespace Host
             {
                 sb.Append("dialog ").Append(dialog.GetType().Name).Append('\n');
                 DumpChildren(sb, dialog.DecorView);
-            }
-            lock (_Messages)
-            {
-                long now = Environment.TickCount64;
-                for (int i = 0; i < _Messages.Count; i++)
-                {
-                    var m = _Messages[i];
-                    if (m.Until > now || !m.Printed)
-                    {
-                        sb.Append(m.Kind).Append(' ').Append(Quote(m.Text)).Append('\n');
-                        _Messages[i] = (m.Kind, m.Text, m.Until, true);
-                    }
-                }
-                _Messages.RemoveAll(m => m.Printed && m.Until <= now);
             }
             return sb.ToString();
         });
