@@ -1,12 +1,6 @@
 using System;
 using Android.App;
-using Android.Content;
-using Android.OS;
 using Android.Views;
-using Android.Widget;
-using Plugin.CurrentActivity;
-using ValneRio.AndroidNative.UI.Views;
-using ValneRio.AndroidNative.Utils;
 using ValneRio.Core.NetStandard.Services;
 
 namespace ValneRio.AndroidNative.UI.Activities
@@ -15,62 +9,16 @@ namespace ValneRio.AndroidNative.UI.Activities
     /// Support page 1 of 3, opened from the settings; next opens page 2.
     /// </summary>
     [Activity(WindowSoftInputMode = SoftInput.AdjustPan)]
-    public class Support1Activity : BaseActivity
+    public class Support1Activity : SupportActivity
     {
-        private TextView _TitleTextView;
-        private TextView _DescriptionTextView;
-        private FixedMaterialButton _NextButton;
-
         public static void StartActivity()
         {
-            var intent = new Intent(Application.Context, typeof(Support1Activity));
-            CrossCurrentActivity.Current.Activity.StartActivity(intent);
+            StartPage(typeof(Support1Activity));
         }
 
-        protected override ActivitySettings Initialize()
-        {
-            return new ActivitySettings
-            {
-                ThemeId = Resource.Style.AppTheme,
-                ContentViewId = Resource.Layout.activity_support,
-                ActivityTitle = Loc.GetString("settings_support"),
-                HideActionBar = false,
-                HideBackButton = false,
-            };
-        }
+        protected override int Page => 1;
 
-        protected override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
-
-            _TitleTextView = FindViewById<TextView>(Resource.Id.titleTextView);
-            Style.StyleLabel_PageTitle(_TitleTextView);
-            _TitleTextView.Text = Loc.GetString("support1_title");
-
-            _DescriptionTextView = FindViewById<TextView>(Resource.Id.descriptionTextView);
-            Style.StyleLabel(_DescriptionTextView);
-            _DescriptionTextView.Text = Loc.GetString("support1_text");
-
-            _NextButton = FindViewById<FixedMaterialButton>(Resource.Id.nextButton);
-            _NextButton.Post(() => { Style.StyleButton_Gradient(_NextButton, _NextButton.Height / 2); });
-            _NextButton.Text = Loc.GetString("misc_next");
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
-
-            _NextButton.Click += _NextButton_Click;
-        }
-
-        protected override void OnPause()
-        {
-            base.OnPause();
-
-            _NextButton.Click -= _NextButton_Click;
-        }
-
-        private void _NextButton_Click(object sender, EventArgs e)
+        protected override void ShowNext()
         {
             NavigationService.Instance.ShowSupport2();
         }
