@@ -122,11 +122,14 @@ namespace ValneRio.Device
                     case "tap" when parts.Length >= 2:
                         message = Host.ScreenHost.Tap(parts[1], parts.Length > 2 ? int.Parse(parts[2], CultureInfo.InvariantCulture) : null);
                         break;
+                    case "pull" when parts.Length >= 2:
+                        message = Host.ScreenHost.Pull(parts[1]);
+                        break;
                     case "type" when parts.Length >= 2:
                         message = Host.ScreenHost.Type(parts[1], parts.Length > 2 ? parts[2] : "");
                         break;
                     default:
-                        message = "unknown command: " + line + " (tap ID [N], type ID TEXT, back, home, open, wait SECONDS, screen, quit)";
+                        message = "unknown command: " + line + " (tap ID [N], pull ID, type ID TEXT, back, home, open, wait SECONDS, screen, quit)";
                         break;
                 }
             }
