@@ -129,7 +129,7 @@ namespace ValneRio.Device
                         message = Host.ScreenHost.Type(parts[1], parts.Length > 2 ? parts[2] : "");
                         break;
                     default:
-                        message = "unknown command: " + line + " (tap ID [N], pull ID, type ID TEXT, back, home, open, wait SECONDS, screen, quit)";
+                        message = "unknown command: " + line + " (tap ID [N], pull ID, type ID TEXT|yyyy-MM-dd|HH:mm, back, home, open, wait SECONDS, screen, quit)";
                         break;
                 }
             }

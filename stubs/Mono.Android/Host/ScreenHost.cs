@@ -109,6 +109,14 @@ namespace Host
                 // A page's visible text, or its address when it was loaded from one.
                 return web.Data == null ? web.Url : VisibleText(web.Data);
             }
+            if (view is DatePicker datePicker)
+            {
+                return datePicker.DateTime.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+            }
+            if (view is TimePicker timePicker)
+            {
+                return timePicker.Hour.ToString("00") + ":" + timePicker.Minute.ToString("00");
+            }
             return Property(view, "Query") is string query ? query : null;
         }
 
@@ -272,10 +280,14 @@ namespace Host
             return null;
         }
 
-        /// <summary>Typing into a text field: its text becomes TEXT.</summary>
+        /// <summary>Typing into a text field: its text becomes TEXT (a picker takes TEXT as its pick, a dial as its progress).</summary>
         public static string Type(string id, string text) => UiThread.Invoke(() =>
         {
             var view = Find(id);
+            if (view is DatePicker || view is TimePicker)
+            {
+                return Pick(view, id, text);
+            }
             if (view is not TextView textView)
             {
                 return TurnDial(view, id, text);

@@ -186,8 +186,42 @@ namespace Android.Widget
         {
         }
 
-        public DateTime DateTime { get; set; } = DateTime.Today;
+        public partial class DateChangedEventArgs : EventArgs
+        {
+            public DateChangedEventArgs(DatePicker view, int year, int monthOfYear, int dayOfMonth)
+            {
+                View = view;
+                Year = year;
+                MonthOfYear = monthOfYear;
+                DayOfMonth = dayOfMonth;
+            }
 
+            public DatePicker View { get; }
+
+            public int Year { get; }
+
+            public int MonthOfYear { get; }
+
+            public int DayOfMonth { get; }
+        }
+
+        DateTime _DateTime = DateTime.Today;
+
+        public event EventHandler<DateChangedEventArgs> DateChanged;
+
+        // A new date (picked by the user, or set as updateDate does) raises DateChanged; the month is counted from 0, as Java's.
+        public DateTime DateTime
+        {
+            get => _DateTime;
+            set
+            {
+                if (_DateTime != value.Date)
+                {
+                    _DateTime = value.Date;
+                    DateChanged?.Invoke(this, new DateChangedEventArgs(this, _DateTime.Year, _DateTime.Month - 1, _DateTime.Day));
+                }
+            }
+        }
     }
 
     public partial class TimePicker : FrameLayout
@@ -204,9 +238,49 @@ namespace Android.Widget
         {
         }
 
-        public int Hour { get; set; } = DateTime.Now.Hour;
+        public partial class TimeChangedEventArgs : EventArgs
+        {
+            public TimeChangedEventArgs(TimePicker view, int hourOfDay, int minute)
+            {
+                View = view;
+                HourOfDay = hourOfDay;
+                Minute = minute;
+            }
 
-        public int Minute { get; set; } = DateTime.Now.Minute;
+            public TimePicker View { get; }
+
+            public int HourOfDay { get; }
+
+            public int Minute { get; }
+        }
+
+        int _Hour = DateTime.Now.Hour;
+        int _Minute = DateTime.Now.Minute;
+
+        public event EventHandler<TimeChangedEventArgs> TimeChanged;
+
+        // A new hour or minute (picked by the user, or set) raises TimeChanged, as setHour and setMinute do.
+        public int Hour
+        {
+            get => _Hour;
+            set => SetTime(value, _Minute);
+        }
+
+        public int Minute
+        {
+            get => _Minute;
+            set => SetTime(_Hour, value);
+        }
+
+        void SetTime(int hour, int minute)
+        {
+            if (hour != _Hour || minute != _Minute)
+            {
+                _Hour = hour;
+                _Minute = minute;
+                TimeChanged?.Invoke(this, new TimeChangedEventArgs(this, hour, minute));
+            }
+        }
 
         public bool Is24HourView { get; private set; }
 
