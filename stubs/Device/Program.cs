@@ -125,11 +125,14 @@ namespace ValneRio.Device
                     case "pull" when parts.Length >= 2:
                         message = Host.ScreenHost.Pull(parts[1]);
                         break;
+                    case "enter" when parts.Length >= 2:
+                        message = Host.ScreenHost.Enter(parts[1]);
+                        break;
                     case "type" when parts.Length >= 2:
                         message = Host.ScreenHost.Type(parts[1], parts.Length > 2 ? parts[2] : "");
                         break;
                     default:
-                        message = "unknown command: " + line + " (tap ID [N], pull ID, type ID TEXT|yyyy-MM-dd|HH:mm, back, home, open, wait SECONDS, screen, quit)";
+                        message = "unknown command: " + line + " (tap ID [N], pull ID, type ID TEXT|yyyy-MM-dd|HH:mm, enter ID, back, home, open, wait SECONDS, screen, quit)";
                         break;
                 }
             }

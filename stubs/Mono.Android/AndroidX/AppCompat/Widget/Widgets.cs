@@ -156,7 +156,7 @@ namespace AndroidX.AppCompat.Widget
         {
             var magIcon = new ImageView(context) { Id = InnerId("search_mag_icon") };
             var plate = new LinearLayout(context) { Id = InnerId("search_plate") };
-            _SearchText = new EditText(context) { Id = InnerId("search_src_text") };
+            _SearchText = new EditText(context) { Id = InnerId("search_src_text"), ImeOptions = ImeAction.Search };
             var closeButton = new ImageView(context) { Id = InnerId("search_close_btn") };
             closeButton.Click += (sender, e) => SetQuery("", false);
             _SearchText.TextChanged += (sender, e) => OnQueryChanged();
