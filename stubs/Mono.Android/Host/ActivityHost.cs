@@ -79,6 +79,7 @@ namespace Host
             }
 
             var activity = (Activity)AppHost.Create(type, null);
+            activity.AttachBase(new ContextImpl());
             activity.Intent = intent;
             activity._NoHistory = attribute?.NoHistory == true || (flags & ActivityFlags.NoHistory) != 0;
             if (requestCode >= 0)

@@ -252,7 +252,7 @@ namespace Android.Views
             PaddingBottom = bottom;
         }
 
-        // A plain measure: explicit sizes are kept, match_parent takes the parent's (or the screen's), wrap_content the content's
+        // A plain measure: explicit sizes are kept, match_parent takes the parent's (or the screen's; its content's in a parent sized by its content), wrap_content the content's
         // (a container's children, else a fixed plain size), and 0dp with a weight a share of what its LinearLayout has left.
         public int Width => Size(true);
 
@@ -264,7 +264,10 @@ namespace Android.Views
 
         internal int SizeSpec(bool width) => LayoutParameters == null ? (Parent == null ? ViewGroup.LayoutParams.MatchParent : ViewGroup.LayoutParams.WrapContent) : width ? LayoutParameters.Width : LayoutParameters.Height;
 
-        internal bool Wraps(bool width) => Parent != null && SizeSpec(width) == ViewGroup.LayoutParams.WrapContent;
+        // Sized by its content on this axis: wrap_content, or match_parent in a parent sized by its content (as Android measures a
+        // match_parent child of a wrap_content parent: by its own content, without asking the parent again).
+        internal bool Wraps(bool width) => Parent is View parent && (SizeSpec(width) == ViewGroup.LayoutParams.WrapContent
+            || SizeSpec(width) == ViewGroup.LayoutParams.MatchParent && parent.Wraps(width));
 
         int Size(bool width)
         {
