@@ -112,6 +112,7 @@ namespace ValneRio.AndroidNative.UI.Activities
 
         private void _RecyclerViewSearchHeaderView_Searched(object sender, string query)
         {
+            _LastSearchText = query;
             ReloadList();
         }
 
@@ -159,7 +160,8 @@ namespace ValneRio.AndroidNative.UI.Activities
             }
             else
             {
-                _ListAdapter.Items = _ContactList;
+                // Only the contacts whose name holds the last search text (any case) are listed.
+                _ListAdapter.Items = _ContactList.Where(c => $"{c.GivenName} {c.FamilyName}".Contains(_LastSearchText, StringComparison.OrdinalIgnoreCase)).ToList();
                 _ListAdapter.NotifyDataSetChanged();
             }
             StopProgress();

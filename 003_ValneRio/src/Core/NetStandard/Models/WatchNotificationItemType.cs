@@ -35,13 +35,13 @@ namespace ValneRio.Core.NetStandard.Models
 		/// </summary>
 		AllNotifications,
 		AddContact,
-		Grid,
-		Player,
 		Carry,
 		Shot,
 		Discipline,
 		FitnessTest,
 		None = NotSet,
+		Grid = NotSet,
+		Player = Contact,
 		AllMessages = AllNotifications,
 		AllSMS = AllNotifications
 	}
