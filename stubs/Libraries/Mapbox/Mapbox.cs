@@ -315,7 +315,7 @@ namespace Com.Mapbox.Mapboxsdk.Maps
         {
         }
 
-        // What the map would show: its camera and lines.
+        // What the map would show: its camera and lines (each line's points, latitude,longitude).
         public override string ToString()
         {
             if (_Map == null)
@@ -323,9 +323,11 @@ namespace Com.Mapbox.Mapboxsdk.Maps
                 return "map not created";
             }
             var camera = _Map.CameraPosition;
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "camera {0:0.#####},{1:0.#####} zoom {2:0.#}, lines {3}", camera.Target.Latitude, camera.Target.Longitude, camera.Zoom,
-                string.Join(" ", _Map.Polylines.Select(p => p.Points.Count + " points")));
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "camera {0}, zoom {1:0.#}, lines {2}", Point(camera.Target), camera.Zoom,
+                string.Join("; ", _Map.Polylines.Select(p => p.Points.Count + " points " + string.Join(" ", p.Points.Select(Point)))));
         }
+
+        static string Point(LatLng point) => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.#####},{1:0.#####}", point.Latitude, point.Longitude);
 
         public override bool OnTouchEvent(MotionEvent e)
         {

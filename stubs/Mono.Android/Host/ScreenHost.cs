@@ -117,6 +117,11 @@ namespace Host
             {
                 return timePicker.Hour.ToString("00") + ":" + timePicker.Minute.ToString("00");
             }
+            if (view.GetType().GetMethod("ToString", System.Type.EmptyTypes).DeclaringType.IsSubclassOf(typeof(View)))
+            {
+                // A view that tells its own state (a chart's entries, a map's camera and route).
+                return view.ToString();
+            }
             return Property(view, "Query") is string query ? query : null;
         }
 
