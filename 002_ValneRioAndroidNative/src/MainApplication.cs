@@ -176,8 +176,9 @@ namespace ValneRio.AndroidNative
                         };
 
                         // Reconnects only when a device is paired and not already connected. Every
-                        // other path clears AppStartedConnecting, so the flag never stays set once
-                        // no reconnect is under way.
+                        // path clears AppStartedConnecting (the connected one once the sport-mode
+                        // state has answered), so the flag never stays set once no reconnect is
+                        // under way.
                         if (!BLEService.Instance.DeviceConnected && BLEService.Instance.DevicePaired)
                         {
                             // Holds on to the activity that was current when the connect started.
@@ -195,6 +196,7 @@ namespace ValneRio.AndroidNative
 
                                     await BLEService.Instance.ReadSportModeStateRunning((result) =>
                                    {
+                                       AppStartedConnecting = false;
                                        Task.Run(async () =>
                                        {
                                            try
