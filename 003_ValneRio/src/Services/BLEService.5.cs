@@ -269,10 +269,11 @@ namespace ValneRio.Services
                     LogService.Instance.LogWrite($"Last record data {lastRecord.dateTime.Value.ToString("dd.MM HH:mm")} = {lastRecord.steps.Value}");
                     // Comparing day-of-month alone resets the baseline when the header falls on a
                     // later day in the same month. A month change such as 31st to 1st does not
-                    // reset it.
+                    // reset it. The new baseline is a minute before the header, so the first
+                    // slot is stored from the header time, apart from the next slot's start.
                     if (lastRecord.dateTime.Value.Day < dateTimeStamp.Day)
                     {
-                        lastRecord.dateTime = dateTimeStamp;
+                        lastRecord.dateTime = dateTimeStamp.AddMinutes(-1);
                         lastRecord.steps = 0;
                         SecureDataStorageService.Instance.LastRecordSteps = lastRecord;
                         LogService.Instance.LogWrite($"Last record data reset {lastRecord.dateTime.Value.ToString("dd.MM HH:mm")} = {lastRecord.steps.Value}");
