@@ -172,7 +172,11 @@ namespace Plugin.BLE
         {
             var characteristic = service.Add(id);
             characteristic.Name = name;
-            characteristic.Written = written;
+            characteristic.Written = (c, d) =>
+            {
+                logPacket = 0;
+                written?.Invoke(c, d);
+            };
             characteristic.Read = read;
             return characteristic;
         }
@@ -183,7 +187,7 @@ namespace Plugin.BLE
             rtc = Add(rensavel, Rensavel('5'), "rtc", WriteRtc, c => ClockBytes());
             indicatorAdjust = Add(rensavel, Rensavel('6'), "indicatorAdjust", WriteIndicatorAdjust);
             timeSetCharacteristic = Add(rensavel, Rensavel('7'), "timeSet", (c, d) => { if (d.Length >= 2) timeSet = d.Take(2).ToArray(); }, c => timeSet);
-            dataSync = Add(rensavel, Rensavel('8'), "dataSync", WriteDataSync);
+            dataSync = Add(rensavel, Rensavel('8'), "dataSync", WriteDataSync, ReadMemoryLog);
             alarm = Add(rensavel, Rensavel('9'), "alarm");
             activityMode = Add(rensavel, Rensavel('a'), "activityMode", WriteActivityMode, c => ActivityBytes());
             realtimeSensorData = Add(rensavel, Rensavel('b'), "realtimeSensorData", WriteRealtimeSensor);

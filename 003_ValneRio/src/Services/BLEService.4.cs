@@ -755,6 +755,7 @@ namespace ValneRio.Services
 			log("Read DataSync SuperCharger2");
 			syncProgress(DataSyncEventType.Reading, "", null);
             int recordNumber = 1;
+            var restarted = false;
             var toast = DependencyContainer.Get<IToastMessage>();
 			DependencyContainer.Get<IDeviceService>().BeginInvokeOnMainThread(async () => {
 				try
@@ -981,8 +982,9 @@ namespace ValneRio.Services
 										commandInProgress = false;
 										DataSyncCommandSuperCharger2(log, syncProgress);//call downst again to send receipt
 										// The recursive call starts its own read loop and its own
-										// Finished report. This return still runs the finally
-										// block, so Finished is reported once per level.
+										// Finished report. This level's finally then leaves the
+										// flag and the Finished report to it.
+										restarted = true;
 										return;
 									}
 								}
@@ -1049,8 +1051,11 @@ namespace ValneRio.Services
                 }
 				finally
 				{
-					commandInProgress = false;
-					syncProgress(DataSyncEventType.Finished, "", null);
+					if (!restarted)
+					{
+						commandInProgress = false;
+						syncProgress(DataSyncEventType.Finished, "", null);
+					}
 				}
 			});
 		}

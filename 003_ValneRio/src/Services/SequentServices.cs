@@ -77,9 +77,10 @@ namespace ValneRio.Services
         }
 
         /// <summary>
-        /// An event packet holds a 12-byte header, then 8-byte events of a big-endian event number
-        /// and the time (year from 2000, month, day, hour, minute, second). Returns the newest event
-        /// time within the battery-life window, or DateTime.MinValue when the packet holds none.
+        /// An event packet holds a 12-byte header, then 8-byte events of a big-endian step count
+        /// (the steps since the event before) and the time (year from 2000, month, day, hour,
+        /// minute, second). Events within the battery-life window are stored as steps at their time.
+        /// Returns the newest such event time, or DateTime.MinValue when the packet holds none.
         /// </summary>
         public static DateTime ParseDataLog(byte[] data, int from, int to, int batteryDaysLifeAfterWhichSyncingStops)
         {
@@ -91,7 +92,16 @@ namespace ValneRio.Services
                 {
                     var eventTime = new DateTime(2000 + data[offset + 2], data[offset + 3], data[offset + 4],
                         data[offset + 5], data[offset + 6], data[offset + 7], DateTimeKind.Utc);
-                    if (eventTime >= oldestAllowed && eventTime > newest)
+                    if (eventTime < oldestAllowed)
+                    {
+                        continue;
+                    }
+                    var steps = data[offset] * 256 + data[offset + 1];
+                    if (steps > 0)
+                    {
+                        BLEService.Instance.RecordSteps(steps, eventTime, eventTime).Wait();
+                    }
+                    if (eventTime > newest)
                     {
                         newest = eventTime;
                     }
