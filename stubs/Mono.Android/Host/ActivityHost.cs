@@ -65,9 +65,11 @@ namespace Host
                     {
                         foreach (var a in toFinish.AsEnumerable().Reverse())
                         {
-                            Finish(a, now: true, resumeBelow: false);
+                            Finish(a, now: true, resumeBelow: false, destroy: false);
                         }
+                        // As on Android, the kept activity starts before the finished ones stop.
                         ResumeTop();
+                        toFinish.ForEach(Destroy);
                         return;
                     }
                     toFinish.Add(_Stack[existing]);
@@ -138,7 +140,7 @@ namespace Host
             UiThread.Post(() => Finish(activity, now: true));
         }
 
-        static void Finish(Activity activity, bool now, bool resumeBelow = true)
+        static void Finish(Activity activity, bool now, bool resumeBelow = true, bool destroy = true)
         {
             if (!_Stack.Contains(activity))
             {
@@ -164,6 +166,14 @@ namespace Host
             {
                 ResumeTop();
             }
+            if (destroy)
+            {
+                Destroy(activity);
+            }
+        }
+
+        static void Destroy(Activity activity)
+        {
             if (!activity.IsDestroyed)
             {
                 activity.PerformStop();

@@ -220,10 +220,11 @@ namespace Host
             var down = MotionEvent.Obtain(time, time, MotionEventActions.Down, 1, 1, 0);
             for (var target = view; target != null; target = target.Parent as View)
             {
+                bool enabled = target.Enabled;
                 if (target.DispatchTouchEvent(down))
                 {
                     target.DispatchTouchEvent(MotionEvent.Obtain(time, time + 60, MotionEventActions.Up, 1, 1, 0));
-                    return target.Enabled ? null : "tap " + id + ": disabled";
+                    return enabled ? null : "tap " + id + ": disabled";
                 }
             }
             return "tap " + id + ": nothing takes the tap";
