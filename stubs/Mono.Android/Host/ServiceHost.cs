@@ -81,7 +81,8 @@ namespace Host
             {
                 throw new Java.Lang.IllegalArgumentException("Service not registered: " + connection);
             }
-            entry.Value.Connections.Remove(connection);
+            // Every binding made with this connection goes, as on Android.
+            entry.Value.Connections.RemoveAll(c => c == connection);
             DestroyIfUnused(entry.Key, entry.Value);
         }
 

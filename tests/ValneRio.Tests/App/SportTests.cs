@@ -1,0 +1,61 @@
+// A8 sport sessions: with workout GPS on, logging started and stopped on the sport tab stores the phone's track (and the location service stops); the watch's session pulled on the dashboard shows the Kalman-filtered GPS distance in its row and detail, the route on the map, the full map, and is deleted only after its confirmation.
+using System;
+using System.IO;
+using System.Linq;
+using SQLite;
+using ValneRio.Core.NetStandard.Models;
+using Xunit;
+
+namespace ValneRio.Tests.App
+{
+    public class SportTests
+    {
+        [Fact]
+        public void TrackLoggedOnSportTab_PulledSessionShowsGpsDistanceAndRoute_DeletedAfterConfirmation()
+        {
+            string data = Phone.NewDataFolder();
+            var settings = PairingTests.Settings(data);
+            // A watch of its own, so that no other run's cloud backup comes with the pairing.
+            string watch = "\"name\": \"Supercharger 2 HR\", \"id\": \"C0:FF:EE:" + string.Join(":", Guid.NewGuid().ToByteArray().Take(3).Select(b => b.ToString("X2"))) + "\"";
+            File.WriteAllText(settings["VALNERIO_WATCH"], "{" + watch + "}");
+            // Onboarding as OnboardingTests does it, workout GPS on.
+            Phone.Run(
+                "wait 2\ntap connectnewdevice2_button\nwait 3\ntap viewpager 0\nwait 2\ntap StartButton\nwait 10\ntap YesButton\nwait 1\n" +
+                "tap woman_button\ntap next_button\nwait 1\ntype weightEditText 150\ntap nextButton\nwait 1\n" +
+                "tap pickerStackLayout 8\nwait 1\ntap nextButton\nwait 1\ntap viewpager 2\nwait 1\ntap nextButton\nwait 1\n" +
+                "tap activity_new_device_heart_rate_record_time_selection_button_30_minutes\ntap activity_heart_rate_record_selection_next_button\nwait 4\n" +
+                "tap _150MinutesModerateButton\ntap nextButton\nwait 1\ntap _5MinutesButton\ntap nextButton\nwait 4\n" +
+                "tap yesButton\nwait 1\ntap button1\nwait 1\ntap nextButton\nwait 1\n" +
+                "type surnameEditText Lovelace\ntype firstNameEditText Ada\ntype emailEditText ada@example.com\ntype watchSerialNumberEditText SN-1234\ntype ageEditText 36\n" +
+                "tap countryButton\nwait 1\ntype search_src_text swi\nwait 1\ntap countries_list 1\nwait 1\ntap nextButton\nwait 1\ntap nextButton\nwait 2\n", data, settings, 180);
+
+            // Three fixes, 2 s apart (the service asks for one every 2 s): 269 m as walked, 135 m (0.08 mi) once Kalman-filtered.
+            settings["VALNERIO_TRACK"] = Path.Combine(data, "track.txt");
+            File.WriteAllText(settings["VALNERIO_TRACK"], "47.3769 8.5417\n47.3779 8.5427\n47.3789 8.5437\n");
+            Phone.Run("wait 3\ntap navigation 2\nwait 2\nback\nwait 1\ntap startButton\nwait 5\ntap endButton\nwait 1\n", data, settings);
+            using (var db = new SQLiteConnection(Path.Combine(data, "Documents", "LocationEntry.db3")))
+            {
+                Assert.Equal(new[] { 47.3769, 47.3779, 47.3789 }, db.Table<LocationEntry>().OrderBy(e => e.Id).ToList().Select(e => e.Latitude));
+            }
+            Assert.Contains("BackgroundLocationService.Stopped", File.ReadAllText(Path.Combine(data, "Documents", "Log.txt")));
+
+            settings.Remove("VALNERIO_TRACK");
+            File.WriteAllText(settings["VALNERIO_WATCH"], "{" + watch + ", \"heartRateRecords\": [" +
+                "{\"time\": \"-1m\", \"rate\": 95, \"state\": 1, \"steps\": 100}, {\"time\": \"-0.5m\", \"rate\": 130, \"state\": 3, \"steps\": 200}, {\"time\": \"-0.05m\", \"rate\": 120, \"state\": 2, \"steps\": 400}]}");
+            string[] screens = Phone.Run("wait 5\npull swipeRefreshLayout\nwait 5\ntap navigation 2\nwait 2\nscreen\ntap sportModeView\nwait 2\nscreen\n" +
+                "tap MapView\nwait 1\nscreen\nback\nwait 1\nback\nwait 1\ntap touchableShareView\nwait 1\ntap button2\nwait 1\nscreen\n" +
+                "tap touchableShareView\nwait 1\ntap button1\nwait 1\nback\nwait 1\nscreen\n", data, settings).Split("> screen\n");
+            Assert.Contains("sportModeWeekView SportModeWeekView visible", screens[1]);
+            Assert.Contains("distanceTextView TextView \"0.08 mi\"", screens[1]);
+            Assert.StartsWith("screen SportModeDetailActivity\n", screens[2]);
+            Assert.Contains("distanceTextView TextView \"0.08 mi\"", screens[2]);
+            const string route = "lines 3 points 47.3769,8.5417 47.3774,8.5422 47.3779,8.5427\"";
+            Assert.Contains(route, screens[2]);
+            Assert.StartsWith("screen SportModeDetailMapActivity\n", screens[3]);
+            Assert.Contains(route, screens[3]);
+            Assert.Contains("distanceTextView TextView \"0.08 mi\"", screens[4]);
+            Assert.DoesNotContain("dialog AlertDialog", screens[4]);
+            Assert.Contains("tvItem TextView \"No workouts yet.\"", screens[5]);
+        }
+    }
+}
