@@ -49,7 +49,9 @@ namespace Plugin.BLE
         [JsonProperty("sportModeRunningTime")] public int SportModeRunningTime { get; set; }
         [JsonProperty("sportModeRemainingTime")] public int SportModeRemainingTime { get; set; }
         /// <summary>
-        /// Step sets: the watch's cumulative step counter every 10 minutes from start.
+        /// Step sets: the watch's cumulative step counter every 10 minutes from start, starting again
+        /// each day. A SuperCharger watch hands the readings up to now over as its step log (the steps
+        /// since the reading before).
         /// </summary>
         [JsonProperty("stepRecords")] public List<StepSet> StepRecords { get; set; } = new List<StepSet>();
         /// <summary>
