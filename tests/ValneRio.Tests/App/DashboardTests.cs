@@ -23,27 +23,13 @@ namespace ValneRio.Tests.App
             {
                 var settings = PairingTests.Settings(Data);
                 File.WriteAllText(settings["VALNERIO_WATCH"], JsonConvert.SerializeObject(new[] { new { name = "SMW2", id = Smw2 }, new { name = "Supercharger 2", id = Supercharger } }));
-                Phone.Run(
-                    "wait 2\ntap connectnewdevice2_button\nwait 3\ntap viewpager 0\nwait 2\ntap StartButton\nwait 10\ntap YesButton\nwait 1\n" +
-                    "tap woman_button\ntap next_button\nwait 1\ntype weightEditText 150\ntap nextButton\nwait 1\n" +
-                    "tap pickerStackLayout 8\nwait 1\ntap nextButton\nwait 1\ntap viewpager 2\nwait 1\ntap nextButton\nwait 1\n" +
-                    "tap activity_new_device_heart_rate_record_time_selection_button_30_minutes\ntap activity_heart_rate_record_selection_next_button\nwait 4\n" +
-                    "tap _150MinutesModerateButton\ntap nextButton\nwait 1\ntap _5MinutesButton\ntap nextButton\nwait 4\n" +
-                    "tap yesButton\nwait 1\ntap button1\nwait 1\ntap nextButton\nwait 1\n" +
-                    "type surnameEditText Lovelace\ntype firstNameEditText Ada\ntype emailEditText ada@example.com\ntype watchSerialNumberEditText SN-1234\ntype ageEditText 36\n" +
-                    "tap countryButton\nwait 1\ntype search_src_text swi\nwait 1\ntap countries_list 1\nwait 1\ntap nextButton\nwait 1\ntap nextButton\nwait 2\n", Data, settings, 180);
+                Phone.Run(Phone.Onboarding, Data, settings, 180);
             }
 
             /// <summary>A copy of the onboarded data folder with this watch file (the watch settings point into the copy).</summary>
             public (string Data, Dictionary<string, string> Settings) Copy(object watches)
             {
-                string copy = Phone.NewDataFolder();
-                foreach (string file in Directory.GetFiles(Data, "*", SearchOption.AllDirectories))
-                {
-                    string target = Path.Combine(copy, Path.GetRelativePath(Data, file));
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-                    File.Copy(file, target);
-                }
+                string copy = Phone.CopyOf(Data);
                 var settings = PairingTests.Settings(copy);
                 File.WriteAllText(settings["VALNERIO_WATCH"], JsonConvert.SerializeObject(watches));
                 return (copy, settings);

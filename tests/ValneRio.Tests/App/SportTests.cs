@@ -19,15 +19,7 @@ namespace ValneRio.Tests.App
             string watch = "\"name\": \"Supercharger 2 HR\", \"id\": \"C0:FF:EE:" + string.Join(":", Guid.NewGuid().ToByteArray().Take(3).Select(b => b.ToString("X2"))) + "\"";
             File.WriteAllText(settings["VALNERIO_WATCH"], "{" + watch + "}");
             // Onboarding as OnboardingTests does it, workout GPS on.
-            Phone.Run(
-                "wait 2\ntap connectnewdevice2_button\nwait 3\ntap viewpager 0\nwait 2\ntap StartButton\nwait 10\ntap YesButton\nwait 1\n" +
-                "tap woman_button\ntap next_button\nwait 1\ntype weightEditText 150\ntap nextButton\nwait 1\n" +
-                "tap pickerStackLayout 8\nwait 1\ntap nextButton\nwait 1\ntap viewpager 2\nwait 1\ntap nextButton\nwait 1\n" +
-                "tap activity_new_device_heart_rate_record_time_selection_button_30_minutes\ntap activity_heart_rate_record_selection_next_button\nwait 4\n" +
-                "tap _150MinutesModerateButton\ntap nextButton\nwait 1\ntap _5MinutesButton\ntap nextButton\nwait 4\n" +
-                "tap yesButton\nwait 1\ntap button1\nwait 1\ntap nextButton\nwait 1\n" +
-                "type surnameEditText Lovelace\ntype firstNameEditText Ada\ntype emailEditText ada@example.com\ntype watchSerialNumberEditText SN-1234\ntype ageEditText 36\n" +
-                "tap countryButton\nwait 1\ntype search_src_text swi\nwait 1\ntap countries_list 1\nwait 1\ntap nextButton\nwait 1\ntap nextButton\nwait 2\n", data, settings, 180);
+            Phone.Run(Phone.Onboarding, data, settings, 180);
 
             // Three fixes, 2 s apart (the service asks for one every 2 s): 269 m as walked, 135 m (0.08 mi) once Kalman-filtered.
             settings["VALNERIO_TRACK"] = Path.Combine(data, "track.txt");

@@ -21,28 +21,13 @@ namespace ValneRio.Tests.App
         public Onboarded()
         {
             File.WriteAllText(Path.Combine(_Data, "watch.json"), "{\"name\": \"Supercharger 2 HR\", \"id\": \"C0:FF:EE:00:09:11\"}");
-            Phone.Run(
-                "wait 2\ntap connectnewdevice2_button\nwait 3\ntap viewpager 0\nwait 2\ntap StartButton\nwait 10\ntap YesButton\nwait 1\n" +
-                "tap woman_button\ntap next_button\nwait 1\ntype weightEditText 150\ntap nextButton\nwait 1\n" +
-                "tap pickerStackLayout 8\nwait 1\ntap nextButton\nwait 1\ntap viewpager 2\nwait 1\ntap nextButton\nwait 1\n" +
-                "tap activity_new_device_heart_rate_record_time_selection_button_30_minutes\ntap activity_heart_rate_record_selection_next_button\nwait 4\n" +
-                "tap _150MinutesModerateButton\ntap nextButton\nwait 1\ntap _5MinutesButton\ntap nextButton\nwait 4\n" +
-                "tap yesButton\nwait 1\ntap button1\nwait 1\ntap nextButton\nwait 1\n" +
-                "type surnameEditText Lovelace\ntype firstNameEditText Ada\ntype emailEditText ada@example.com\ntype watchSerialNumberEditText SN-1234\ntype ageEditText 36\n" +
-                "tap countryButton\nwait 1\ntype search_src_text swi\nwait 1\ntap countries_list 1\nwait 1\ntap nextButton\nwait 1\ntap nextButton\nwait 2\n",
-                _Data, PairingTests.Settings(_Data), 180);
+            Phone.Run(Phone.Onboarding, _Data, PairingTests.Settings(_Data), 180);
         }
 
         /// <summary>A copy of the onboarded data folder (without the watch log) and the phone's settings for it.</summary>
         public (string Data, Dictionary<string, string> Settings) Copy()
         {
-            string data = Phone.NewDataFolder();
-            foreach (var file in Directory.GetFiles(_Data, "*", SearchOption.AllDirectories))
-            {
-                string to = Path.Combine(data, Path.GetRelativePath(_Data, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(to));
-                File.Copy(file, to);
-            }
+            string data = Phone.CopyOf(_Data);
             File.Delete(Path.Combine(data, "watch.log"));
             return (data, PairingTests.Settings(data));
         }
