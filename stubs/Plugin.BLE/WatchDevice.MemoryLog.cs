@@ -57,6 +57,7 @@ namespace Plugin.BLE
         {
             var events = StepEvents();
             var first = logSent < events.Count ? logSent : -1;
+            var version = file.VersionBytes.Concat(new byte[3]).Take(3).ToArray();
             switch (logPacket)
             {
                 case 0:
@@ -65,12 +66,12 @@ namespace Plugin.BLE
                         return new byte[] { 0xFF };
                     }
                     logPacket = 1;
-                    return new byte[] { 0xF0 }.Concat(file.VersionBytes.Concat(new byte[3]).Take(3)).ToArray();
+                    return new byte[] { 0xF0 }.Concat(version).ToArray();
                 case 1:
                     logPacket = 2;
                     var sensor = new byte[22];
                     ClockBytes().CopyTo(sensor, 0);
-                    file.VersionBytes.Concat(new byte[3]).Take(3).ToArray().CopyTo(sensor, 8);
+                    version.CopyTo(sensor, 8);
                     return sensor;
                 default:
                     logPacket = 0;

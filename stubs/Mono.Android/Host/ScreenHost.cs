@@ -217,18 +217,30 @@ namespace Host
                 view = Walk(view).FirstOrDefault(v => v.HasOnClickListeners || v.Clickable) ?? view;
             }
             long time = Android.OS.SystemClock.UptimeMillis();
-            var down = MotionEvent.Obtain(time, time, MotionEventActions.Down, 1, 1, 0);
+            return Touch(view, "tap", id, MotionEvent.Obtain(time, time, MotionEventActions.Down, 1, 1, 0),
+                MotionEvent.Obtain(time, time + 60, MotionEventActions.Up, 1, 1, 0));
+        });
+
+        /// <summary>
+        /// A finger's gesture on the view: the touch down goes to the view or the nearest parent that takes it, the rest of
+        /// the gesture to that one. Null when taken by an enabled view (as it was when the finger landed), else what went wrong.
+        /// </summary>
+        static string Touch(View view, string command, string id, MotionEvent down, params MotionEvent[] rest)
+        {
             for (var target = view; target != null; target = target.Parent as View)
             {
                 bool enabled = target.Enabled;
                 if (target.DispatchTouchEvent(down))
                 {
-                    target.DispatchTouchEvent(MotionEvent.Obtain(time, time + 60, MotionEventActions.Up, 1, 1, 0));
-                    return enabled ? null : "tap " + id + ": disabled";
+                    foreach (var e in rest)
+                    {
+                        target.DispatchTouchEvent(e);
+                    }
+                    return enabled ? null : command + " " + id + ": disabled";
                 }
             }
-            return "tap " + id + ": nothing takes the tap";
-        });
+            return command + " " + id + ": nothing takes the " + command;
+        }
 
         /// <summary>A finger scrolling the enclosing ScrollView until the item sits in its middle (a scroll picker's choice); false when no ScrollView holds it.</summary>
         static bool ScrollIntoView(View item)

@@ -14,17 +14,9 @@ namespace Host
             var view = Find(id);
             long time = Android.OS.SystemClock.UptimeMillis();
             float x = view.Width / 2f, y = 10;
-            var down = MotionEvent.Obtain(time, time, MotionEventActions.Down, x, y, 0);
-            for (var target = view; target != null; target = target.Parent as View)
-            {
-                if (target.DispatchTouchEvent(down))
-                {
-                    target.DispatchTouchEvent(MotionEvent.Obtain(time, time + 100, MotionEventActions.Move, x, y + PullDistance, 0));
-                    target.DispatchTouchEvent(MotionEvent.Obtain(time, time + 200, MotionEventActions.Up, x, y + PullDistance, 0));
-                    return target.Enabled ? null : "pull " + id + ": disabled";
-                }
-            }
-            return "pull " + id + ": nothing takes the pull";
+            return Touch(view, "pull", id, MotionEvent.Obtain(time, time, MotionEventActions.Down, x, y, 0),
+                MotionEvent.Obtain(time, time + 100, MotionEventActions.Move, x, y + PullDistance, 0),
+                MotionEvent.Obtain(time, time + 200, MotionEventActions.Up, x, y + PullDistance, 0));
         });
     }
 }
