@@ -267,11 +267,11 @@ namespace ValneRio.Services
                 if (lastRecord.dateTime != null)
                 {
                     LogService.Instance.LogWrite($"Last record data {lastRecord.dateTime.Value.ToString("dd.MM HH:mm")} = {lastRecord.steps.Value}");
-                    // Comparing day-of-month alone resets the baseline when the header falls on a
-                    // later day in the same month. A month change such as 31st to 1st does not
-                    // reset it. The new baseline is a minute before the header, so the first
-                    // slot is stored from the header time, apart from the next slot's start.
-                    if (lastRecord.dateTime.Value.Day < dateTimeStamp.Day)
+                    // The baseline resets when the header falls on a later date (a month change
+                    // too); an older set read again leaves it. The new baseline is a minute before
+                    // the header, so the first slot is stored from the header time, apart from the
+                    // next slot's start.
+                    if (lastRecord.dateTime.Value.Date < dateTimeStamp.Date)
                     {
                         lastRecord.dateTime = dateTimeStamp.AddMinutes(-1);
                         lastRecord.steps = 0;

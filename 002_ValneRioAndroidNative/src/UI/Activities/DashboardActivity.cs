@@ -817,8 +817,8 @@ namespace ValneRio.AndroidNative.UI.Activities
             BLEService.Instance.ReadBattery((arg1, arg2) => {
                 LogService.Instance.LogWrite("ReloadBatteryVersion.Device, have value");
                 // -100 from the battery read is handled as an error and aborts the sync; any other
-                // value of zero or less also aborts, but keeps BatteryLevel at -1 and leaves the
-                // steps and refresh flags as they are.
+                // negative value also aborts, but keeps BatteryLevel at -1 and leaves the steps and
+                // refresh flags as they are. 0 comes with the read's log lines and changes nothing.
                 if (arg2 == -100)
                 {
                     LogService.Instance.LogWrite("ReloadBatteryVersion.Device, error value");
@@ -842,7 +842,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                         });
                     });
                 }
-                else
+                else if (arg2 < 0)
                 {
                     _ReloadingBattery = false;
                     HideWait();

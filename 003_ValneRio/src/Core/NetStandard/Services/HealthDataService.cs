@@ -1116,14 +1116,8 @@ namespace ValneRio.Core.NetStandard.Services
             {
                 if (d.SportModeState == SportModeState.SportModeStart)
                 {
-                    // When a new start arrives and the previous session never saw an end, that
-                    // session is closed 90 minutes after the new start. EndDate == MinValue marks
-                    // "not ended yet".
-                    if (s != null && s.EndDate == DateTime.MinValue)
-                    {
-                        s.EndDate = d.StartDate.AddMinutes(90);
-                    }
-
+                    // A previous session that never saw an end keeps EndDate == MinValue ("not
+                    // ended yet"); the rule after the loop closes it.
                     s = new SportModeSessionData();
                     s.DataSource = d.DataSource;
                     s.StartDate = d.StartDate;

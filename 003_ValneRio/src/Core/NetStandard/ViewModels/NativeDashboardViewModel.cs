@@ -170,11 +170,13 @@ namespace ValneRio.Core.NetStandard.ViewModels
         }
 
         /// <summary>
-        /// The steps of the days from dateFrom to dateTo, both included.
+        /// The steps of the days from dateFrom to dateTo, both included; a whole month (dateTo the
+        /// next month's 1st) ends before dateTo.
         /// </summary>
         public float GetStepsSum(DateTime dateFrom, DateTime dateTo)
         {
-            return (float)HealthDataService.Instance.GetStepsSum(RangeType(dateFrom, dateTo), dateFrom.Date, EndOfDay(dateTo), SOURCE);
+            var end = dateTo == dateFrom.AddMonths(1) ? dateTo.AddTicks(-1) : EndOfDay(dateTo);
+            return (float)HealthDataService.Instance.GetStepsSum(RangeType(dateFrom, dateTo), dateFrom.Date, end, SOURCE);
         }
 
         /// <summary>
