@@ -205,7 +205,7 @@ namespace Host
                     }
                     throw new CommandException(id + " has no item " + n);
                 }
-                view = Walk(itemView).FirstOrDefault(v => v.HasOnClickListeners || v.Clickable) ?? itemView;
+                view = UnderFinger(itemView) ?? itemView;
                 if (ScrollIntoView(itemView) && !view.HasOnClickListeners && !view.Clickable)
                 {
                     return null;
@@ -214,12 +214,35 @@ namespace Host
             else if (!view.HasOnClickListeners && !view.Clickable)
             {
                 // The finger lands on the view's area: a child that takes touches gets them first.
-                view = Walk(view).FirstOrDefault(v => v.HasOnClickListeners || v.Clickable) ?? view;
+                view = UnderFinger(view) ?? view;
             }
             long time = Android.OS.SystemClock.UptimeMillis();
             return Touch(view, "tap", id, MotionEvent.Obtain(time, time, MotionEventActions.Down, 1, 1, 0),
                 MotionEvent.Obtain(time, time + 60, MotionEventActions.Up, 1, 1, 0));
         });
+
+        /// <summary>
+        /// The shown view under the finger that takes the touch: the view itself, else a child's (a FrameLayout's children
+        /// overlap, so the one on top first, as a swipe row's surface lies over its buttons); null when none does.
+        /// </summary>
+        static View UnderFinger(View view)
+        {
+            if (view.Visibility != ViewStates.Visible || view.HasOnClickListeners || view.Clickable)
+            {
+                return view.Visibility == ViewStates.Visible ? view : null;
+            }
+            var group = view as ViewGroup;
+            int count = group?.ChildCount ?? 0;
+            for (int i = 0; i < count; i++)
+            {
+                var taken = UnderFinger(group.GetChildAt(view is FrameLayout ? count - 1 - i : i));
+                if (taken != null)
+                {
+                    return taken;
+                }
+            }
+            return null;
+        }
 
         /// <summary>
         /// A finger's gesture on the view: the touch down goes to the view or the nearest parent that takes it, the rest of
