@@ -46,14 +46,17 @@ namespace ValneRio.Tests.App
         [Fact]
         public void Pull_SyncsSmw2AndSupercharger2_CardsBackupAndMessages()
         {
-            // SMW2: yesterday's set and today's (its last reading 10 minutes ago, so the Supercharger's sync
-            // after it still finds the last 5 minutes unrecorded), a workout yesterday; Supercharger 2:
-            // today's set and a heart rate.
-            DateTime session = Minute(DateTime.Now.AddHours(-26));
+            // SMW2: a set of the month before (its last day, or the month before that's on the 1st; its counter
+            // below the next day's first reading), yesterday's set and today's (its last reading 10 minutes ago,
+            // so the Supercharger's sync after it still finds the last 5 minutes unrecorded), a workout
+            // yesterday; Supercharger 2: today's set and a heart rate.
+            DateTime session = Minute(DateTime.Now.AddHours(-26)), first = DateTime.Today.AddDays(1 - DateTime.Today.Day);
+            DateTime monthBefore = (DateTime.Today.Day > 1 ? first : first.AddMonths(-1)).AddDays(-1).AddHours(12);
+            Set today = Today(10, 120, 330, 610, 900, 1400, 2000);
             var smw2 = new
             {
                 name = "SMW2", id = _Onboarded.Smw2, battery = 85,
-                stepRecords = new[] { new Set { start = At(DateTime.Today.AddHours(-4)), values = new[] { 50, 300, 2500 } }, Today(10, 120, 330, 610, 900, 1400, 2000) },
+                stepRecords = new[] { new Set { start = At(monthBefore), values = new[] { 10, 40 } }, new Set { start = At(DateTime.Today.AddHours(-4)), values = new[] { 50, 300, 2500 } }, today },
                 heartRateRecords = new[] { new { time = At(session), rate = 110, state = 1, steps = 300 }, new { time = At(session.AddMinutes(30)), rate = 95, state = 2, steps = 1200 } }
             };
             var supercharger = new
@@ -65,27 +68,31 @@ namespace ValneRio.Tests.App
             var (data, settings) = _Onboarded.Copy(new object[] { smw2, supercharger });
             var container = new BlobContainerClient(PairingTests.Blob, "storage");
 
-            string[] screens = Phone.Run("wait 4\npull swipeRefreshLayout\nwait 4\nscreen\ntap navigation 3\nwait 1\ntap connect_a_watch_menuItemView\nwait 3\n" +
+            string[] screens = Phone.Run("wait 4\npull swipeRefreshLayout\nwait 1\nscreen\npull swipeRefreshLayout\nwait 4\nscreen\ntap navigation 3\nwait 1\ntap connect_a_watch_menuItemView\nwait 3\n" +
                 "tap viewpager 1\nwait 3\ntap navigation 0\nwait 1\npull swipeRefreshLayout\nwait 6\nscreen\n", data, settings).Split("> screen\n");
-            // SMW2 (0x30/0x41 step sets): 2,000 today of a 19,000 goal, 1,500 m, 3,375 m in all for the CO2.
-            Assert.Contains("PrimaryTextView TextView \"10%\"", screens[1]);
-            Assert.Contains("stepsValueTextView TextView \"2,000\"", screens[1]);
-            Assert.Contains("viewThreeRow_valueTextView TextView \"0.9 mi\"", screens[1]);
-            Assert.Contains("viewThreeRow_valueTextView TextView \"90 cal\"", screens[1]);
-            Assert.Contains("viewThreeRow_valueTextView TextView \"95 BPM\"", screens[1]);
-            Assert.Contains($"viewThreeRow_valueDifferenceTextView TextView \"{session.AddMinutes(30):dd.MM.yyyy HH:mm}\"", screens[1]);
-            Assert.Contains("batteryValueTextView TextView \"85%\"", screens[1]);
-            Assert.Contains("co2ValueTextView TextView \"405.0g\"", screens[1]);
-            Assert.Contains("ValueTextView TextView \"0.70 mi\"", screens[1]);
-            Assert.Contains($"DateTextView TextView \"{session:dd.MM.yyyy HH:mm}\"", screens[1]);
+            // During the sync its progress shows, and a pull starts nothing.
+            Assert.Contains("ThreeDotsProgressView ThreeDotsProgressView visible", screens[1]);
+            Assert.Equal(2, File.ReadAllText(Path.Combine(data, "Documents", "Log.txt")).Split("DataSync start from UI").Length - 1);
+            // SMW2 (0x30/0x41 step sets): 2,000 today of a 19,000 goal, 1,500 m, 3,405 m in all for the CO2 (each
+            // new day's steps stored whole).
+            Assert.Contains("PrimaryTextView TextView \"10%\"", screens[2]);
+            Assert.Contains("stepsValueTextView TextView \"2,000\"", screens[2]);
+            Assert.Contains("viewThreeRow_valueTextView TextView \"0.9 mi\"", screens[2]);
+            Assert.Contains("viewThreeRow_valueTextView TextView \"90 cal\"", screens[2]);
+            Assert.Contains("viewThreeRow_valueTextView TextView \"95 BPM\"", screens[2]);
+            Assert.Contains($"viewThreeRow_valueDifferenceTextView TextView \"{session.AddMinutes(30):dd.MM.yyyy HH:mm}\"", screens[2]);
+            Assert.Contains("batteryValueTextView TextView \"85%\"", screens[2]);
+            Assert.Contains("co2ValueTextView TextView \"408.6g\"", screens[2]);
+            Assert.Contains("ValueTextView TextView \"0.70 mi\"", screens[2]);
+            Assert.Contains($"DateTextView TextView \"{session:dd.MM.yyyy HH:mm}\"", screens[2]);
             // Supercharger 2 (its memory log): 700 more today.
-            Assert.Contains("PrimaryTextView TextView \"14%\"", screens[2]);
-            Assert.Contains("stepsValueTextView TextView \"2,700\"", screens[2]);
-            Assert.Contains("viewThreeRow_valueTextView TextView \"1.3 mi\"", screens[2]);
-            Assert.Contains("viewThreeRow_valueTextView TextView \"121.5 cal\"", screens[2]);
-            Assert.Contains("viewThreeRow_valueTextView TextView \"66 BPM\"", screens[2]);
-            Assert.Contains("batteryValueTextView TextView \"60%\"", screens[2]);
-            Assert.Contains("co2ValueTextView TextView \"468.0g\"", screens[2]);
+            Assert.Contains("PrimaryTextView TextView \"14%\"", screens[3]);
+            Assert.Contains("stepsValueTextView TextView \"2,700\"", screens[3]);
+            Assert.Contains("viewThreeRow_valueTextView TextView \"1.3 mi\"", screens[3]);
+            Assert.Contains("viewThreeRow_valueTextView TextView \"121.5 cal\"", screens[3]);
+            Assert.Contains("viewThreeRow_valueTextView TextView \"66 BPM\"", screens[3]);
+            Assert.Contains("batteryValueTextView TextView \"60%\"", screens[3]);
+            Assert.Contains("co2ValueTextView TextView \"471.6g\"", screens[3]);
             foreach (string id in new[] { DeviceId(_Onboarded.Smw2), DeviceId(_Onboarded.Supercharger) })
             {
                 Assert.True(container.GetBlobClient($"Rensavel/{id}/HealthData-1-{id}.data").Exists().Value);
@@ -95,8 +102,14 @@ namespace ValneRio.Tests.App
             File.WriteAllText(settings["VALNERIO_WATCH"], JsonConvert.SerializeObject(new[] { new { name = "Supercharger 2", id = _Onboarded.Supercharger, away = true } }));
             Assert.Contains("subTitleTextView TextView \"Please double tap the crown of your watch.\"", Phone.Run("wait 9\npull swipeRefreshLayout\nwait 6\nscreen\n", data, settings));
 
-            // No watch paired (the registration kept, the app's preferences without the watch's id).
+            // A second pull reads every set again and adds only today's rise (the month before's set leaves the baseline).
             (data, settings) = _Onboarded.Copy(smw2);
+            Phone.Run("wait 4\npull swipeRefreshLayout\nwait 4\n", data, settings);
+            today.values = today.values.Append(2600);
+            File.WriteAllText(settings["VALNERIO_WATCH"], JsonConvert.SerializeObject(smw2));
+            Assert.Contains("stepsValueTextView TextView \"2,600\"", Phone.Run("wait 4\npull swipeRefreshLayout\nwait 4\nscreen\n", data, settings));
+
+            // No watch paired (the registration kept, the app's preferences without the watch's id).
             File.WriteAllText(Path.Combine(data, "Preferences.json"), "{}");
             Assert.Contains("markdownView MarkdownView \"No watch is paired yet.\"", Phone.Run("wait 3\npull swipeRefreshLayout\nwait 1\nscreen\n", data, settings));
         }
@@ -104,10 +117,12 @@ namespace ValneRio.Tests.App
         [Fact]
         public void Details_DayWeekMonthYear_WeekAndMonthComparisons()
         {
-            // Steps today, a week ago (always last week) and on the 15th of last month; heart rates today
-            // and a week ago.
+            // Steps today, a week ago (always last week), on the 15th of last month and on this month's 1st
+            // (unless it is one of those days); heart rates today and a week ago.
             DateTime today = DateTime.Today, weekAgo = today.AddDays(-7), first = new DateTime(today.Year, today.Month, 1), now = Minute(DateTime.Now);
+            DateTime monday = today.AddDays(-((int)today.DayOfWeek + 6) % 7);
             var days = new Dictionary<DateTime, float> { [first.AddMonths(-1).AddDays(14)] = 4000, [weekAgo] = 3000, [today] = 1500 };
+            var onFirst = days.TryAdd(first, 1700) ? new[] { new Set { start = At(first.AddHours(9)), values = new[] { 1000, 1700 } } } : new Set[0];
             var watch = new
             {
                 name = "SMW2", id = _Onboarded.Smw2, battery = 85,
@@ -116,7 +131,7 @@ namespace ValneRio.Tests.App
                     new Set { start = At(first.AddMonths(-1).AddDays(14).AddHours(12)), values = new[] { 1000, 4000 } },
                     new Set { start = At(weekAgo.AddHours(12)), values = new[] { 500, 3000 } },
                     Today(1, 200, 800, 1500)
-                },
+                }.Concat(onFirst).OrderBy(set => set.start),
                 heartRateRecords = new[] { new { time = At(weekAgo.AddHours(12)), rate = 80, state = 0 }, new { time = At(now.AddMinutes(-2)), rate = 90, state = 0 }, new { time = At(now.AddMinutes(-1)), rate = 70, state = 0 } }
             };
             var (data, settings) = _Onboarded.Copy(new[] { watch });
@@ -124,26 +139,29 @@ namespace ValneRio.Tests.App
             string[] screens = Phone.Run("wait 4\npull swipeRefreshLayout\nwait 4\ntap stepsCardView\nwait 1\nscreen\ntap tabs 1\nwait 1\nscreen\ntap previousStepsCardButton\nwait 1\nscreen\n" +
                 "tap tabs 2\nwait 1\nscreen\ntap tabs 3\nwait 1\nscreen\nback\nwait 1\ntap distanceThreeRowCardView\nwait 1\nscreen\nback\nwait 1\n" +
                 "tap caloriesThreeRowCardView\nwait 1\nscreen\ntap tabLayout 2\nwait 1\nscreen\nback\nwait 1\ntap heartRateThreeRowCardView\nwait 1\nscreen\ntap tabLayout 1\nwait 1\nscreen\n", data, settings).Split("> screen\n");
-            // The month report's months run from the 1st to the next 1st, both ends included.
-            float thisMonth = days.Where(d => d.Key >= first && d.Key <= first.AddMonths(1)).Sum(d => d.Value);
-            float lastMonth = days.Where(d => d.Key >= first.AddMonths(-1) && d.Key <= first).Sum(d => d.Value);
-            float calendarMonth = days.Where(d => d.Key >= first).Sum(d => d.Value), year = days.Where(d => d.Key.Year == today.Year).Sum(d => d.Value);
+            // The week reports run from Monday to today (last week's to a week ago), the month reports from the 1st up to the next 1st.
+            float Sum(DateTime from, DateTime to) => days.Where(d => d.Key >= from && d.Key < to).Sum(d => d.Value);
+            float thisWeek = Sum(monday, today.AddDays(1)), lastWeek = Sum(monday.AddDays(-7), weekAgo.AddDays(1)), previousWeek = Sum(monday.AddDays(-7), monday);
+            float thisMonth = Sum(first, first.AddMonths(1)), lastMonth = Sum(first.AddMonths(-1), first), year = days.Where(d => d.Key.Year == today.Year).Sum(d => d.Value);
+            // Steps take the gap as a share of the larger total, distance and calories the rise over the last period.
+            string Compared(float current, float last, bool shareOfLarger) => current > last
+                ? $"{(shareOfLarger ? 100 - last / current * 100 : current / last * 100 - 100):0.#}% more" : $"{100 - current / last * 100:0.#}% less";
 
             Assert.Contains("stepsValueTextView TextView \"1,500\"", screens[1]);
-            Assert.Contains("stepsAverageTextView TextView \"50% less than last week\"", screens[1]);
-            Assert.Contains("stepsMonthAverageTextView TextView \"" + (thisMonth > lastMonth ? $"{100 - lastMonth / thisMonth * 100:0.#}% more" : $"{100 - thisMonth / lastMonth * 100:0.#}% less") + " than last month\"", screens[1]);
-            Assert.Contains("stepsValueDifferenceTextView TextView \"-1,500\"", screens[2]);
-            Assert.Contains("stepsValueTextView TextView \"3,000\"", screens[3]);
+            Assert.Contains($"stepsAverageTextView TextView \"{Compared(thisWeek, lastWeek, true)} than last week\"", screens[1]);
+            Assert.Contains($"stepsMonthAverageTextView TextView \"{Compared(thisMonth, lastMonth, true)} than last month\"", screens[1]);
+            Assert.Contains($"stepsValueDifferenceTextView TextView \"{(thisWeek > previousWeek ? "+" : "")}{thisWeek - previousWeek:n0}\"", screens[2]);
+            Assert.Contains($"stepsValueTextView TextView \"{previousWeek:n0}\"", screens[3]);
             Assert.Contains($"currentPeriodStepsCardTextView TextView \"{today.AddDays(-7 - ((int)today.DayOfWeek + 6) % 7):dd.MM.yyyy}\"", screens[3]);
-            Assert.Contains($"stepsValueTextView TextView \"{calendarMonth:n0}\"", screens[4]);
+            Assert.Contains($"stepsValueTextView TextView \"{thisMonth:n0}\"", screens[4]);
             Assert.Contains($"stepsValueTextView TextView \"{year:n0}\"", screens[5]);
             // Distance (0.75 m a step) and calories (0.045 a step) compare by the rise over the last period.
             Assert.Contains("stepsValueTextView TextView \"1.13\"", screens[6]);
-            Assert.Contains("distanceAverageTextView TextView \"50% less than last week\"", screens[6]);
-            Assert.Contains("distanceMonthAverageTextView TextView \"" + (thisMonth > lastMonth ? $"{thisMonth / lastMonth * 100 - 100:0.#}% more" : $"{100 - thisMonth / lastMonth * 100:0.#}% less") + " than last month\"", screens[6]);
+            Assert.Contains($"distanceAverageTextView TextView \"{Compared(thisWeek, lastWeek, false)} than last week\"", screens[6]);
+            Assert.Contains($"distanceMonthAverageTextView TextView \"{Compared(thisMonth, lastMonth, false)} than last month\"", screens[6]);
             Assert.Contains("stepsValueTextView TextView \"67.5\"", screens[7]);
-            Assert.Contains("caloriesAverageTextView TextView \"50% less than last week\"", screens[7]);
-            Assert.Contains($"stepsValueTextView TextView \"{calendarMonth * 0.045f:0.#}\"", screens[8]);
+            Assert.Contains($"caloriesAverageTextView TextView \"{Compared(thisWeek, lastWeek, false)} than last week\"", screens[7]);
+            Assert.Contains($"stepsValueTextView TextView \"{thisMonth * 0.045f:0.#}\"", screens[8]);
             Assert.Contains("TextView_AverageHeartRateValue TextView \"80\"", screens[9]);
             Assert.Contains("TextView_HeartRateMinMaxValue TextView \"Minimum: 70 Maximum: 90\"", screens[9]);
             Assert.Contains($"TextView_CurrentPeriod TextView \"{today.AddDays(-((int)today.DayOfWeek + 6) % 7):dd.MM.yyyy}\"", screens[10]);
