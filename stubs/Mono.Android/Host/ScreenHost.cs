@@ -211,9 +211,9 @@ namespace Host
                     return null;
                 }
             }
-            else if (!view.HasOnClickListeners && !view.Clickable)
+            else
             {
-                // The finger lands on the view's area: a child that takes touches gets them first.
+                // The finger lands on the view's area: the view, or a child under it, that takes touches gets them.
                 view = UnderFinger(view) ?? view;
             }
             long time = Android.OS.SystemClock.UptimeMillis();
@@ -227,9 +227,13 @@ namespace Host
         /// </summary>
         static View UnderFinger(View view)
         {
-            if (view.Visibility != ViewStates.Visible || view.HasOnClickListeners || view.Clickable)
+            if (view.Visibility != ViewStates.Visible)
             {
-                return view.Visibility == ViewStates.Visible ? view : null;
+                return null;
+            }
+            if (view.HasOnClickListeners || view.Clickable)
+            {
+                return view;
             }
             var group = view as ViewGroup;
             int count = group?.ChildCount ?? 0;
