@@ -60,5 +60,10 @@ namespace Android.Content.Res
             }
             return _Resources.Table?.GetEnumValue(value) ?? defValue;
         }
+
+        /// <summary>Hands the array back; the stand-in holds nothing to release.</summary>
+        public void Recycle()
+        {
+        }
     }
 }
