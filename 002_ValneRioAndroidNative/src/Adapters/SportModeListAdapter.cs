@@ -46,13 +46,14 @@ namespace ValneRio.AndroidNative.Adapters
 				// Month name uses invariant culture, so headers are English regardless of device
 				// locale; the year is ignored, so January of two different years share the name.
 				var month = item.StartDate.ToLocalTime().ToString("MMMM", System.Globalization.CultureInfo.InvariantCulture);
+				var monthKey = item.StartDate.ToLocalTime().ToString("yyyy MMMM", System.Globalization.CultureInfo.InvariantCulture);
 				// A header is added only when the month changes from the previous item, so items
 				// are expected in date order; an unsorted list repeats month headers.
-				if (sectionHeaderTitle != month)
+				if (sectionHeaderTitle != monthKey)
 				{
 					result.Add(new SectionHeader(month, HeaderViewStyle.Large));
 				}
-				sectionHeaderTitle = month;
+				sectionHeaderTitle = monthKey;
 
 				result.Add(item);
 			}
@@ -86,6 +87,11 @@ namespace ValneRio.AndroidNative.Adapters
 						Console.WriteLine($"Sport mode item GPS distance: {distanceAccumulator}, steps distance: {item.TotalDistanceValue}");
 						(rootView.Context as global::Android.App.Activity).RunOnUiThread(() =>
 						{
+							var boundTag = rootView.FindViewById<global::Android.Views.View>(Resource.Id.touchableShareView)?.Tag;
+							if (boundTag == null || boundTag.ToString() != item.Id.ToString())
+							{
+								return;
+							}
 							sportModeView.SetDistance(distanceAccumulator);
 						});
 					}
