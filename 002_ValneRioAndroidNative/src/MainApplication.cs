@@ -677,6 +677,7 @@ namespace ValneRio.AndroidNative
                 .ShouldShowRequestPermissionRationale(CurrentActivity,
                     Android.Manifest.Permission.CallPhone))
             {
+                _LastCalledNumberUri = uri;
                 // If the user declined before, the rationale is shown first and the request is
                 // made only when OK is tapped. Request code 1 is used on both request paths.
                 Snackbar.Make(CurrentActivity.RootFrameLayout,
@@ -692,6 +693,7 @@ namespace ValneRio.AndroidNative
             }
             else
             {
+                _LastCalledNumberUri = uri;
                 AndroidX.Core.App.ActivityCompat.RequestPermissions(CurrentActivity,
                     new[] { Android.Manifest.Permission.CallPhone },
                     1);
