@@ -717,7 +717,7 @@ namespace ValneRio.AndroidNative
             gradientDrawable.SetColor((int)COLOR_GREEN);
             // Half the size gives a round badge, provided the view is as tall as the radius
             // assumes.
-            gradientDrawable.SetCornerRadius(((int)BADGE_SIZE.dpToPx() / 2));
+            gradientDrawable.SetCornerRadius((BADGE_SIZE / 2));
             gradientDrawable.SetStroke(2, COLOR_GREEN);
 
             view.Background = gradientDrawable;
