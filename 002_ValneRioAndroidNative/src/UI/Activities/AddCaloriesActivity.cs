@@ -211,6 +211,7 @@ namespace ValneRio.AndroidNative.UI.Activities
             if (textInputEditText == null)
                 return;
 
+            _Animator?.Cancel();
             _ErrorTextInputEditText = textInputEditText;
 
             _Animator = ValueAnimator.OfArgb((int)Style.COLOR_CARD_BACKGROUND, (int)Style.COLOR_CHART_PRIMARY);
@@ -229,7 +230,10 @@ namespace ValneRio.AndroidNative.UI.Activities
 
         private void _Animator_AnimationEnd(object sender, EventArgs e)
         {
-            _Animator.AnimationEnd -= _Animator_AnimationEnd;
+            ((Animator)sender).AnimationEnd -= _Animator_AnimationEnd;
+
+            if (sender != _Animator)
+                return;
 
             if (_ErrorTextInputEditText != null && _ErrorTextInputEditText.Background != null)
             {
