@@ -43,7 +43,7 @@ namespace ValneRio.AndroidNative.UI.Activities
         public static void StartActivity(DateTime dateTime) // cannot use name "Start" because of interface!!
         {
             Intent intent = new Intent(Application.Context, typeof(AddDistanceActivity));
-            intent.PutExtra("DateTime", dateTime.ToString("dd.MM.yyyy"));
+            intent.PutExtra("DateTime", dateTime.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture));
             CrossCurrentActivity.Current.Activity.StartActivity(intent);
         }
         #endregion StartActivity
@@ -86,9 +86,9 @@ namespace ValneRio.AndroidNative.UI.Activities
 
             _DistanceTextInputLayout = FindViewById<TextInputLayout>(Resource.Id.distanceTextInputLayout);
             _DistanceEditText = FindViewById<TextInputEditText>(Resource.Id.distanceEditText);
-            // ClassNumber allows only digits on the soft keyboard, but TryParse below still checks
-            // the text.
-            _DistanceEditText.InputType = Android.Text.InputTypes.ClassNumber;
+            // ClassNumber with NumberFlagDecimal allows digits and a decimal separator on the soft
+            // keyboard, but TryParse below still checks the text.
+            _DistanceEditText.InputType = Android.Text.InputTypes.ClassNumber | Android.Text.InputTypes.NumberFlagDecimal;
             _DistanceTextInputLayout.Post(() => Style.StyleTextInputLayout(_DistanceTextInputLayout, _DistanceTextInputLayout.Height / 2));
             _DistanceEditText.Post(() => Style.StyleTextInputEditText(_DistanceEditText, _DistanceEditText.Height / 2));
             
@@ -195,6 +195,7 @@ namespace ValneRio.AndroidNative.UI.Activities
             {
                 return;
             }
+            _Animator?.Cancel();
             _ErrorTextInputEditText = textInputEditText;
             _Animator = ValueAnimator.OfArgb((int)(Style.COLOR_CARD_BACKGROUND), (int)(Style.COLOR_CHART_PRIMARY));
             _Animator.AddUpdateListener(this);
