@@ -209,7 +209,7 @@ namespace ValneRio.AndroidNative.UI.Activities {
                 var val = (int)e.Animation.AnimatedValue;
                 RunOnUiThread(() => {
                     var cardParams = (LinearLayout.LayoutParams)_CardViewAverageInfo.LayoutParameters;
-                    cardParams.TopMargin = val.dpToPx();
+                    cardParams.TopMargin = val;
                     _CardViewAverageInfo.LayoutParameters = cardParams;
                 });
             };
@@ -234,7 +234,7 @@ namespace ValneRio.AndroidNative.UI.Activities {
 
             // The top margin animates from its layout value down to 5 over 600 ms while the card
             // fades from 0.2 to 1 alpha.
-            var valueAnimator = ValueAnimator.OfInt(layoutParams.TopMargin, 5);
+            var valueAnimator = ValueAnimator.OfInt(layoutParams.TopMargin, 5.dpToPx());
             valueAnimator.SetInterpolator(new LinearInterpolator());
             valueAnimator.RepeatCount = 0;
             valueAnimator.SetDuration(600);
@@ -242,7 +242,7 @@ namespace ValneRio.AndroidNative.UI.Activities {
                 var val = (int)args.Animation.AnimatedValue;
                 RunOnUiThread(() => {
                     var cardParams = (LinearLayout.LayoutParams)_CardViewAverageInfo.LayoutParameters;
-                    cardParams.TopMargin = val.dpToPx();
+                    cardParams.TopMargin = val;
                     _CardViewAverageInfo.LayoutParameters = cardParams;
                 });
             };
