@@ -497,19 +497,17 @@ namespace ValneRio.AndroidNative.UI.Activities
                 {
                     // recalc distance
                     var lastSportSession = _ViewModel.LastSportSession;
-                    // With no last session this returns early, so the sleep card is not refreshed
-                    // either.
-                    if (lastSportSession == null)
+                    // With no last session the distance is skipped, and the sleep card is still
+                    // refreshed.
+                    if (lastSportSession != null)
                     {
-                        return;
-                    }
-
-                    var entries = await lastSportSession.GetLocationEntriesAsync();
-                    if (entries != null && entries.Count > 0)
-                    {
-                        RunOnUiThread(() => {
-                            _LastSportSessionCardView.SetDistance(entries.Distance());
-                        });
+                        var entries = await lastSportSession.GetLocationEntriesAsync();
+                        if (entries != null && entries.Count > 0)
+                        {
+                            RunOnUiThread(() => {
+                                _LastSportSessionCardView.SetDistance(entries.Distance());
+                            });
+                        }
                     }
 
                     if (ContextService.Instance.Registration.SleepModeBeta)
@@ -614,6 +612,10 @@ namespace ValneRio.AndroidNative.UI.Activities
         {
             // Moves the crown arrow back and forth between 0 and about 33 px every 500ms until
             // ShowSyncProgress ends it.
+            if (_Animator != null)
+            {
+                _Animator.End();
+            }
             _Animator = ValueAnimator.OfFloat(0, 100);
             _Animator.AddUpdateListener(this);
             _Animator.RepeatMode = ValueAnimatorRepeatMode.Reverse;
