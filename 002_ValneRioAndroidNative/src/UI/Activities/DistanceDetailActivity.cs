@@ -203,13 +203,12 @@ namespace ValneRio.AndroidNative.UI.Activities
             animator.Update += (sender, e) =>
             {
                 // The animator runs from the raw TopMargin (in pixels) to 250 converted to pixels.
-                // Each value is then passed through dpToPx again, so the margin is converted
-                // twice.
+                // Each value is applied as is, because both ends are already in pixels.
                 var animatorValue = (int)e.Animation.AnimatedValue;
                 RunOnUiThread(() =>
                 {
                     LinearLayout.LayoutParams layoutParams2 = (LinearLayout.LayoutParams)_CardViewAverageInfo.LayoutParameters;
-                    layoutParams2.TopMargin = animatorValue.dpToPx();
+                    layoutParams2.TopMargin = animatorValue;
                     _CardViewAverageInfo.LayoutParameters = layoutParams2;
                 });
             };
@@ -233,7 +232,7 @@ namespace ValneRio.AndroidNative.UI.Activities
         {
             _CardViewAverageInfo.LayoutChange -= _CardViewAverageInfo_LayoutChange;
             LinearLayout.LayoutParams layoutParams = (LinearLayout.LayoutParams)_CardViewAverageInfo.LayoutParameters;
-            var animator = ValueAnimator.OfInt(layoutParams.TopMargin, 5);
+            var animator = ValueAnimator.OfInt(layoutParams.TopMargin, 5.dpToPx());
             animator.SetInterpolator(new Android.Views.Animations.LinearInterpolator());
             animator.RepeatCount = 0;
             animator.SetDuration(600);
@@ -243,7 +242,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                 RunOnUiThread(() =>
                 {
                     LinearLayout.LayoutParams _layoutParams = (LinearLayout.LayoutParams)_CardViewAverageInfo.LayoutParameters;
-                    _layoutParams.TopMargin = animatorValue.dpToPx();
+                    _layoutParams.TopMargin = animatorValue;
                     _CardViewAverageInfo.LayoutParameters = _layoutParams;
                 });
             };
