@@ -192,14 +192,14 @@ namespace ValneRio.AndroidNative.UI.Activities
             if (_Steps > 20)
                 _Steps = 20;
 
-            // Going from 0 to 100 crosses the top of the circle backwards, and 100 to 0 crosses it
-            // forwards; these are checked before the plain comparison, which would read them the
-            // other way round.
-            if (_LastProgress == 0 && progress == 100)
+            // A jump of more than half the circle upwards (for example 0 to 100) crosses the top
+            // backwards, and one downwards crosses it forwards; these are checked before the plain
+            // comparison, which would read them the other way round.
+            if (progress - _LastProgress > 50)
             {
                 _CcwButton_Click(null, EventArgs.Empty);
             }
-            else if (_LastProgress == 100 && progress == 0)
+            else if (_LastProgress - progress > 50)
             {
                 _CwButton_Click(null, EventArgs.Empty);
             }
