@@ -218,13 +218,13 @@ namespace ValneRio.AndroidNative.UI.Activities
             if (_Steps > 20)
                 _Steps = 20;
 
-            // Crossing the top of the dial (0 to 100 or 100 to 0) is handled before the plain
-            // comparison so the hand turns the way the finger moved.
-            if (_LastProgress == 0 && progress == 100)
+            // Crossing the top of the dial (a jump of more than half the dial) is handled before
+            // the plain comparison so the hand turns the way the finger moved.
+            if (progress - _LastProgress > 50)
             {
                 _CcwButton_Click(null, EventArgs.Empty);
             }
-            else if (_LastProgress == 100 && progress == 0)
+            else if (_LastProgress - progress > 50)
             {
                 _CwButton_Click(null, EventArgs.Empty);
             }
