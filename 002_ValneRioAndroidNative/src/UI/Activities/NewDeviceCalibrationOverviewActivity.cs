@@ -36,6 +36,7 @@ namespace ValneRio.AndroidNative.UI.Activities
         private RotateAnimation _RotateHour = null;
         private RotateAnimation _RotateMinute = null;
         private RotateAnimation _RotateActivity = null;
+        private bool _SequenceRunning = false;
 
         public static void StartActivity(NewDeviceViewModel viewModel)
         {
@@ -122,8 +123,12 @@ namespace ValneRio.AndroidNative.UI.Activities
             _NoButton.Click += _NoButton_Click;
             _StartButton.Click += _StartButton_Click;
 
-            // Every resume brings the screen back to its first state: only Start is visible, and
-            // the title is reset.
+            // Unless a connect and calibration sequence is running, each resume brings the screen
+            // back to its first state: only Start is visible, and the title is reset.
+            if (_SequenceRunning)
+            {
+                return;
+            }
             _StartButton.Visibility = ViewStates.Visible;
             _YesButton.Visibility = ViewStates.Gone;
             _NoButton.Visibility = ViewStates.Gone;
@@ -218,6 +223,10 @@ namespace ValneRio.AndroidNative.UI.Activities
         private void _StartButton_Click(object sender, EventArgs e)
         {
             _StartButton.Visibility = ViewStates.Gone;
+            // With Bluetooth off ConnectDevice only shows a toast and does not call back, so the
+            // sequence counts as running only when Bluetooth is on.
+            var bluetoothAdapter = Android.Bluetooth.BluetoothAdapter.DefaultAdapter;
+            _SequenceRunning = bluetoothAdapter == null || bluetoothAdapter.IsEnabled;
             if (BLEService.Instance.DeviceConnected)
             {
                 BLEService.Instance.Disconnect(() =>
@@ -302,6 +311,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                     // happens here.
                     if (result != BLEService.ConnectResult.Success)
                     {
+                        _SequenceRunning = false;
                         MainApplication.Instance.ShowAlert(Loc.Instance.GetLocalizedString("registration_calibration_overview_error_title"), Loc.Instance.GetLocalizedString("registration_calibration_overview_error_connect"), "OK", () =>
                         {
                             Finish();
@@ -321,6 +331,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                                 {
                                     RunOnUiThread(() =>
                                     {
+                                        _SequenceRunning = false;
                                         MainApplication.Instance.ShowAlert(Loc.Instance.GetLocalizedString("registration_calibration_overview_error_title"), Loc.Instance.GetLocalizedString("registration_calibration_overview_error_sportmode"), "OK", () =>
                                         {
                                             AnimateBasePosition();
@@ -339,7 +350,8 @@ namespace ValneRio.AndroidNative.UI.Activities
                                         // commands to the watch.
                                         await BLEService.Instance.SetRTCUTC();
                                         await Task.Delay(500);
-                                        await BLEService.Instance.SetTimeDirect(DateTime.Now.Hour, DateTime.Now.Minute);
+                                        var now = DateTime.Now;
+                                        await BLEService.Instance.SetTimeDirect(now.Hour, now.Minute);
                                         // The 3.5 s wait runs off the UI thread so the screen
                                         // stays responsive, then hops back to the UI thread for
                                         // the next command.
@@ -377,6 +389,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                                                             {
                                                                 RunOnUiThread(() =>
                                                                 {
+                                                                    _SequenceRunning = false;
                                                                     MainApplication.Instance.ShowAlert(Loc.Instance.GetLocalizedString("registration_calibration_overview_error_title"), Loc.Instance.GetLocalizedString("registration_calibration_overview_error_description"), "OK", () =>
                                                                     {
                                                                         AnimateBasePosition();
@@ -407,6 +420,7 @@ namespace ValneRio.AndroidNative.UI.Activities
         {
             RunOnUiThread(() =>
             {
+                _SequenceRunning = false;
                 _TitleTextView.Text = Loc.Instance.GetLocalizedString("registration_calibration_overview_hands");
                 _YesButton.Visibility = ViewStates.Visible;
                 _NoButton.Visibility = ViewStates.Visible;
