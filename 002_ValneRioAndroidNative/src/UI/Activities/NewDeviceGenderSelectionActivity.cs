@@ -206,6 +206,8 @@ namespace ValneRio.AndroidNative.UI.Activities
         private void _Animator_AnimationEnd(object sender, EventArgs e)
         {
             _Animator.AnimationEnd -= _Animator_AnimationEnd;
+
+            Reload();
         }
 
         /// <summary>
