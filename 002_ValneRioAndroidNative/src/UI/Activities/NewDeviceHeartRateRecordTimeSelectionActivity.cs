@@ -235,6 +235,8 @@ namespace ValneRio.AndroidNative.UI.Activities
 							BLEService.Instance.FWUpdate = false;
 						});
 					}
+					else
+						BLEService.Instance.FWUpdate = false;
 				}, true, false);
 			}
 
