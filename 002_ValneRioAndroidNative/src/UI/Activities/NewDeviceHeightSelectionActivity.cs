@@ -97,7 +97,10 @@ namespace ValneRio.AndroidNative.UI.Activities
                 // height, matching _CurrentHeight being set to _MinHeight.
                 if (!_SelectedItemInitialized && _InitialSelectedY == 0)
                 {
-                    _ScrollView.FullScroll(FocusSearchDirection.Down);
+                    if (_ViewModel.NewDeviceRegistration)
+                        _ScrollView.FullScroll(FocusSearchDirection.Down);
+                    else
+                        SetScrolledItem();
                 }
             });
             _ScrollView.HorizontalScrollBarEnabled = false;
