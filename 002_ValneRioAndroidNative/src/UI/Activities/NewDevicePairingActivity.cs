@@ -133,6 +133,12 @@ namespace ValneRio.AndroidNative.UI.Activities
 
         protected override void OnDestroy()
         {
+            if (_Animator != null)
+            {
+                _Animator.RemoveAllUpdateListeners();
+                _Animator.Cancel();
+            }
+
             base.OnDestroy();
         }
 
@@ -180,8 +186,8 @@ namespace ValneRio.AndroidNative.UI.Activities
                 ShowWait();
 
                 // This callback can run more than once. Connected syncs the watch clock to the
-                // phone's local hour and minute and closes the screen. Connecting only hides the
-                // wait indicator, and any other result leaves it showing.
+                // phone's local hour and minute and closes the screen. Any other result only hides
+                // the wait indicator.
                 BLEService.Instance.ConnectDevice(false, async (result) =>
                 {
                     if (result == BLEService.ConnectResult.Connected)
@@ -192,7 +198,7 @@ namespace ValneRio.AndroidNative.UI.Activities
 
                         Finish();
                     }
-                    else if (result == BLEService.ConnectResult.Connecting)
+                    else
                     {
                         HideWait();
                     }
