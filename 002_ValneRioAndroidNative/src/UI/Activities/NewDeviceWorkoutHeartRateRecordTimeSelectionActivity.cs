@@ -195,6 +195,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                     {
                         if (r == Services.BLEService.ConnectResult.Connected)
                         {
+                            Services.BLEService.Instance.FWUpdate = true;
                             await Services.BLEService.Instance.SetTargetHRPrecisionSport(_CurrentWorkoutHeartRateRecordTime, () =>
                             {
                                 Services.BLEService.Instance.FWUpdate = false;
