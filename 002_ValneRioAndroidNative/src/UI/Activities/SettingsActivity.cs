@@ -518,16 +518,17 @@ namespace ValneRio.AndroidNative.UI.Activities
                                                        if (result)
                                                        {
                                                            // Only background ("always") location is checked
-                                                           // here. When it is not yet granted, the request
-                                                           // result is stored but the location service is not
-                                                           // started on this path.
+                                                           // here. When it is not yet granted, it is requested,
+                                                           // and the location service is started once it is
+                                                           // granted.
                                                            var locationStatus = await Permissions.CheckStatusAsync<Permissions.LocationAlways>();
 
                                                            if (locationStatus != PermissionStatus.Granted)
                                                            {
                                                                locationStatus = await Permissions.RequestAsync<Permissions.LocationAlways>();
                                                            }
-                                                           else
+
+                                                           if (locationStatus == PermissionStatus.Granted)
                                                            {
                                                                MainApplication.StartLocationService();
                                                            }
