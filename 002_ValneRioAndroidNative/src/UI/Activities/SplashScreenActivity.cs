@@ -3,6 +3,7 @@ using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using AndroidX.AppCompat.App;
+using System.Threading;
 using System.Threading.Tasks;
 using ValneRio.Core.NetStandard.Services;
 using Com.Mapbox.Mapboxsdk;
@@ -17,6 +18,7 @@ namespace ValneRio.AndroidNative.UI.Activities
     public class SplashScreenActivity : AppCompatActivity
     {
         private bool _IsResumedFromBackground;
+        private CancellationTokenSource _NavigationCts;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -54,6 +56,12 @@ namespace ValneRio.AndroidNative.UI.Activities
             base.OnDestroy();
         }
 
+        protected override void OnPause()
+        {
+            base.OnPause();
+            _NavigationCts?.Cancel();
+        }
+
         /// <summary>
         /// After a 1.5 s delay on a worker thread, navigation runs on the UI thread. A registration
         /// leads to the dashboard; without one it leads to registration. Because of NoHistory, this
@@ -63,12 +71,21 @@ namespace ValneRio.AndroidNative.UI.Activities
         {
             base.OnResume();
 
+            _NavigationCts?.Cancel();
+            var cts = new CancellationTokenSource();
+            _NavigationCts = cts;
+
             Task.Run(async () =>
             {
                 await Task.Delay(1500);
 
                 this.RunOnUiThread(() =>
                 {
+                    if (cts.IsCancellationRequested)
+                    {
+                        return;
+                    }
+
                     if (ContextService.Instance.Registration != null)
                     {
                         NavigationService.Instance.ShowDashboard(false);
