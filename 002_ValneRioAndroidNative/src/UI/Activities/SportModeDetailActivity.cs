@@ -303,7 +303,14 @@ namespace ValneRio.AndroidNative.UI.Activities
             {
                 // _Entries is also passed to the full-screen map when the map is tapped, so it
                 // stays null until this load finishes.
-                _Entries = await _SportModeListItem.GetLocationEntriesAsync();
+                try
+                {
+                    _Entries = await _SportModeListItem.GetLocationEntriesAsync();
+                }
+                catch (Exception)
+                {
+                    _Entries = null;
+                }
 
                 // A null or empty route counts as no GPS: the map is hidden and the no-GPS image,
                 // text and button are shown instead.
