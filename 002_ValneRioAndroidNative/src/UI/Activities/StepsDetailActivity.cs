@@ -211,8 +211,8 @@ namespace ValneRio.AndroidNative.UI.Activities
 
             var lp = (LinearLayout.LayoutParams)_CardViewAverageInfo.LayoutParameters;
 
-            // The start value is the current margin in pixels, but every update converts the
-            // animated value with dpToPx again, so the end position is 250 dp converted twice.
+            // The start value is the current margin in pixels and the end value is 250 dp in
+            // pixels, so each animated value is applied as a pixel margin directly.
             var anim = ValueAnimator.OfInt(lp.TopMargin, 250.dpToPx());
             anim.SetInterpolator(new LinearInterpolator());
             anim.RepeatCount = 0;
@@ -224,7 +224,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                 RunOnUiThread(() =>
                 {
                     var layoutParams = (LinearLayout.LayoutParams)_CardViewAverageInfo.LayoutParameters;
-                    layoutParams.TopMargin = val.dpToPx();
+                    layoutParams.TopMargin = val;
                     _CardViewAverageInfo.LayoutParameters = layoutParams;
                 });
             };
@@ -250,10 +250,10 @@ namespace ValneRio.AndroidNative.UI.Activities
 
             var lp = (LinearLayout.LayoutParams)_CardViewAverageInfo.LayoutParameters;
 
-            // The card slides from its current top margin to 5, and each animated value is
-            // converted to pixels on every update. The animation runs only on the first layout
+            // The card slides from its current top margin to 5 dp, both in pixels, and each
+            // animated value is applied as a pixel margin. The animation runs only on the first layout
             // pass after OnResume, because the handler unsubscribes itself before starting it.
-            var anim = ValueAnimator.OfInt(lp.TopMargin, 5);
+            var anim = ValueAnimator.OfInt(lp.TopMargin, 5.dpToPx());
             anim.SetInterpolator(new LinearInterpolator());
             anim.RepeatCount = 0;
             anim.SetDuration(600);
@@ -264,7 +264,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                 RunOnUiThread(() =>
                 {
                     var layoutParams = (LinearLayout.LayoutParams)_CardViewAverageInfo.LayoutParameters;
-                    layoutParams.TopMargin = val.dpToPx();
+                    layoutParams.TopMargin = val;
                     _CardViewAverageInfo.LayoutParameters = layoutParams;
                 });
             };
