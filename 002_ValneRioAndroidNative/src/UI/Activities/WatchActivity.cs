@@ -264,6 +264,10 @@ namespace ValneRio.AndroidNative.UI.Activities
                     }
             }
 
+            // When the same panel is selected again it only animates in, and is not hidden at the end.
+            if (_AnimationViewOut == _AnimationViewIn)
+                _AnimationViewOut = null;
+
             var displayMetrics = Resources.DisplayMetrics;
             // Moving to a higher index brings the new panel in from the right, and a lower index
             // from the left. On the first call _LastAnimatedInViewIndex is 0, so index 2 enters
