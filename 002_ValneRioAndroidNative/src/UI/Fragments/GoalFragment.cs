@@ -58,7 +58,7 @@ namespace ValneRio.AndroidNative.UI.Fragments
             _ImageView = view.FindViewById<ImageView>(Resource.Id.imageView);
             _ArrowImageView = view.FindViewById<ImageView>(Resource.Id.arrowImageView);
 
-            if (!string.IsNullOrEmpty(_GoalItem.Image))
+            if (!string.IsNullOrEmpty(_GoalItem?.Image))
             {
                 // The image name is lowercased to match Android resource naming, so "Run" looks up
                 // the drawable "run".
@@ -97,7 +97,7 @@ namespace ValneRio.AndroidNative.UI.Fragments
 
             // Selected swaps the background and the icon tint, shows the arrow and makes the
             // stroke white.
-            if (_GoalItem.Selected)
+            if (_GoalItem?.Selected == true)
             {
                 _CardView.CardBackgroundColor = ColorStateList.ValueOf(Style.COLOR_TEXT_TITLE);
                 _ImageView.SetColorFilter(Style.COLOR_PAGE_BACKGROUND);
