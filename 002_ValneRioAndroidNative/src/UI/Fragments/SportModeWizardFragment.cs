@@ -208,6 +208,8 @@ namespace ValneRio.AndroidNative.UI.Fragments
                 return;
             }
 
+            Stop();
+
             // Reload first, so that images from an earlier Play do not stay on screen.
             Reload();
 
@@ -266,9 +268,13 @@ namespace ValneRio.AndroidNative.UI.Fragments
         }
         public void Stop()
         {
-            // End() runs AnimationEnd, which moves the step on and can start the next animator.
-            // Stop therefore does not always halt the sequence.
-            _Animator?.End();
+            // The end handler is removed before cancelling, so the step does not move on and no
+            // next animator is started.
+            if (_Animator != null)
+            {
+                _Animator.AnimationEnd -= _Animator_AnimationEnd;
+                _Animator.Cancel();
+            }
 
             _Timer?.Stop();
         }
