@@ -108,6 +108,7 @@ namespace ValneRio.AndroidNative.UI.Views
 				TitleTextView.Text = a.GetString(Resource.Styleable.HeaderView_text);
 
 			var headerViewStyle = (HeaderViewStyle)a.GetInteger(Resource.Styleable.HeaderView_style, 0);
+			a.Recycle();
 
 			_SeparatorView = FindViewById<Android.Views.View>(Resource.Id.viewLine);
 			// The separator starts hidden; only ShowBottomSeparator makes it visible.
