@@ -473,7 +473,7 @@ namespace ValneRio.AndroidNative.UI.Views
                         var returnYear    = new List<HeartRateChartData>();
                         // Year filler dates start at January of the current year. A filler in slot
                         // i therefore has month i, which the label below reads back.
-                        var yearStart2       = new DateTime(DateTime.Now.Year, 1, 1, 0, 0, 0);
+                        var yearStart2       = new DateTime(DateTime.Now.Year, 1, 1, 0, 0, 0, DateTimeKind.Local);
                         for (var i = 1; i <= 12; i ++)
                         {
                             // Matching uses local month only, and the earliest reading in each
