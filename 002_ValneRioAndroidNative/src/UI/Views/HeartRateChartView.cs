@@ -277,12 +277,25 @@ namespace ValneRio.AndroidNative.UI.Views
                     linePaintActive.StrokeWidth = _ChartLineWidth;
 
                     // The ends are pulled in by half the stroke width because the round caps
-                    // extend that far, so the bar's visible extent stays within yMax..yMin.
-                    canvas.DrawLine(x + _ChartLineWidth / 2, yMax + _ChartLineWidth / 2, x + _ChartLineWidth / 2, yMin - _ChartLineWidth / 2, linePaintActive);
+                    // extend that far, so the bar's visible extent stays within yMax..yMin; a range
+                    // shorter than the stroke width collapses to a single round dot at its centre.
+                    var yTop = Math.Min(yMax + _ChartLineWidth / 2, (yMax + yMin) / 2);
+                    var yBottom = Math.Max(yMin - _ChartLineWidth / 2, (yMax + yMin) / 2);
+                    canvas.DrawLine(x + _ChartLineWidth / 2, yTop, x + _ChartLineWidth / 2, yBottom, linePaintActive);
                 }
 
                 x += _ChartLineWidth + _ChartLineSpacing;
             }
+
+            verticalGridPaint.PathEffect?.Dispose();
+            verticalGridPaintActive.PathEffect?.Dispose();
+            verticalGridPaint.Dispose();
+            verticalGridPaintActive.Dispose();
+            linePaintActive.Dispose();
+            chartLinePaint.Dispose();
+            chartLinePaintVariant.Dispose();
+            inactiveValuesTextPaint.Dispose();
+            activeValuesTextPaint.Dispose();
         }
 
         /// <summary>
