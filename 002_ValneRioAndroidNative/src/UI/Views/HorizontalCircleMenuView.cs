@@ -243,6 +243,7 @@ namespace ValneRio.AndroidNative.UI.Views
                     break;
 
                 case MotionEventActions.Up:
+                case MotionEventActions.Cancel:
                     DecreaseScroll();
                     SetSelectedItem(true);
                     break;
