@@ -50,6 +50,7 @@ namespace ValneRio.AndroidNative.UI.Views
 
             // Reads the HeaderView styleable, but the returned array is not used.
             var typedArray = Context.ObtainStyledAttributes(attributeSet, Resource.Styleable.HeaderView, defStyle, 0);
+            typedArray.Recycle();
 
             _TitleTextView = FindViewById<TextView>(Resource.Id.InfoMessageView_TitleTextView);
             Style.StyleLabel_PageTitle(_TitleTextView);
@@ -131,11 +132,15 @@ namespace ValneRio.AndroidNative.UI.Views
             _TitleTextView.Text = title;
             _DescriptionTextView.Text = message;
             _ButtonAction = buttonAction;
+            if (_BottomCustomView != null)
+            {
+                _CustomViewsLinearLayout.RemoveView(_BottomCustomView);
+            }
             _BottomCustomView = bottomCustomView;
             if (_BottomCustomView != null)
             {
-                // Each call adds the custom view again without removing earlier ones. A view that
-                // already has a parent cannot be added here.
+                // Each call replaces the previously added custom view. A view that already has
+                // another parent cannot be added here.
                 _CustomViewsLinearLayout.AddView(_BottomCustomView);
             }
 
