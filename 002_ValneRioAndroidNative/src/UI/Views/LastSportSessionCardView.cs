@@ -42,6 +42,7 @@ namespace ValneRio.AndroidNative.UI.Views
         {
             var inflater = Inflate(Context, Resource.Layout.LastSportSessionCardView, this);
             var ta = Context.ObtainStyledAttributes(attributeSet, Resource.Styleable.HeaderView, defStyle, 0);
+            ta.Recycle();
 
             _TitleTextView = FindViewById<TextView>(Resource.Id.TitleTextView);
             PulseStyle.StyleLabel_CardTitle(_TitleTextView);
