@@ -122,7 +122,7 @@ a
             {
                 // Returning false lets the WebView load the request itself; every other request is
                 // cancelled and passed to UrlTouched.
-                if (request.Url.Path == "about:blank")
+                if (request.Url.ToString() == "about:blank")
                 {
                     return false;
                 }
@@ -255,7 +255,7 @@ var char2 = '';
   
 		function type() {
 		    text = str.slice(0, ++i);
-		    if (text.length == str.length) return;
+		    if (i > str.length) return;
 		 
 			if (document.getElementById('spinner'))   
 				document.getElementById('spinner').style.display ='none';
