@@ -87,6 +87,7 @@ namespace ValneRio.AndroidNative.UI.Views
             // Takes a baseline sample here so that the first check has something to compare
             // against.
             initialPosition = ScrollY;
+            _ScrollerTaskProccessing = true;
             PostDelayed(scrollerTask, newCheck);
         }
 
