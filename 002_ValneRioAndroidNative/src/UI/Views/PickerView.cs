@@ -195,7 +195,8 @@ namespace ValneRio.AndroidNative.UI.Views
         private void ReloadSelectedItem()
         {
             // The value label shows the selected item's title through the wrapped title function.
-            _PickerValueTextView.Text = _GetTitleFunc(_Items[_SelectedIndex]);
+            var selectedItem = SelectedItem;
+            _PickerValueTextView.Text = selectedItem != null ? _GetTitleFunc(selectedItem) : string.Empty;
         }
 
         /// <summary>
@@ -257,7 +258,7 @@ namespace ValneRio.AndroidNative.UI.Views
             _PickerValueTextView.LayoutParameters = layoutParams;
 
             _PickerTitleTextView.Text = title;
-            _PickerValueTextView.Text = getTitleFunc(items[0]);
+            ReloadSelectedItem();
         }
 
     }
