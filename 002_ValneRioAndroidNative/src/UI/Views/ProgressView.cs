@@ -190,8 +190,8 @@ namespace ValneRio.AndroidNative.UI.Views
                 return;
             }
 
-            // PlayAnimation returns without doing anything while an animation is already running,
-            // so the new target is dropped. The drawing still uses the last AnimatedValue.
+            // PlayAnimation cancels an animation that is still running and starts again toward
+            // the new target.
             PlayAnimation(fromValue, toValue);
         }
 
@@ -201,8 +201,7 @@ namespace ValneRio.AndroidNative.UI.Views
             {
                 return _RevertCircularValue;
             }
-            // Unlike SetCircularValue, a zero value here returns without touching AnimatedValue,
-            // so the ring keeps whatever fill it had before.
+            // As in SetCircularValue, a zero value here jumps straight to the final state.
             set
             {
                 _RevertCircularValue = value;
@@ -214,6 +213,10 @@ namespace ValneRio.AndroidNative.UI.Views
 
                 if (Math.Abs(fromValue - toValue) < 0.000001d && Math.Abs(RevertCircularValue - toValue) < 0.000001d)
                 {
+                    _ValueAnimator?.End();
+                    AnimatedValue = value;
+                    _Progress1CanvasView.Invalidate();
+                    _Progress2CanvasView.Invalidate();
                     return;
                 }
 
@@ -233,6 +236,8 @@ namespace ValneRio.AndroidNative.UI.Views
             {
                 vaue = AnimatedValue;
             }
+
+            vaue -= MinValue;
 
             if (vaue > range)
             {
@@ -390,6 +395,9 @@ namespace ValneRio.AndroidNative.UI.Views
 
 
                 //Progress
+                progress1SKPaint.Dispose();
+                _CircularPaint?.Dispose();
+                _Shader?.Dispose();
                 progress1RectF = new SKRect(x, y, x + min, y + min);
 
                 {
@@ -512,6 +520,7 @@ namespace ValneRio.AndroidNative.UI.Views
             //Progress
             progress1RectF = new SKRect(x, y, x + min, y + min);
 
+            progress1SKPaint.Dispose();
             progress1SKPaint = new SKPaint();
 
             float p = 0;
@@ -519,6 +528,8 @@ namespace ValneRio.AndroidNative.UI.Views
             if (Mode == ProgressViewMode.Circular)
             {
                 p = (float)GetProgressAngle2();
+
+                progress1SKPaint.Dispose();
 
                 progress1SKPaint = new SKPaint()
                 {
@@ -548,6 +559,9 @@ namespace ValneRio.AndroidNative.UI.Views
             {
                 p = (float)GetRevertProgressAngle2();
 
+                _CircularPaint?.Dispose();
+                _Shader?.Dispose();
+
                 _Shader = SKShader.CreateColor(SKColor.Parse(Style.COLOR_CHART_SECONDARY.ToHexFromColor()));
 
                 _CircularPaint = new SKPaint()
@@ -574,13 +588,13 @@ namespace ValneRio.AndroidNative.UI.Views
                 }
             }
 
+            progress1SKPaint.Dispose();
             _Surface2Invalidating = false;
         }
 
         /// <summary>
         /// Same mapping for Circular over the -265-degree total. Example: min 0, max 100, value 50
-        /// gives -132.5 degrees. The range is max minus min, but the value itself is not offset by
-        /// min.
+        /// gives -132.5 degrees. The range is max minus min, and the value is offset by min.
         /// </summary>
         private double GetProgressAngle()
         {
@@ -591,6 +605,8 @@ namespace ValneRio.AndroidNative.UI.Views
             {
                 vaue = AnimatedValue;
             }
+
+            vaue -= MinValue;
 
             if (vaue > totalRange)
             {
@@ -635,7 +651,7 @@ namespace ValneRio.AndroidNative.UI.Views
         {
             if (_ValueAnimating)
             {
-                return;
+                _ValueAnimator?.Cancel();
             }
 
             _ValueAnimating = true;
@@ -652,8 +668,8 @@ namespace ValneRio.AndroidNative.UI.Views
 
         private void ValueAnimator_AnimationEnd(object sender, EventArgs e)
         {
-            // The flag is cleared only here. If an animation never ends, later PlayAnimation calls
-            // keep being ignored.
+            // The flag is cleared only here. A running animation is cancelled by the next
+            // PlayAnimation call, which also ends up here.
             _ValueAnimating = false;
 
             ((ValueAnimator)sender).AnimationEnd -= ValueAnimator_AnimationEnd;
