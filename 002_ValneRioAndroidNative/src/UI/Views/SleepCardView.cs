@@ -76,6 +76,7 @@ namespace ValneRio.AndroidNative.UI.Views
             var rootView = View.Inflate(Context, Resource.Layout.view_sleep_card, this);
 
             TypedArray arr = Context.ObtainStyledAttributes(attributeSet, Resource.Styleable.HeaderView, defStyle, 0);
+            arr.Recycle();
 
             _TitleTextView = FindViewById<TextView>(Resource.Id.viewSleepCard_titleTextView);
             Style.StyleLabel_CardTitle(_TitleTextView);
@@ -204,6 +205,8 @@ namespace ValneRio.AndroidNative.UI.Views
 
                 // Start, middle and end labels are whole hours only; minutes are dropped.
                 _SleepModeChartView.Reload(sleepItems, item.StartDate.Hour.ToString(), fromHour.ToString(), item.EndDate.Hour.ToString());
+                _SleepModeChartView.Visibility = ViewStates.Visible;
+                _NoDataChartTextView.Visibility = ViewStates.Gone;
             }
             else
             {
