@@ -109,6 +109,8 @@ namespace ValneRio.AndroidNative.UI.Views
 
                 x += segmentWidth;
             }
+
+            paint.Dispose();
         }
 
         /// <summary>
