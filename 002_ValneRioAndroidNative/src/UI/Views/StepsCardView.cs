@@ -432,11 +432,9 @@ namespace ValneRio.AndroidNative.UI.Views
                 }
                 else if(_ViewModel.CurrentPeriodDataType == PeriodDataType.Monthly)
                 {
-                    // Stored start dates are treated as UTC. The month length comes from the UTC
-                    // date of the first item, so an item near midnight can land in the
-                    // neighbouring month.
-                    var first2 = DateTime.SpecifyKind(first.StartDate, DateTimeKind.Utc);
-                    var daysInMonth = DateTime.DaysInMonth(first2.Year, first2.Month);
+                    // The month length comes from the month being shown.
+                    var periodStart = _ViewModel.CurrentPeriodDateFrom;
+                    var daysInMonth = DateTime.DaysInMonth(periodStart.Year, periodStart.Month);
 
                     // One slot per day of the month, with only odd days labelled. Day d goes into
                     // slot d-1.
@@ -597,8 +595,9 @@ namespace ValneRio.AndroidNative.UI.Views
                     topValue = maxValue + (maxValue / 50);
                 }
 
-                // This rounds up to a multiple of 10 and then subtracts 20; 1020 becomes 1000.
-                topValue = (int)(Math.Ceiling(topValue / 10.0) * 10.0) - 20;
+                // Outside distance mode this rounds up to a multiple of 10 and then subtracts 20;
+                // 1020 becomes 1000. Distance values in km are kept as they are.
+                topValue = _Distance ? topValue : (int)(Math.Ceiling(topValue / 10.0) * 10.0) - 20;
 
                 var chart = new PointChart()
                 {
