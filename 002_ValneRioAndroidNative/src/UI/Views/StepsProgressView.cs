@@ -76,6 +76,7 @@ namespace ValneRio.AndroidNative.UI.Views
             // Index 0 of the StepsProgressView styleable is read as the style enum. Missing
             // attributes give 0, which is Large.
             StepsProgressViewStyle progressStyle = (StepsProgressViewStyle)ta.GetInteger(0, 0);
+            ta.Recycle();
 
             _Style = progressStyle;
 
@@ -103,6 +104,8 @@ namespace ValneRio.AndroidNative.UI.Views
 
         public void ShowSyncHelp()
         {
+            EndAnimation();
+            _ThreeDotsProgressView.End();
             _SecondaryTextView.Text = Loc.GetString("dashboard_sync_help");
             _SyncImageView.Visibility = ViewStates.Visible;
             _SecondaryTextView.Visibility = ViewStates.Visible;
@@ -218,6 +221,7 @@ namespace ValneRio.AndroidNative.UI.Views
         private void StartAnimation(long animationDuration)
         {
             // Runs 0 to 100 and back again without stopping. Only EndAnimation stops it.
+            EndAnimation();
             _Animator = ValueAnimator.OfFloat(new float[] { 0, 100 });
             _Animator.AddUpdateListener(this);
             _Animator.RepeatMode = ValueAnimatorRepeatMode.Reverse;
