@@ -101,6 +101,7 @@ namespace ValneRio.AndroidNative.UI.Views
 
         private void StartAnimation(long animationDuration)
         {
+            End();
             _Animator = ValueAnimator.OfFloat(new float[] { 0, 100 });
             _Animator.AddUpdateListener(this);
             // Reverse repeat makes each leg, 0 to 100 or 100 to 0, last animationDuration, so a
