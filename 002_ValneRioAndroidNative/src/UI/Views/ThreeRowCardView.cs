@@ -74,6 +74,7 @@ namespace ValneRio.AndroidNative.UI.Views
             var rootView = View.Inflate(Context, Resource.Layout.view_three_row_card, this);
 
             TypedArray arr = Context.ObtainStyledAttributes(attributeSet, Resource.Styleable.HeaderView, defStyle, 0);
+            arr.Recycle();
 
             // These ids come from the sleep card's id set; view_three_row_card must declare the
             // same ids or FindViewById returns null.
