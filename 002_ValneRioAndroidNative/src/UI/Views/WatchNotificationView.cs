@@ -84,6 +84,8 @@ namespace ValneRio.AndroidNative.UI.Views
 
         private List<WatchNotificationItemView> _WatchNotificationItemViewList = new List<WatchNotificationItemView>();
 
+        private int _AttachCount;
+
         private WatchNotificationItem _LastSelectedWatchNotificationItem;
 
         // ADD APP
@@ -218,11 +220,15 @@ namespace ValneRio.AndroidNative.UI.Views
         protected override async void OnAttachedToWindow()
         {
             base.OnAttachedToWindow();
+            var attach = ++_AttachCount;
 
             // Data is loaded before the handlers are attached. Because this method is async void,
             // taps during loading reach no handler, and every later handler can rely on
             // WatchNotificationData being non-null.
             await ReloadAsync();
+
+            if (attach != _AttachCount || !IsAttachedToWindow)
+                return;
 
             foreach (var i in _WatchNotificationItemViewList)
                 i.ItemSelected += _WatchNotificationItemView_ItemSelected;
