@@ -77,9 +77,9 @@ namespace ValneRio.AndroidNative.UI.Views
 
                 ValneRio.Core.NetStandard.Services.DependencyContainer.Get<IDeviceService>().BeginInvokeOnMainThread(async () =>
                 {
-                    // Hour and minute are read separately, so a minute rollover between the two
-                    // reads can send a mismatched pair.
-                    await BLEService.Instance.SetTimeDirect(DateTime.Now.Hour, DateTime.Now.Minute);
+                    // Hour and minute are taken from a single read of the clock.
+                    var now = DateTime.Now;
+                    await BLEService.Instance.SetTimeDirect(now.Hour, now.Minute);
                 });
             });
         }
@@ -99,7 +99,8 @@ namespace ValneRio.AndroidNative.UI.Views
         {
             if (e.Tab.Position == 0)
             {
-                await BLEService.Instance.SetTimeDirect(DateTime.Now.Hour, DateTime.Now.Minute);
+                var now = DateTime.Now;
+                await BLEService.Instance.SetTimeDirect(now.Hour, now.Minute);
             }
         }
 
