@@ -43,8 +43,8 @@ namespace ValneRio.AndroidNative.Utils
 
 		public static bool IsDarkColor(this Color color)
 		{
-			// Example: pure white with R, G, B of 255 each weighs to about 65025, far above 175.
-			float var = 0.299f * (color.R * 255) + 0.587f * (color.G * 255) + 0.114f * (color.B * 255);
+			// Example: pure white with R, G, B of 255 each weighs to about 255, above 175.
+			float var = 0.299f * color.R + 0.587f * color.G + 0.114f * color.B;
 			if (var < 175)
 			{
 				return true;
