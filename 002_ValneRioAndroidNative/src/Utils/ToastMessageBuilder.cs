@@ -208,7 +208,7 @@ namespace ValneRio.AndroidNative.Utils
                 // stops, for example when only Forever toasts are left.
                 if (_ToastMessageViewList.Count > 0 && dueTime < double.MaxValue && dueTime > 0)
                 {
-                    _ToastTimer.Interval = dueTime;
+                    _ToastTimer.Interval = Math.Min(dueTime, int.MaxValue);
                     _ToastTimer.Start();
                 }
                 else
