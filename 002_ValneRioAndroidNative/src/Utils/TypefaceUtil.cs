@@ -29,7 +29,7 @@ namespace ValneRio.AndroidNative.Utils
         {
             // Loaded outside the try, so a missing asset throws to the caller.
             Typeface newTypeface = Typeface.CreateFromAsset(context.Assets, customFontFileNameInAssets);
-            if (Build.VERSION.PreviewSdkInt >= (int)BuildVersionCodes.Lollipop)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 Dictionary<string, Typeface> newMap = new Dictionary<string, Typeface>();
                 newMap.Add("serif", newTypeface);
