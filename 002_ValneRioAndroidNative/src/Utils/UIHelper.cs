@@ -124,11 +124,10 @@ namespace ValneRio.AndroidNative.Utils
 
             canvas.DrawColor(Color.White);
 
-            // The offsets line up the bitmap's right and bottom edges with the canvas edges: a
-            // 100x100 bitmap is drawn at (10,10), and a 200x100 one at (-90,10), which cuts 90
-            // pixels off its left side.
-            var offsetX = borderWidthHalf + bitmapSquareWidth - bitmapWidth;
-            var offsetY = borderWidthHalf + bitmapSquareWidth - bitmapHeight;
+            // The offsets center the bitmap on the canvas: a 100x100 bitmap is drawn at (5,5),
+            // and a 200x100 one at (-45,5), which cuts 45 pixels off each side.
+            var offsetX = (newBitmapSquareWidth - bitmapWidth) / 2;
+            var offsetY = (newBitmapSquareWidth - bitmapHeight) / 2;
 
             canvas.DrawBitmap(bitmap, offsetX, offsetY, null);
 
