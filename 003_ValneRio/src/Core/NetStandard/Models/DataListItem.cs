@@ -76,8 +76,8 @@ namespace ValneRio.Core.NetStandard.Models
         {
             get
             {
-                // Zero or negative spans report 1 minute so that a duration is always shown.
-                if ((EndDate - StartDate).TotalMinutes <= 0)
+                // Spans under one minute report 1 minute so that a duration is always shown.
+                if ((EndDate - StartDate).TotalMinutes < 1)
                     return 1;
                 return (int)(EndDate - StartDate).TotalMinutes;
             }
@@ -146,8 +146,8 @@ namespace ValneRio.Core.NetStandard.Models
             var minutes = (int)value.TotalMinutes;
             if (minutes >= 1)
             {
-                // With days and minutes but no hours, no comma is inserted, e.g. "1 day1 minute".
-                if (hours >= 1)
+                // A comma separates minutes from any preceding day or hour part.
+                if (days >= 1 || hours >= 1)
                     retVal += ", ";
 
                 retVal += minutes.ToString() + " minute" + ((minutes > 1) ? "s" : string.Empty);
