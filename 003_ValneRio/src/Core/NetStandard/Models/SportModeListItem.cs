@@ -191,8 +191,11 @@ namespace ValneRio.Core.NetStandard.Models
 				}
 
 
-				// If StartDate equals EndDate, passedHours is zero and float division yields
-				// infinity, or NaN when there are also zero steps.
+				// If StartDate equals EndDate, passedHours is zero and the speed is reported as zero.
+				if (passedHours == 0)
+				{
+					return 0f;
+				}
 				return (float)distance / passedHours;
 			}
 		}
