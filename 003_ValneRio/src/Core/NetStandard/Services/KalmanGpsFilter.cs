@@ -79,10 +79,10 @@ namespace ValneRio.Core.NetStandard.Services
                 variance = (1 - K) * variance;
             }
 
-            // The result is stamped with the current UTC time, not the input point's time.
+            // The result is stamped with the input point's time.
             return new LocationEntry()
             {
-                DateUTC = DateTime.UtcNow,
+                DateUTC = dateTime,
                 Latitude = this.lat,
                 Longitude = this.lng
             };
