@@ -79,7 +79,7 @@ namespace ValneRio.Core.NetStandard.Services
                     // exactly this pattern or the parse throws. Seconds are lost, so a value read
                     // back can differ from the value written.
                     var dateTimeTime = DateTime.ParseExact(dateTimeStr, "dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture);
-                    var steps = int.Parse(stepsStr);
+                    var steps = stepsStr.Length == 0 ? (int?)null : int.Parse(stepsStr);
 
                     return (dateTimeTime, steps);
                 }
@@ -89,7 +89,7 @@ namespace ValneRio.Core.NetStandard.Services
             set
             {
                 // Item1 must have a value or .Value throws. A null Item2 is stored as an empty
-                // string, which makes int.Parse throw on the next read.
+                // string, which is read back as null.
                 Xamarin.Essentials.Preferences.Set("LastDateTimeSteps", value.Item1.Value.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture));
                 Xamarin.Essentials.Preferences.Set("LastSteps", value.Item2.ToString());
             }
