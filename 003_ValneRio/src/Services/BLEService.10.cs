@@ -143,6 +143,8 @@ namespace ValneRio.Services
                 catch (Exception ex)
                 {
                     LogService.Instance.LogWrite(ex.ToString());
+                    parent.indicatorAdjust.ValueUpdated -= OnValueUpdated;
+                    error?.Invoke();
                 }
                 finally
                 {
@@ -223,6 +225,8 @@ namespace ValneRio.Services
                 catch (Exception ex)
                 {
                     LogService.Instance.LogWrite(ex.ToString());
+                    parent.indicatorAdjust.ValueUpdated -= OnValueUpdated;
+                    error?.Invoke();
                 }
                 finally
                 {
