@@ -50,6 +50,7 @@ namespace ValneRio.Services
                 {
                     try
                     {
+                        cancellationTokenSource.Dispose();
                         cancellationTokenSource = new System.Threading.CancellationTokenSource();
                         cancellationTokenSource.CancelAfter(9500);
                         await adapter.ConnectToDeviceAsync(rensavelDevice, new ConnectParameters(false, false), cancellationToken: cancellationTokenSource.Token);
@@ -57,6 +58,10 @@ namespace ValneRio.Services
                     catch (Exception ex2)
                     {
                         ValneRio.Core.NetStandard.Services.LogService.Instance.LogWrite(ex2.ToString());
+                    }
+                    finally
+                    {
+                        cancellationTokenSource.Dispose();
                     }
                 }
             }
