@@ -707,7 +707,10 @@ namespace ValneRio.Services
                         callbackLog("[RENSAVEL] Status=null", String.Empty);
                     }
                 }
-                catch { }
+                catch
+                {
+                    callbackLog("[RENSAVEL] Status=null", String.Empty);
+                }
                 commandInProgress = false;
             });
         }
