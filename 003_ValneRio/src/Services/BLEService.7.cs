@@ -57,11 +57,20 @@ namespace ValneRio.Services
 
                   LogService.Instance.LogWrite("Apollo Off send 0xB4");
                   callbackLog("[RENSAVEL] Apollo Off send 0xB4");
-                  // The flag is cleared only after the write finishes. An exception here leaves it
-                  // set and blocks every later gated command.
-                  await systemInformationService.WriteAsync(new byte[] { 0xB4 });
-
-                  commandInProgress = false;
+                  // The flag is cleared in the finally, so a failed write does not block later
+                  // gated commands.
+                  try
+                  {
+                      await systemInformationService.WriteAsync(new byte[] { 0xB4 });
+                  }
+                  catch (Exception ex)
+                  {
+                      LogService.Instance.LogWrite(ex.ToString());
+                  }
+                  finally
+                  {
+                      commandInProgress = false;
+                  }
               });
         }
 
@@ -298,12 +307,14 @@ namespace ValneRio.Services
 
                   try
                   {
-                      // Write errors are swallowed, so "done" is logged even when the write
-                      // failed.
+                      // A failed write is logged as failed, and "done" is not logged.
                       await epoService.WriteAsync(new byte[] { 0x4D });
                   }
-                  catch
+                  catch (Exception ex)
                   {
+                      commandInProgress = false;
+                      callbackLog("[RENSAVEL] Send EPO command 0x4D failed: " + ex.Message);
+                      return;
                   }
 
                   commandInProgress = false;
@@ -380,10 +391,17 @@ namespace ValneRio.Services
             if (rensavelDevice != null && rensavelDevice.State == Plugin.BLE.Abstractions.DeviceState.Connected
                && rensavelService != null && activityMode != null && CanUseCachedDevice)
             {
+                // The flag is checked before it is set, so this read does not overlap a command
+                // that is already running.
+                if (commandInProgress)
+                {
+                    callbackLog("[RENSAVEL] Command in progress");
+                    callbackSteps(steps);
+                    return;
+                }
+
                 try
                 {
-                    // These async methods set the flag but do not check it first, so they can
-                    // overlap a command that is already running.
                     commandInProgress = true;
 
                     callbackLog("[RENSAVEL] Reading target steps");
@@ -396,16 +414,18 @@ namespace ValneRio.Services
                         // Hex character 0 and 1 hold the mode byte, so characters 2 to 9 are bytes
                         // 1 to 4, read big-endian. For example, 01 00 00 27 10 gives "00002710",
                         // which is 10000. A reply shorter than five bytes makes Substring throw;
-                        // the catch swallows it and the callback gets 0.
+                        // the catch logs it and the callback gets 0.
                         var stepHex = ss.Substring(2, 8);
                         callbackLog("[RENSAVEL] Target steps Hex: " + stepHex);
 
                         steps = Int32.Parse(stepHex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
                         callbackLog("[RENSAVEL] Target steps: " + String.Format("{0}", steps));
                     }
+                    else callbackLog("[RENSAVEL] Read target steps failed: no data");
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    callbackLog("[RENSAVEL] Read target steps failed: " + ex.Message);
                 }
                 finally
                 {
@@ -441,8 +461,9 @@ namespace ValneRio.Services
                     // packet is five bytes long.
                     await activityMode.WriteAsync(new byte[] { 0x01, s1, s2, s3, s4 });
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    callbackLog("[RENSAVEL] Set target steps failed: " + ex.Message);
                 }
                 finally
                 {
@@ -467,8 +488,9 @@ namespace ValneRio.Services
                     // zero bytes pad the packet to the five-byte layout.
                     await activityMode.WriteAsync(new byte[] { 0x02, hour, minute, 0x00, 0x00 });
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    callbackLog("[RENSAVEL] Set reset steps time failed: " + ex.Message);
                 }
                 finally
                 {
@@ -528,8 +550,16 @@ namespace ValneRio.Services
             if (rensavelDevice != null && rensavelDevice.State == Plugin.BLE.Abstractions.DeviceState.Connected
                 && rensavelService != null && activityMode != null && CanUseCachedDevice)
             {
+                if (commandInProgress)
+                {
+                    callbackLog("[RENSAVEL] Command in progress");
+                    callbackDone();
+                    return;
+                }
+
                 try
                 {
+                    commandInProgress = true;
                     callbackLog("[RENSAVEL] Set notification mode...");
                     // The short delay before writing gives the link a pause after the previous
                     // command.
@@ -545,8 +575,7 @@ namespace ValneRio.Services
                 }
                 finally
                 {
-                    // This clears the flag even though this method never set it, which releases
-                    // the gate for any command still running.
+                    // This clears the flag that this method set above.
                     commandInProgress = false;
                 }
             }
@@ -562,8 +591,16 @@ namespace ValneRio.Services
             if (rensavelDevice != null && rensavelDevice.State == Plugin.BLE.Abstractions.DeviceState.Connected
              && immediateService != null && immediateAlert != null && CanUseCachedDevice)
             {
+                if (commandInProgress)
+                {
+                    callbackLog("[RENSAVEL] Command in progress");
+                    callbackDone();
+                    return;
+                }
+
                 try
                 {
+                    commandInProgress = true;
                     // There is the same short pause before the alert write as in the notification
                     // setter.
                     await Task.Delay(250);
@@ -579,7 +616,7 @@ namespace ValneRio.Services
                 }
                 finally
                 {
-                    // This also clears the flag without having set it.
+                    // This clears the flag that this method set above.
                     commandInProgress = false;
                 }
             }
@@ -797,12 +834,12 @@ namespace ValneRio.Services
             DependencyContainer.Get<IDeviceService>()
               .BeginInvokeOnMainThread(async () => {
                   sportMode.WriteType = Plugin.BLE.Abstractions.CharacteristicWriteType.WithResponse;
-                  // This write sits outside the try, so an exception here skips the read and the
-                  // flag reset below.
-                  await sportMode.WriteAsync(new byte[] { 0x02, 0x00, 0x01 });
-
                   try
                   {
+                      // The write is inside the try, so a failed write skips the read but the
+                      // flag still clears.
+                      await sportMode.WriteAsync(new byte[] { 0x02, 0x00, 0x01 });
+
                       // The read result is discarded. A failed read still lets the flag clear.
                       await sportMode.ReadAsync();
                   }
@@ -828,12 +865,12 @@ namespace ValneRio.Services
               .BeginInvokeOnMainThread(async () => {
 
                   sportMode.WriteType = Plugin.BLE.Abstractions.CharacteristicWriteType.WithResponse;
-                  // This write sits outside the try, so an exception here skips the read and the
-                  // flag reset below.
-                  await sportMode.WriteAsync(new byte[] { 0x01, 0x00, 0x01 });
-
                   try
                   {
+                      // The write is inside the try, so a failed write skips the read but the
+                      // flag still clears.
+                      await sportMode.WriteAsync(new byte[] { 0x01, 0x00, 0x01 });
+
                       await sportMode.ReadAsync();
                   }
                   catch (Exception)
@@ -849,15 +886,16 @@ namespace ValneRio.Services
         {
             var sportModeInfo = new SportModeStateInfo() { Mode = SportModeStateInfoMode.None };
 
+            // This returns before the try, so the finally clears commandInProgress only when this
+            // call set it.
+            if (commandInProgress)
+            {
+                responseCallback?.Invoke(null);
+                return;
+            }
+
             try
             {
-                // This returns from inside the try, so the finally still clears commandInProgress
-                // even though this call never set it.
-                if (commandInProgress)
-                {
-                    responseCallback?.Invoke(null);
-                    return;
-                }
 
                 deviceLastUsedDateTime = DateTime.Now;
                 commandInProgress = true;
