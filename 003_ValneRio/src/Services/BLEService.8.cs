@@ -77,9 +77,8 @@ namespace ValneRio.Services
                     string h = hours.ToString("X");
                     string m = minutes.ToString("X");
 
-                    // If logCallback is null this throws before the write. The catch below then
-                    // swallows it, so no alarm is sent.
-                    logCallback.Invoke($"[RENSAVEL] Setting alarm: {hours}:{minutes}");
+                    // A null logCallback is skipped, so the alarm is still sent.
+                    logCallback?.Invoke($"[RENSAVEL] Setting alarm: {hours}:{minutes}");
 
                     // Each hex round trip returns the original value, so the byte is just the
                     // value truncated to 8 bits: 23 gives "17", which parses back to 23. A
