@@ -62,7 +62,7 @@ namespace ValneRio.Services
                 {
                     // The data is written to a .tmp file first, so a failed write never touches
                     // the existing store.
-                    using (IsolatedStorageFileStream fileStream = storageFile.OpenFile(PropertyStoreFile + ".tmp", FileMode.OpenOrCreate))
+                    using (IsolatedStorageFileStream fileStream = storageFile.OpenFile(PropertyStoreFile + ".tmp", FileMode.Create))
                     {
                         using (XmlDictionaryWriter writer = XmlDictionaryWriter.CreateBinaryWriter(fileStream))
                         {
