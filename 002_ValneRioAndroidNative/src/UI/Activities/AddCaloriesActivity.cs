@@ -48,7 +48,7 @@ namespace ValneRio.AndroidNative.UI.Activities
         {
             Intent intent = new Intent(Application.Context, typeof(AddCaloriesActivity));
 
-            intent.PutExtra("DateTime", dateTime.ToString("dd.MM.yyyy"));
+            intent.PutExtra("DateTime", dateTime.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture));
 
             CrossCurrentActivity.Current.Activity.StartActivity(intent);
         }
@@ -86,7 +86,8 @@ namespace ValneRio.AndroidNative.UI.Activities
             _TimePicker = (TimePickerView)FindViewById(Resource.Id.TimePicker);
             _TimePicker.Reload(Loc.GetString("misc_time"), Loc.GetString("misc_select_time"), "{0:hh\\:mm}", "");
             // The time defaults to the current hour and minute, with seconds set to zero.
-            _TimePicker.SelectedTime = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, 0);
+            var now = DateTime.Now;
+            _TimePicker.SelectedTime = new TimeSpan(now.Hour, now.Minute, 0);
             _CaloriesTextInputLayout = (TextInputLayout)FindViewById(Resource.Id.CaloriesTextInputLayout);
             _CaloriesEditText = (TextInputEditText)FindViewById(Resource.Id.CaloriesTextInputEditText);
             // Number-only input, but the text is still checked in AddCaloriesAsync.

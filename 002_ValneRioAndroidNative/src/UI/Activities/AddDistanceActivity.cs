@@ -82,7 +82,8 @@ namespace ValneRio.AndroidNative.UI.Activities
             _TimePicker = FindViewById<TimePickerView>(Resource.Id.timePicker);
             _TimePicker.Reload(Loc.GetString("misc_time"), Loc.GetString("misc_select_time"), "{0:hh\\:mm}", "");
             // The time defaults to the current local hour and minute, with seconds set to 0.
-            _TimePicker.SelectedTime = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, 0);
+            var now = DateTime.Now;
+            _TimePicker.SelectedTime = new TimeSpan(now.Hour, now.Minute, 0);
 
             _DistanceTextInputLayout = FindViewById<TextInputLayout>(Resource.Id.distanceTextInputLayout);
             _DistanceEditText = FindViewById<TextInputEditText>(Resource.Id.distanceEditText);

@@ -52,7 +52,7 @@ namespace ValneRio.AndroidNative.UI.Activities
         public static void StartActivity(DateTime dateTime)
         {
             Intent intent = new Intent(Application.Context, typeof(AddHeartRateActivity));
-            intent.PutExtra("DateTime", dateTime.ToString("dd.MM.yyyy"));
+            intent.PutExtra("DateTime", dateTime.ToString("dd.MM.yyyy", System.Globalization.CultureInfo.InvariantCulture));
             CrossCurrentActivity.Current.Activity.StartActivity(intent);
         }
 
@@ -94,7 +94,8 @@ namespace ValneRio.AndroidNative.UI.Activities
                 Loc.GetString("misc_select_time"),
                 "{0:hh\\:mm}", "");
             // The time defaults to the current hour and minute, with seconds set to zero.
-            _TimePicker.SelectedTime = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, 0);
+            var now = DateTime.Now;
+            _TimePicker.SelectedTime = new TimeSpan(now.Hour, now.Minute, 0);
 
             _StepsTextInputLayout = FindViewById<TextInputLayout>(Resource.Id.stepsTextInputLayout);
             _StepsEditText = FindViewById<TextInputEditText>(Resource.Id.stepsTextInputEditText);
@@ -211,6 +212,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                 return;
             }
 
+            _Animator?.Cancel();
             _ErrorTextInputEditText = textInputEditText;
 
             _Animator = ValueAnimator.OfArgb((int)Style.COLOR_CARD_BACKGROUND, (int)Style.COLOR_CHART_PRIMARY);

@@ -54,7 +54,7 @@ namespace ValneRio.AndroidNative.UI.Activities
             // The date travels as "dd.MM.yyyy" text and OnCreate parses it back with the same
             // format and the invariant culture, so both sides must change together; any time of
             // day in the passed value is dropped here.
-            intent.PutExtra("DateTime", dateTime.ToString("dd.MM.yyyy"));
+            intent.PutExtra("DateTime", dateTime.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture));
             (Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity as Context).StartActivity(intent);
         }
 
@@ -101,7 +101,8 @@ namespace ValneRio.AndroidNative.UI.Activities
             _TimePicker.Reload(Loc.GetString("misc_time"), Loc.GetString("misc_select_time"), "{0:hh\\:mm}", "");
             // Defaults to the current hour and minute with seconds cleared, so AddStepsAsync can
             // read SelectedTime.Value without a null check.
-            _TimePicker.SelectedTime = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, 0);
+            var now = DateTime.Now;
+            _TimePicker.SelectedTime = new TimeSpan(now.Hour, now.Minute, 0);
 
             _StepsTextInputLayout = FindViewById<TextInputLayout>(Resource.Id.StepsTextInputLayout);
             _StepsEditText = FindViewById<TextInputEditText>(Resource.Id.StepsTextInputEditText);
