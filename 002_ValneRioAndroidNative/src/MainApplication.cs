@@ -192,7 +192,8 @@ namespace ValneRio.AndroidNative
                                     // The clock is set first as UTC and then as local hour and
                                     // minute. It is set before the sport-mode state is read.
                                     await BLEService.Instance.SetRTCUTC();
-                                    await BLEService.Instance.SetTimeDirect(DateTime.Now.Hour, DateTime.Now.Minute);
+                                    var now = DateTime.Now;
+                                    await BLEService.Instance.SetTimeDirect(now.Hour, now.Minute);
 
                                     await BLEService.Instance.ReadSportModeStateRunning((result) =>
                                    {

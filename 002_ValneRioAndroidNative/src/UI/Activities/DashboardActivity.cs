@@ -141,6 +141,12 @@ namespace ValneRio.AndroidNative.UI.Activities
 
         protected override void OnDestroy()
         {
+            if (_Animator != null)
+            {
+                _Animator.RemoveAllUpdateListeners();
+                _Animator.Cancel();
+            }
+
             base.OnDestroy();
         }
 
@@ -839,7 +845,8 @@ namespace ValneRio.AndroidNative.UI.Activities
                         await Task.Delay(150);
                         LogService.Instance.LogWrite("ReloadBatteryVersion.Device, set time");
                         RunOnUiThread(async () => {
-                            await BLEService.Instance.SetTimeDirect(DateTime.Now.Hour, DateTime.Now.Minute);
+                            var now = DateTime.Now;
+                            await BLEService.Instance.SetTimeDirect(now.Hour, now.Minute);
                             finished.Invoke();
                         });
                     });
@@ -893,7 +900,8 @@ namespace ValneRio.AndroidNative.UI.Activities
                         // The watch clock is set in UTC and then to local hour and minute before
                         // any data is read, so synced records get the right dates.
                         await BLEService.Instance.SetRTCUTC();
-                        await BLEService.Instance.SetTimeDirect(DateTime.Now.Hour, DateTime.Now.Minute);
+                        var now = DateTime.Now;
+                        await BLEService.Instance.SetTimeDirect(now.Hour, now.Minute);
                         ShowDeviceConnected();
                         callback?.Invoke();
                     }

@@ -192,7 +192,8 @@ namespace ValneRio.AndroidNative.UI.Activities
                 {
                     if (result == BLEService.ConnectResult.Connected)
                     {
-                        await BLEService.Instance.SetTimeDirect(DateTime.Now.Hour, DateTime.Now.Minute);
+                        var now = DateTime.Now;
+                        await BLEService.Instance.SetTimeDirect(now.Hour, now.Minute);
 
                         HideWait();
 
