@@ -184,7 +184,7 @@ namespace ValneRio.AndroidNative.UI.Activities {
 			fragment.Play();
 			// The countdown restarts from the slide's own value, so each slide can last a
 			// different time.
-			_Countdown = fragment.Item.Countdown;
+			_Countdown = fragment.Item?.Countdown ?? _Countdown;
 		}
 
 		private void FragmentStop() {

@@ -163,8 +163,9 @@ namespace ValneRio.AndroidNative.UI.Fragments
 
         public void Reload()
         {
-            // A null title means OnViewCreated has not run yet, so there are no views to update.
-            if (_TitleTextView == null)
+            // A null title means OnViewCreated has not run yet, so there are no views to update;
+            // a null item means the fragment was recreated without one.
+            if (_TitleTextView == null || Item == null)
             {
                 return;
             }
@@ -203,7 +204,7 @@ namespace ValneRio.AndroidNative.UI.Fragments
 
         public void Play()
         {
-            if (_TitleTextView == null)
+            if (_TitleTextView == null || Item == null)
             {
                 return;
             }
@@ -241,7 +242,8 @@ namespace ValneRio.AndroidNative.UI.Fragments
                         _CurrentStep2AnimationStep = Step2AnimationSteps.BlinkBlue;
                         // With duration 0 the hands jump to the phone's current time before the
                         // blink starts.
-                        AnimateHandsTo(DateTime.Now.Hour, DateTime.Now.Minute, duration: 0);
+                        var now = DateTime.Now;
+                        AnimateHandsTo(now.Hour, now.Minute, duration: 0);
                         Step2Animation_Start();
                     }
                     break;
