@@ -309,6 +309,7 @@ namespace ValneRio.AndroidNative.UI.Activities
             SKPointMode mode = SKPointMode.Lines;
 
             canvas.DrawPoints(mode, points.ToArray(), paint);
+            paint.Dispose();
         }
 
         private void _SKCanvasView_PaintSurface2(object sender, SKPaintSurfaceEventArgs e)
@@ -357,6 +358,8 @@ namespace ValneRio.AndroidNative.UI.Activities
             };
 
             canvas.DrawCircle(30.dpToPx(), StartY, 8, paint2);
+            paint.Dispose();
+            paint2.Dispose();
         }
         async void _NextButton_Click(object sender, EventArgs e)
         {
