@@ -250,7 +250,15 @@ namespace ValneRio.AndroidNative.UI.Activities
                 return;
             }
 
-            var entries = await item.GetLocationEntriesAsync();
+            List<LocationEntry> entries;
+            try
+            {
+                entries = await item.GetLocationEntriesAsync();
+            }
+            catch (Exception)
+            {
+                return;
+            }
             var points = entries.Select(e => new LatLng(e.Latitude, e.Longitude)).ToList();
 
             if (points.Count == 0)
