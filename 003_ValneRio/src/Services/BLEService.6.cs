@@ -516,14 +516,14 @@ namespace ValneRio.Services
             {
                 LogService.Instance.LogWrite("RTC Start (6 bytes 0x00)");
 
-                // The write is outside the try, so if it throws, the flag below is never cleared.
-                await rtc.WriteAsync(new byte[6]);
-
-                LogService.Instance.LogWrite("RTC Wait 5 secs");
-                
-                await Task.Delay(5000);
                 try
                 {
+                    await rtc.WriteAsync(new byte[6]);
+
+                    LogService.Instance.LogWrite("RTC Wait 5 secs");
+
+                    await Task.Delay(5000);
+
                     LogService.Instance.LogWrite("RTC Read data");
                     var data = await rtc.ReadAsync();
 

@@ -45,7 +45,7 @@ namespace ValneRio.Services {
                         Guid deviceGuid = Guid.Parse(deviceId);
 
                         IDevice connectionResultDevice = null;
-                        CancellationTokenSource cancelTokenSource = new CancellationTokenSource();
+                        using CancellationTokenSource cancelTokenSource = new CancellationTokenSource();
                         // The first attempt gets 7.5 s and each retry gets 12.5 s. With
                         // quickConnectRetry there are at most four attempts, about 45 s in total.
                         cancelTokenSource.CancelAfter(retryCount < 1 ? 7500 : 12500);

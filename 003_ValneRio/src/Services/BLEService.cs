@@ -568,7 +568,7 @@ namespace ValneRio.Services
                                     {
                                         deviceGuid = Guid.Parse(deviceId);
                                         device = null;
-                                        var connectToKnownDeviceTokenSource = new CancellationTokenSource();
+                                        using var connectToKnownDeviceTokenSource = new CancellationTokenSource();
                                         // The first attempt is cancelled after 9.5 seconds and
                                         // each retry after 15.5 seconds. With three attempts, the
                                         // worst case is about 40.5 seconds.
@@ -767,7 +767,7 @@ namespace ValneRio.Services
                                          {
                                              deviceGuid = Guid.Parse(deviceId);
                                              device = null;
-                                             var connectToKnownDeviceTokenSource = new CancellationTokenSource();
+                                             using var connectToKnownDeviceTokenSource = new CancellationTokenSource();
                                              connectToKnownDeviceTokenSource.CancelAfter((retry < 1) ? 9500 : 15500);
                                              try
                                              {
