@@ -32,14 +32,16 @@ namespace ValneRio.Tests.App
             Assert.Contains("BackgroundLocationService.Stopped", File.ReadAllText(Path.Combine(data, "Documents", "Log.txt")));
 
             // A session without an end record before the pulled one: it ends 90 minutes after its last record (a
-            // month's header stands above each month's rows).
+            // month's header stands above each month's rows); between them one that ends as it starts (no speed).
             settings.Remove("VALNERIO_TRACK");
-            int row = DateTime.Now.AddMinutes(-150).Month == DateTime.Now.Month ? 2 : 3;
+            int rowSameEnd = DateTime.Now.AddMinutes(-60).Month == DateTime.Now.Month ? 2 : 3;
+            int row = rowSameEnd + (DateTime.Now.AddMinutes(-150).Month == DateTime.Now.AddMinutes(-60).Month ? 1 : 2);
             File.WriteAllText(settings["VALNERIO_WATCH"], "{" + watch + ", \"heartRateRecords\": [" +
                 "{\"time\": \"-150m\", \"rate\": 100, \"state\": 1, \"steps\": 100}, {\"time\": \"-130m\", \"rate\": 120, \"state\": 3, \"steps\": 900}, " +
+                "{\"time\": \"-60m\", \"rate\": 90, \"state\": 1, \"steps\": 100}, {\"time\": \"-60m\", \"rate\": 90, \"state\": 2, \"steps\": 100}, " +
                 "{\"time\": \"-1m\", \"rate\": 95, \"state\": 1, \"steps\": 100}, {\"time\": \"-0.5m\", \"rate\": 130, \"state\": 3, \"steps\": 200}, {\"time\": \"-0.05m\", \"rate\": 120, \"state\": 2, \"steps\": 400}]}");
             string[] screens = Phone.Run("wait 5\npull swipeRefreshLayout\nwait 8\ntap navigation 2\nwait 2\nscreen\n" +
-                $"tap recyclerView {row}\nwait 2\nscreen\nback\nwait 1\ntap recyclerView 1\nwait 2\nscreen\n" +
+                $"tap recyclerView {row}\nwait 2\nscreen\nback\nwait 1\ntap recyclerView {rowSameEnd}\nwait 2\nscreen\nback\nwait 1\ntap recyclerView 1\nwait 2\nscreen\n" +
                 "tap MapView\nwait 1\nscreen\nback\nwait 1\nback\nwait 1\ntap touchableShareView\nwait 1\ntap button2\nwait 1\nscreen\n" +
                 "tap touchableShareView\nwait 1\ntap button1\nwait 1\nscreen\n", data, settings).Split("> screen\n");
             Assert.Contains("sportModeWeekView SportModeWeekView visible", screens[1]);
@@ -48,15 +50,17 @@ namespace ValneRio.Tests.App
             Assert.StartsWith("screen SportModeDetailActivity\n", screens[2]);
             Assert.Contains("durationTextView TextView \"1:50:00\"", screens[2]);
             Assert.StartsWith("screen SportModeDetailActivity\n", screens[3]);
-            Assert.Contains("distanceTextView TextView \"0.08 mi\"", screens[3]);
+            Assert.Contains("SpeedTextView TextView \"0.00 ", screens[3]);
+            Assert.StartsWith("screen SportModeDetailActivity\n", screens[4]);
+            Assert.Contains("distanceTextView TextView \"0.08 mi\"", screens[4]);
             const string route = "lines 3 points 47.3769,8.5417 47.3774,8.5422 47.3779,8.5427\"";
-            Assert.Contains(route, screens[3]);
-            Assert.StartsWith("screen SportModeDetailMapActivity\n", screens[4]);
             Assert.Contains(route, screens[4]);
-            Assert.Contains("distanceTextView TextView \"0.08 mi\"", screens[5]);
-            Assert.DoesNotContain("dialog AlertDialog", screens[5]);
-            Assert.DoesNotContain("0.08 mi", screens[6]);
-            Assert.Contains("durationTextView TextView \"1:50:00\"", screens[6]);
+            Assert.StartsWith("screen SportModeDetailMapActivity\n", screens[5]);
+            Assert.Contains(route, screens[5]);
+            Assert.Contains("distanceTextView TextView \"0.08 mi\"", screens[6]);
+            Assert.DoesNotContain("dialog AlertDialog", screens[6]);
+            Assert.DoesNotContain("0.08 mi", screens[7]);
+            Assert.Contains("durationTextView TextView \"1:50:00\"", screens[7]);
         }
     }
 }
