@@ -18,7 +18,7 @@ namespace ValneRio.Services
         /// </summary>
         bool dataSyncComplete;
 
-        // State of the record-by-record step sync (DataSync in BLEService.11).
+        // State of the record-by-record step sync (DataSync in BLEService.EnumsAndStepSync.cs).
         short recordNumber = 1;
         IToastMessage toast;
         Action<DataSyncEventType, string, DateTime?> syncProgress;
