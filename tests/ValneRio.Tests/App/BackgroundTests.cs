@@ -1,4 +1,4 @@
-// A11 background and return: on the stand-in phone the app of an onboarded user goes to the background (the watch is
+// Background and return: on the stand-in phone the app of an onboarded user goes to the background (the watch is
 // disconnected, the log uploaded to the cloud, Azurite) and comes back (the watch is connected again and its time set).
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// A4 calibrate the hands: the app on the stand-in phone refuses a watch in a workout, then on the other watch starts calibration, turns the hour and minute dials both ways and finishes; the watch log holds each command.
+// Calibrate the hands: the app on the stand-in phone refuses a watch in a workout, then on the other watch starts calibration, turns the hour and minute dials both ways and finishes; the watch log holds each command.
 using System.IO;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// A5 dashboard sync, A6 details and A7 manual entry: a user onboarded on the stand-in phone pulls the dashboard to sync an SMW2 watch and a "Supercharger 2" watch (each model's step path), opens the steps, distance, calories and heart-rate details, and adds steps and a distance by hand.
+// Dashboard sync, details and manual entry: a user onboarded on the stand-in phone pulls the dashboard to sync an SMW2 watch and a "Supercharger 2" watch (each model's step path), opens the steps, distance, calories and heart-rate details, and adds steps and a distance by hand.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

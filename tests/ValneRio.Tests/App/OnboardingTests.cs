@@ -1,4 +1,4 @@
-// A2 onboarding and A1's second way: a new user goes on the stand-in phone from the registration start through every step to the dashboard (an empty first name refused on the way); the next start opens the dashboard with the saved choices, and settings reopen a step to edit and save it.
+// Onboarding and the start of an onboarded user: a new user goes on the stand-in phone from the registration start through every step to the dashboard (an empty first name refused on the way); the next start opens the dashboard with the saved choices, and settings reopen a step to edit and save it.
 using System.IO;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// A3 pair a watch: the app on the stand-in phone scans (nothing in range, then two watches as cards), the watch picked last (after going back from a first pick) is stored, its health data comes from the cloud (Azurite) and the next start connects to it.
+// Pair a watch: the app on the stand-in phone scans (nothing in range, then two watches as cards), the watch picked last (after going back from a first pick) is stored, its health data comes from the cloud (Azurite) and the next start connects to it.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// A10 settings: on the stand-in phone an onboarded user switches the units to km and kg (saved: shown at the next start on
+// Settings: on the stand-in phone an onboarded user switches the units to km and kg (saved: shown at the next start on
 // settings and the dashboard), exports (the log lands in the cloud, Azurite), updates the watch's firmware from a picked
 // file (the image is written to the watch) and goes through the support pages back to the settings.
 using System.IO;

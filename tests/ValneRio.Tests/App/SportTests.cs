@@ -1,4 +1,4 @@
-// A8 sport sessions: with workout GPS on, logging started and stopped on the sport tab stores the phone's track (and the location service stops); the watch's sessions pulled on the dashboard (one without an end record ends 90 minutes after its last) open from their rows; the one with GPS shows the Kalman-filtered GPS distance in its row and detail, the route on the map, the full map, and is deleted only after its confirmation.
+// Sport sessions: with workout GPS on, logging started and stopped on the sport tab stores the phone's track (and the location service stops); the watch's sessions pulled on the dashboard (one without an end record ends 90 minutes after its last) open from their rows; the one with GPS shows the Kalman-filtered GPS distance in its row and detail, the route on the map, the full map, and is deleted only after its confirmation.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// A1 start: the app on the stand-in phone shows the splash, then (no stored registration) the registration start screen; the splash is not kept behind it.
+// Start: the app on the stand-in phone shows the splash, then (no stored registration) the registration start screen; the splash is not kept behind it.
 using Xunit;
 
 namespace ValneRio.Tests.App

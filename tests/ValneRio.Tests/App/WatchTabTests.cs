@@ -1,4 +1,4 @@
-// A9 watch tab: on the stand-in phone an onboarded user sets a notification slot to all calls and another to a contact
+// Watch tab: on the stand-in phone an onboarded user sets a notification slot to all calls and another to a contact
 // found by searching the phone's contacts (a search that finds nobody first); the slot shows the contact's initials, and
 // at the next start both slots are kept and one is removed again.
 using System.Collections.Generic;

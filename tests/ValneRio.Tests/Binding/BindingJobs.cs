@@ -1,4 +1,4 @@
-// Jobs L1-L4 of the Taldalin binding (001_ComTaldalin), driven as a caller drives it, against the stand-in watch.
+// The Taldalin binding's link, notifications, queued GATT requests and LE servers (001_ComTaldalin), driven as a caller drives it, against the stand-in watch.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +30,7 @@ namespace ValneRio.Tests.Binding
             Watch = new StandInWatch("Rensavel T" + ++_Next, $"C4:7C:8D:6A:13:{_Next:X2}", version).Start();
         }
 
-        /// <summary>Links the phone to the watch through WearableManager, as L1 does.</summary>
+        /// <summary>Links the phone to the watch through WearableManager, as a caller links it.</summary>
         protected WearableManager Link(IWearableListener listener = null)
         {
             var wm = WearableManager.Instance;

@@ -7,7 +7,7 @@ using Xunit;
 namespace ValneRio.Tests.Core
 {
     /// <summary>
-    /// The dashboard cards (jobs A5, A7) show the day's figures against the day before, as the
+    /// The dashboard cards show the day's figures against the day before, as the
     /// dashboard view model computes them from the stored records.
     /// </summary>
     [Collection("HealthDataService")]

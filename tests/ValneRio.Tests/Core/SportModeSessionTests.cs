@@ -7,7 +7,7 @@ using Xunit;
 namespace ValneRio.Tests.Core
 {
     /// <summary>
-    /// The sport-mode list (job A8) shows the sessions HealthDataService builds from the watch's
+    /// The sport-mode list shows the sessions HealthDataService builds from the watch's
     /// flat sport-mode records.
     /// </summary>
     [Collection("HealthDataService")]
