@@ -39,8 +39,8 @@ namespace ValneRio.AndroidNative.UI.Activities
         private DatePickerView _DatePicker;
         private TimePickerView _TimePicker;
 
-        private TextInputLayout _StepsTextInputLayout;
-        private TextInputEditText _StepsEditText;
+        private TextInputLayout _HeartRateTextInputLayout;
+        private TextInputEditText _HeartRateEditText;
         private ValueAnimator _Animator;
 
         private TextInputEditText _ErrorTextInputEditText;
@@ -97,14 +97,14 @@ namespace ValneRio.AndroidNative.UI.Activities
             var now = DateTime.Now;
             _TimePicker.SelectedTime = new TimeSpan(now.Hour, now.Minute, 0);
 
-            _StepsTextInputLayout = FindViewById<TextInputLayout>(Resource.Id.stepsTextInputLayout);
-            _StepsEditText = FindViewById<TextInputEditText>(Resource.Id.stepsTextInputEditText);
+            _HeartRateTextInputLayout = FindViewById<TextInputLayout>(Resource.Id.stepsTextInputLayout);
+            _HeartRateEditText = FindViewById<TextInputEditText>(Resource.Id.stepsTextInputEditText);
             // ClassNumber limits the keyboard to digits, but the text is still validated in
-            // AddStepsAsync.
-            _StepsEditText.InputType = InputTypes.ClassNumber;
-            _StepsTextInputLayout.Post(() => Style.StyleTextInputLayout(_StepsTextInputLayout, _StepsTextInputLayout.Height / 2));
-            _StepsEditText.Post(() => Style.StyleTextInputEditText(_StepsEditText, _StepsEditText.Height / 2));
-            _StepsTextInputLayout.Hint = Loc.GetString("add_heart_rate_hint");
+            // AddHeartRateAsync.
+            _HeartRateEditText.InputType = InputTypes.ClassNumber;
+            _HeartRateTextInputLayout.Post(() => Style.StyleTextInputLayout(_HeartRateTextInputLayout, _HeartRateTextInputLayout.Height / 2));
+            _HeartRateEditText.Post(() => Style.StyleTextInputEditText(_HeartRateEditText, _HeartRateEditText.Height / 2));
+            _HeartRateTextInputLayout.Hint = Loc.GetString("add_heart_rate_hint");
 
             _TitleTextView = FindViewById<TextView>(Resource.Id.titleTextView);
             Style.StyleLabel_PageTitle(_TitleTextView);
@@ -121,35 +121,35 @@ namespace ValneRio.AndroidNative.UI.Activities
             base.OnResume();
             // Handlers are attached on resume and detached on pause so they are never attached
             // twice.
-            _AddButton.Click += _AddStepsButton_Click;
+            _AddButton.Click += _AddHeartRateButton_Click;
             _CancelButton.Click += _CancelButton_Click;
 
-            _StepsEditText.EditorAction += _StepsEditText_EditorAction;
+            _HeartRateEditText.EditorAction += _HeartRateEditText_EditorAction;
         }
 
         protected override void OnPause()
         {
             base.OnPause();
-            _AddButton.Click -= _AddStepsButton_Click;
+            _AddButton.Click -= _AddHeartRateButton_Click;
             _CancelButton.Click -= _CancelButton_Click;
 
-            _StepsEditText.EditorAction -= _StepsEditText_EditorAction;
+            _HeartRateEditText.EditorAction -= _HeartRateEditText_EditorAction;
         }
 
         /// <summary>
         /// Pressing Done on the keyboard submits the form, just like the add button.
         /// </summary>
-        private async void _StepsEditText_EditorAction(object sender, TextView.EditorActionEventArgs e)
+        private async void _HeartRateEditText_EditorAction(object sender, TextView.EditorActionEventArgs e)
         {
             if (e.ActionId == Android.Views.InputMethods.ImeAction.Done)
             {
-                await AddStepsAsync();
+                await AddHeartRateAsync();
             }
         }
 
-        private async void _AddStepsButton_Click(object sender, EventArgs e)
+        private async void _AddHeartRateButton_Click(object sender, EventArgs e)
         {
-            await AddStepsAsync();
+            await AddHeartRateAsync();
         }
 
         private void _CancelButton_Click(object sender, EventArgs e)
@@ -162,27 +162,27 @@ namespace ValneRio.AndroidNative.UI.Activities
         /// Validation runs in order: empty, not an integer, then zero or negative. Each failure
         /// shows a toast, flashes the field and stops without recording.
         /// </summary>
-        private async Task AddStepsAsync()
+        private async Task AddHeartRateAsync()
         {
-            if (string.IsNullOrEmpty(_StepsEditText.Text))
+            if (string.IsNullOrEmpty(_HeartRateEditText.Text))
             {
                 MainApplication.Instance.ShowToast(Loc.GetString("add_heart_rate_validation_empty"), ToastMessageViewType.FullWidth, ToastMessageViewStyle.Danger);
-                StartAnimation(_StepsEditText);
+                StartAnimation(_HeartRateEditText);
                 return;
             }
 
             int hr = 0;
-            if (!int.TryParse(_StepsEditText.Text, out hr))
+            if (!int.TryParse(_HeartRateEditText.Text, out hr))
             {
                 MainApplication.Instance.ShowToast(Loc.GetString("add_heart_rate_validation_number"), ToastMessageViewType.FullWidth, ToastMessageViewStyle.Danger);
-                StartAnimation(_StepsEditText);
+                StartAnimation(_HeartRateEditText);
                 return;
             }
 
             if (hr <= 0)
             {
                 MainApplication.Instance.ShowToast(Loc.GetString("add_heart_rate_validation_greater"), ToastMessageViewType.FullWidth, ToastMessageViewStyle.Danger);
-                StartAnimation(_StepsEditText);
+                StartAnimation(_HeartRateEditText);
                 return;
             }
 
