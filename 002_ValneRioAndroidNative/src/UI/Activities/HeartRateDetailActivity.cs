@@ -208,8 +208,8 @@ namespace ValneRio.AndroidNative.UI.Activities
             {
                 // Multiplies the average by 60 * 24, minutes per day; e.g. an average of 70 gives
                 // 70 * 1440 = 100800.
-                int averageStepPerDay = (int)_ViewModel.DashboardPeriodData.CurrentPeriodData.AverateHeartRate * 60 * 24;
-                _DescriptionTextView.Text = string.Format(Loc.GetString("heart_rate_detail_description"), averageStepPerDay);
+                int heartbeatsPerDay = (int)_ViewModel.DashboardPeriodData.CurrentPeriodData.AverateHeartRate * 60 * 24;
+                _DescriptionTextView.Text = string.Format(Loc.GetString("heart_rate_detail_description"), heartbeatsPerDay);
             }
             catch
             {
