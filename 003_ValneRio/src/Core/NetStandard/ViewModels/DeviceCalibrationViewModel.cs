@@ -14,7 +14,7 @@ namespace ValneRio.Core.NetStandard.ViewModels
     public class DeviceCalibrationViewModel : BaseViewModel
     {
         private List<Calibration> _Items;
-        private Calibration _CurrentHealthItem;
+        private Calibration _CurrentItem;
 
         public event Action ItemChanged;
 
@@ -35,11 +35,11 @@ namespace ValneRio.Core.NetStandard.ViewModels
 
         public Calibration CurrentItem
         {
-            get { return _CurrentHealthItem; }
+            get { return _CurrentItem; }
             // ItemChanged is raised on every set, including when the same item is set again.
             set
             {
-                SetObservableProperty(ref _CurrentHealthItem, value);
+                SetObservableProperty(ref _CurrentItem, value);
                 ItemChanged?.Invoke();
             }
         }
