@@ -1719,24 +1719,24 @@ namespace ValneRio.Core.NetStandard.Services
                     // zero-width bar still shows.
                     if (!chartDataList.Any())
                     {
-                        var graphStepDataStart = new SleepModeChartData
+                        var fillerBar = new SleepModeChartData
                         {
                             StartDate = i,
                             SleepModeState = sleep.SleepModeState,
                             Duration = (realStartDate - i).TotalMinutes
                         };
 
-                        if (graphStepDataStart.Duration < 1)
-                            graphStepDataStart.Duration = 1;
+                        if (fillerBar.Duration < 1)
+                            fillerBar.Duration = 1;
 
-                        graphStepDataStart.EndDate = realStartDate;
+                        fillerBar.EndDate = realStartDate;
 
-                        chartDataList.Add(graphStepDataStart);
+                        chartDataList.Add(fillerBar);
                     }
 
                     #region START - real start + 1 minute - small column
 
-                    var graphStepData = new SleepModeChartData
+                    var startBar = new SleepModeChartData
                     {
                         StartDate = realStartDate,
                         SleepModeState = sleep.SleepModeState,
@@ -1744,35 +1744,35 @@ namespace ValneRio.Core.NetStandard.Services
                         EndDate = realStartDate.AddMinutes(1)
                     };
 
-                    chartDataList.Add(graphStepData);
+                    chartDataList.Add(startBar);
 
                     #endregion
 
                     #region FROM START + 1 MINUTE TO END- 1 MINUTE
 
-                    var graphStepData2 = new SleepModeChartData
+                    var middleBar = new SleepModeChartData
                     {
-                        StartDate = graphStepData.EndDate,
+                        StartDate = startBar.EndDate,
                         SleepModeState = sleep.SleepModeState,
                         Duration = GetSleepModeChartDuration(i, realStartDate, sleep) - 2,
                         EndDate = GetSleepModeChartEndDate(i, realStartDate, sleep).AddMinutes(-1)
                     };
 
-                    chartDataList.Add(graphStepData2);
+                    chartDataList.Add(middleBar);
 
                     #endregion
 
                     #region END - END - 1 MINUTE + 1 MINUTE
 
-                    var graphStepData3 = new SleepModeChartData
+                    var endBar = new SleepModeChartData
                     {
-                        StartDate = graphStepData2.EndDate,
+                        StartDate = middleBar.EndDate,
                         SleepModeState = sleep.SleepModeState,
                         Duration = 1,
-                        EndDate = graphStepData2.EndDate.AddMinutes(1)
+                        EndDate = middleBar.EndDate.AddMinutes(1)
                     };
 
-                    chartDataList.Add(graphStepData3);
+                    chartDataList.Add(endBar);
 
                     #endregion
                 }
@@ -1782,17 +1782,17 @@ namespace ValneRio.Core.NetStandard.Services
             // used that key.
             if (collectionData.Any())
             {
-                var minlist = new List<SleepModeChartData>();
+                var closingBucket = new List<SleepModeChartData>();
 
-                chartMainContents.Add(lastDateTime, minlist);
+                chartMainContents.Add(lastDateTime, closingBucket);
 
-                SleepModeChartData mdata = new SleepModeChartData();
-                mdata.StartDate = lastDateTime;
-                mdata.SleepModeState = lastSleepState;
-                mdata.Duration = 30;
-                mdata.EndDate = mdata.StartDate.AddMinutes(1);
+                SleepModeChartData closingBar = new SleepModeChartData();
+                closingBar.StartDate = lastDateTime;
+                closingBar.SleepModeState = lastSleepState;
+                closingBar.Duration = 30;
+                closingBar.EndDate = closingBar.StartDate.AddMinutes(1);
 
-                minlist.Add(mdata);
+                closingBucket.Add(closingBar);
             }
 
             return chartMainContents;
