@@ -44,12 +44,12 @@ namespace ValneRio.Core.NetStandard.Models
             {
                 // Distance is estimated from steps at 0.75 m each, e.g. 2000 steps give 1500 m,
                 // shown as 1.50 km or 0.93 mi.
-                var stepLength = TotalSteps * 0.75f;
+                var distance = TotalSteps * 0.75f;
 
                 if (Services.ContextService.Instance.Registration.DistanceUnits == DistanceUnits.Miles)
-                    return string.Format("{0:0.00}", stepLength / 1609.34f).Replace(".00", "");
+                    return string.Format("{0:0.00}", distance / 1609.34f).Replace(".00", "");
                 else
-                    return string.Format("{0:0.00}", stepLength / 1000f).Replace(".00", "");
+                    return string.Format("{0:0.00}", distance / 1000f).Replace(".00", "");
             }
         }
 
@@ -81,17 +81,17 @@ namespace ValneRio.Core.NetStandard.Models
             get
             {
                 var totalHours = (float)Duration.TotalHours;
-				var stepLength = TotalSteps * 0.75f;
+				var distance = TotalSteps * 0.75f;
 
                 if (Services.ContextService.Instance.Registration.DistanceUnits == DistanceUnits.Miles)
-                    stepLength = stepLength / 1609.34f;
+                    distance = distance / 1609.34f;
                 else
-					stepLength = stepLength / 1000f;
+					distance = distance / 1000f;
 
                 if (totalHours == 0)
                     return 0;
                 
-                return stepLength / totalHours;
+                return distance / totalHours;
             }
         }
 
