@@ -334,15 +334,15 @@ namespace ValneRio.Services
                             {
                                 //steps
                                 var tempStepCounter = dataString.Substring(2, 8);
-                                var z = int.Parse(tempStepCounter, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-                                stepCountCallback?.Invoke(z);
+                                var steps = int.Parse(tempStepCounter, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                                stepCountCallback?.Invoke(steps);
                             }
                             else if (header == 0x00)
                             {
                                 //no steps
-                                var s = dataString.Substring(2, 2);
-                                var stepsString = int.Parse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-                                stepCountCallback?.Invoke(stepsString);
+                                var stepsHex = dataString.Substring(2, 2);
+                                var steps = int.Parse(stepsHex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                                stepCountCallback?.Invoke(steps);
                             }
                             else if (header == 0x02)
                             {
