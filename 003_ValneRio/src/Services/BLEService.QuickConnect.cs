@@ -175,8 +175,8 @@ namespace ValneRio.Services {
                 if(spotaMemInfoValues != null) {
                     // BitConverter.ToInt32 needs at least 4 bytes and uses the platform's byte
                     // order.
-                    var spotaMemInfoString = BitConverter.ToInt32(spotaMemInfoValues, 0);
-                    LogService.Instance.LogWrite(String.Format("SUOTA Mem info: {0}", spotaMemInfoString));
+                    var memInfo = BitConverter.ToInt32(spotaMemInfoValues, 0);
+                    LogService.Instance.LogWrite(String.Format("SUOTA Mem info: {0}", memInfo));
                 }
                 // The end and reboot signals are each sent at most once, guarded by their flags,
                 // and end always comes before reboot.
