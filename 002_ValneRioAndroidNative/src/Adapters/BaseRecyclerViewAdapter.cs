@@ -219,8 +219,8 @@ namespace ValneRio.AndroidNative.Adapters
                     _LastEmptyCellHolder = null;
                 }
 
-                var blackCellView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.cell_blank, parent, false);
-                var holder = new SimpleViewHolder(blackCellView);
+                var blankCellView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.cell_blank, parent, false);
+                var holder = new SimpleViewHolder(blankCellView);
                 _LastBlankCellHolder = holder;
                 // Start at 0; FixBlankCell later sets a 100dp minimum and stretches the cell to
                 // fill the list.
