@@ -4,9 +4,8 @@ using Android.Content;
 using Android.Views;
 using ValneRio.AndroidNative.Utils;
 
-using PulseStyle = ValneRio.AndroidNative.Style;
 using Loc = ValneRio.AndroidNative.Utils.Loc;
-using Registration = ValneRio.Core.NetStandard.Services.ContextService;
+using ValneRio.Core.NetStandard.Services;
 using Android.Util;
 using Android.Widget;
 using Android.Text.Style;
@@ -40,23 +39,23 @@ namespace ValneRio.AndroidNative.UI.Views
 
         private void Initialize(IAttributeSet attributeSet, int defStyle)
         {
-            var inflater = Inflate(Context, Resource.Layout.LastSportSessionCardView, this);
+            var rootView = Inflate(Context, Resource.Layout.LastSportSessionCardView, this);
             var ta = Context.ObtainStyledAttributes(attributeSet, Resource.Styleable.HeaderView, defStyle, 0);
             ta.Recycle();
 
             _TitleTextView = FindViewById<TextView>(Resource.Id.TitleTextView);
-            PulseStyle.StyleLabel_CardTitle(_TitleTextView);
+            Style.StyleLabel_CardTitle(_TitleTextView);
             _TitleTextView.Text = Loc.GetString("last_sport_session_card_title");
 
             _ValueTextView = FindViewById<TextView>(Resource.Id.ValueTextView);
-            PulseStyle.StyleLabel_CardValue(_ValueTextView);
+            Style.StyleLabel_CardValue(_ValueTextView);
 
             _DateTextView = FindViewById<TextView>(Resource.Id.DateTextView);
-            PulseStyle.StyleLabel_CardValueDifference(_DateTextView);
-            _DateTextView.SetTextColor(PulseStyle.COLOR_GRAY_LIGHT);
+            Style.StyleLabel_CardValueDifference(_DateTextView);
+            _DateTextView.SetTextColor(Style.COLOR_GRAY_LIGHT);
 
-            _CardView = inflater.FindViewById<AndroidX.CardView.Widget.CardView>(Resource.Id.CardView);
-            _CardView.CardBackgroundColor = ColorStateList.ValueOf(PulseStyle.COLOR_CARD_BACKGROUND);
+            _CardView = rootView.FindViewById<AndroidX.CardView.Widget.CardView>(Resource.Id.CardView);
+            _CardView.CardBackgroundColor = ColorStateList.ValueOf(Style.COLOR_CARD_BACKGROUND);
         }
 
         protected override void OnAttachedToWindow()
@@ -87,7 +86,7 @@ namespace ValneRio.AndroidNative.UI.Views
             // separator keeps ",00".
             var value = $"{distance:0.00}".Replace(".00", "") + " km";
 
-            var dUnits = Registration.Instance.Registration.DistanceUnits;
+            var dUnits = ContextService.Instance.Registration.DistanceUnits;
             if (dUnits == DistanceUnits.IMPERIAL)
             {
                 // The distance is taken as kilometres and converted to miles by dividing by

@@ -9,7 +9,6 @@ using Android.Util;
 using Android.Views.Animations;
 using Android.Widget;
 
-using PulseStyle = ValneRio.AndroidNative.Style;
 using Loc = ValneRio.AndroidNative.Utils.Loc;
 
 namespace ValneRio.AndroidNative.UI.Views
@@ -164,7 +163,7 @@ namespace ValneRio.AndroidNative.UI.Views
             _ThreeDotsProgressView.End();
             _PrimaryTextView.Text = primaryText;
             _SecondaryTextView.Text = secondaryText;
-            var color = PulseStyle.COLOR_TEXT_BLUE;
+            var color = Style.COLOR_TEXT_BLUE;
             _SecondaryTextView.SetTextColor(color);
 
             _ProgressView.MinValue = minValue;
@@ -175,8 +174,8 @@ namespace ValneRio.AndroidNative.UI.Views
 
         private void SetStyle()
         {
-            PulseStyle.StyleLabel_ChartTextPrimary(_PrimaryTextView);
-            PulseStyle.StyleLabel_ChartTextSecondary(_SecondaryTextView);
+            Style.StyleLabel_ChartTextPrimary(_PrimaryTextView);
+            Style.StyleLabel_ChartTextSecondary(_SecondaryTextView);
 
             switch (_Style)
             {
