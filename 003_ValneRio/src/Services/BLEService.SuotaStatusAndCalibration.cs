@@ -788,7 +788,7 @@ namespace ValneRio.Services
         /// Only starting calibration reconnects on demand. Stop and the hand steps show a toast
         /// instead when the watch is not ready.
         /// </summary>
-        public void StartCalibrationAsync(Action completed, Action error)
+        public void StartCalibration(Action completed, Action error)
         {
             if (rensavelDevice == null == false
                 && rensavelDevice.State == DeviceState.Connected

@@ -382,7 +382,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                                                             // requested, to show activity. If the request fails,
                                                             // they return to rest before the screen closes.
                                                             Animate();
-                                                            BLEService.Instance.StartCalibrationAsync(() =>
+                                                            BLEService.Instance.StartCalibration(() =>
                                                             {
                                                                 StartCalibration();
                                                             }, () =>
