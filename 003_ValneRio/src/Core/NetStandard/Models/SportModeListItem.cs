@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using ValneRio.Core.NetStandard.Services;
-using DistanceUnitType = ValneRio.Core.NetStandard.Models.DistanceUnits;
 
 namespace ValneRio.Core.NetStandard.Models
 {
@@ -85,7 +84,7 @@ namespace ValneRio.Core.NetStandard.Models
 				// Example: 2000 steps give 1500 m, shown as 1.50 km or 0.93 mi; 4000 steps give
 				// 3000 m, whose 3.00 becomes 3 once the .00 is stripped.
 				float distance = (float)(SportModeSessionData.TotalSteps) * 0.75f;
-				if (ContextService.Instance.Registration.DistanceUnits == DistanceUnitType.Miles)
+				if (ContextService.Instance.Registration.DistanceUnits == DistanceUnits.Miles)
 				{
 					return $"{distance / (float)1609.34:0.00}".Replace(".00", "");
 				}
@@ -100,7 +99,7 @@ namespace ValneRio.Core.NetStandard.Models
 		{
 			get
 			{
-				if (ContextService.Instance.Registration.DistanceUnits == DistanceUnitType.Miles)
+				if (ContextService.Instance.Registration.DistanceUnits == DistanceUnits.Miles)
 				{
 					return "mi";
 				}
@@ -181,7 +180,7 @@ namespace ValneRio.Core.NetStandard.Models
 				float passedHours = (float)(EndDate - StartDate).TotalHours;
 				float distance = (float)(SportModeSessionData.TotalSteps) * 0.75f;
 
-				if (ContextService.Instance.Registration.DistanceUnits == DistanceUnitType.Miles)
+				if (ContextService.Instance.Registration.DistanceUnits == DistanceUnits.Miles)
 				{
 					distance = distance / (float)1609.34;
 				}
@@ -203,7 +202,7 @@ namespace ValneRio.Core.NetStandard.Models
 		public string SpeedUnitsDisplayText
 		{
 			get {
-				if (ContextService.Instance.Registration.DistanceUnits == DistanceUnitType.Miles)
+				if (ContextService.Instance.Registration.DistanceUnits == DistanceUnits.Miles)
 				{
 					return "mph";
 				}
