@@ -814,13 +814,13 @@ namespace ValneRio.Services
 											daysBattery = int.Parse(((float)daysBattery / 24).ToString("F0"));
 											var firmwareRevision = string.Format("{0}.{1}.{2}", data[8], data[9], data[10]);
 											ValneRio.Core.NetStandard.Services.SecureDataStorageService.Instance.RecordBatteryLevel(dateTime, daysBattery, firmwareRevision);
-											BluethoothService.Instance.DeviceInfoHardwareData.LastBatteryDataLifeInDays = daysBattery;
-											BluethoothService.Instance.DeviceInfoHardwareData.DateTimeLastRecordedBatteryLife = DateTime.UtcNow;
+											SuperChargerReadings.Instance.DeviceInfoHardwareData.LastBatteryDataLifeInDays = daysBattery;
+											SuperChargerReadings.Instance.DeviceInfoHardwareData.DateTimeLastRecordedBatteryLife = DateTime.UtcNow;
 										}
 										else
 										{
-											BluethoothService.Instance.DeviceInfoHardwareData.LastBatteryDataLifeInDays = -1;
-											BluethoothService.Instance.DeviceInfoHardwareData.DateTimeLastRecordedBatteryLife = null;
+											SuperChargerReadings.Instance.DeviceInfoHardwareData.LastBatteryDataLifeInDays = -1;
+											SuperChargerReadings.Instance.DeviceInfoHardwareData.DateTimeLastRecordedBatteryLife = null;
                                         }
 										if(data.Length > 21)
                                         {
@@ -845,33 +845,33 @@ namespace ValneRio.Services
 													TMP75TemperatureCelcius = DHTTemperatureCelcius;//it calculate with two decimals
 												}												
                                             }
-											BluethoothService.Instance.CurrentTemperature = TMP75TemperatureCelcius;
-											BluethoothService.Instance.DateTimeCurrentTemperatureTaken = DateTime.UtcNow;
-											BluethoothService.Instance.CurrentHeartRate = (int)data[15];
-											BluethoothService.Instance.DateTimeCurrentHeartRateTaken = DateTime.UtcNow;
+											SuperChargerReadings.Instance.CurrentTemperature = TMP75TemperatureCelcius;
+											SuperChargerReadings.Instance.DateTimeCurrentTemperatureTaken = DateTime.UtcNow;
+											SuperChargerReadings.Instance.CurrentHeartRate = (int)data[15];
+											SuperChargerReadings.Instance.DateTimeCurrentHeartRateTaken = DateTime.UtcNow;
 											// Speed is big-endian over data[20..21]. For example,
 											// 0x01 and 0x2C give 300.
-											BluethoothService.Instance.CurrentSpeedMetersPerSec = (data[20] * 256) + data[21];
-											BluethoothService.Instance.DateTimeCurrentSpeedTaken = DateTime.UtcNow;
-											LogService.Instance.LogWrite(String.Format("Sensor data: HR {0}, temp {1}, DHT {2}, speed {3}", BluethoothService.Instance.CurrentHeartRate, TMP75TemperatureCelcius, DHTTemperatureCelcius, BluethoothService.Instance.CurrentSpeedMetersPerSec));
+											SuperChargerReadings.Instance.CurrentSpeedMetersPerSec = (data[20] * 256) + data[21];
+											SuperChargerReadings.Instance.DateTimeCurrentSpeedTaken = DateTime.UtcNow;
+											LogService.Instance.LogWrite(String.Format("Sensor data: HR {0}, temp {1}, DHT {2}, speed {3}", SuperChargerReadings.Instance.CurrentHeartRate, TMP75TemperatureCelcius, DHTTemperatureCelcius, SuperChargerReadings.Instance.CurrentSpeedMetersPerSec));
 											// Temperature and heart rate go to the health store
 											// only when positive and not already seen by the
 											// SecureDataStorageService check. The save tasks are
 											// not awaited, so their failures are not caught here.
 											if (TMP75TemperatureCelcius > 0)
 											{
-												if (!SecureDataStorageService.Instance.CheckForLastHeartTemperature(BluethoothService.Instance.DateTimeCurrentTemperatureTaken.Value, BluethoothService.Instance.CurrentTemperature))
+												if (!SecureDataStorageService.Instance.CheckForLastHeartTemperature(SuperChargerReadings.Instance.DateTimeCurrentTemperatureTaken.Value, SuperChargerReadings.Instance.CurrentTemperature))
 												{
 													var healthTemperature = DependencyContainer.Get<IHealthData>();
-													healthTemperature?.SaveToHealtKitAsync(HealthType.Temperature, (float)BluethoothService.Instance.CurrentTemperature, BluethoothService.Instance.DateTimeCurrentTemperatureTaken.Value, BluethoothService.Instance.DateTimeCurrentTemperatureTaken.Value);
+													healthTemperature?.SaveToHealtKitAsync(HealthType.Temperature, (float)SuperChargerReadings.Instance.CurrentTemperature, SuperChargerReadings.Instance.DateTimeCurrentTemperatureTaken.Value, SuperChargerReadings.Instance.DateTimeCurrentTemperatureTaken.Value);
 												}
 											}
-											if (BluethoothService.Instance.CurrentHeartRate > 0)
+											if (SuperChargerReadings.Instance.CurrentHeartRate > 0)
 											{
-												if (!SecureDataStorageService.Instance.CheckForLastHeartMeasurement(BluethoothService.Instance.DateTimeCurrentHeartRateTaken.Value, BluethoothService.Instance.CurrentHeartRate))
+												if (!SecureDataStorageService.Instance.CheckForLastHeartMeasurement(SuperChargerReadings.Instance.DateTimeCurrentHeartRateTaken.Value, SuperChargerReadings.Instance.CurrentHeartRate))
 												{
 													var healthHR = DependencyContainer.Get<IHealthData>();
-													healthHR?.SaveToHealtKitAsync(HealthType.Heartrate, (float)BluethoothService.Instance.CurrentHeartRate, BluethoothService.Instance.DateTimeCurrentHeartRateTaken.Value, BluethoothService.Instance.DateTimeCurrentHeartRateTaken.Value);
+													healthHR?.SaveToHealtKitAsync(HealthType.Heartrate, (float)SuperChargerReadings.Instance.CurrentHeartRate, SuperChargerReadings.Instance.DateTimeCurrentHeartRateTaken.Value, SuperChargerReadings.Instance.DateTimeCurrentHeartRateTaken.Value);
 												}
 											}
 											if ((nextIndex == 0 || nextIndex > 1))
@@ -946,7 +946,7 @@ namespace ValneRio.Services
 									// ParseDataLog is given the parsed from/to indexes and the
 									// battery-day limit. Its result is kept so the loop can log
 									// how far records were read.
-									lastReadDateTimeRecord = MemoryLogInterpreter.ParseDataLog(data, from, to, BluethoothService.Instance.DeviceInfoHardwareData.BatteryDaysLifeAfterWhichSyncingStops);
+									lastReadDateTimeRecord = MemoryLogInterpreter.ParseDataLog(data, from, to, SuperChargerReadings.Instance.DeviceInfoHardwareData.BatteryDaysLifeAfterWhichSyncingStops);
 									LogService.Instance.LogWrite(string.Format("lastReadDateTimeRecord: {0}", lastReadDateTimeRecord));
 									if (nextIndex != 0)
 									{
@@ -961,7 +961,7 @@ namespace ValneRio.Services
 												from = from + 1;
 											}
 											//has to get from sensor and to information , if sync early there is no information and nextIndex == last
-											var data1 = BluethoothService.Instance.GetFromToInfoFromSensor();
+											var data1 = SuperChargerReadings.Instance.GetFromToInfoFromSensor();
 											if (data1 != null)
 											{
 												LogService.Instance.LogWrite(String.Format("data1 from and nextIndex: {0}, {1}", data1.FirstIndexOfDataInFlash, data1.NextOpenStorageCellIndexNumber));

@@ -10,18 +10,18 @@ namespace ValneRio.Services
     /// <summary>
     /// The latest readings received from a SuperCharger watch.
     /// </summary>
-    public class BluethoothService
+    public class SuperChargerReadings
     {
-        private BluethoothService()
+        private SuperChargerReadings()
         {
         }
 
         private class NestedSingleton
         {
-            internal static readonly BluethoothService singleton = new BluethoothService();
+            internal static readonly SuperChargerReadings singleton = new SuperChargerReadings();
         }
 
-        public static BluethoothService Instance { get => NestedSingleton.singleton; }
+        public static SuperChargerReadings Instance { get => NestedSingleton.singleton; }
 
         public DeviceInfoHardwareData DeviceInfoHardwareData { get; } = new DeviceInfoHardwareData();
 
