@@ -957,7 +957,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                                                             LogService.Instance.LogWrite("Daily steps done, sync full now");
                                                             _ViewModel.DailySteps = obj;
 
-                                                            StartRefreshAsync();
+                                                            StartRefresh();
                                                         });
                                                     },
                                                     (arg1, arg2) =>
@@ -965,7 +965,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                                                     });
         }
 
-        private void StartRefreshAsync()
+        private void StartRefresh()
         {
             LogService.Instance.LogWrite("Syncing full now...");
 
