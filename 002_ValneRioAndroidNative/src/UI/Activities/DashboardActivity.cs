@@ -822,12 +822,12 @@ namespace ValneRio.AndroidNative.UI.Activities
             _ReloadingBattery = true;
             _ViewModel.BatteryLevel = -1;
             LogService.Instance.LogWrite("ReloadBatteryVersion read from device");
-            BLEService.Instance.ReadBattery((arg1, arg2) => {
+            BLEService.Instance.ReadBattery((log, level) => {
                 LogService.Instance.LogWrite("ReloadBatteryVersion.Device, have value");
                 // -100 from the battery read is handled as an error and aborts the sync; any other
                 // negative value also aborts, but keeps BatteryLevel at -1 and leaves the steps and
                 // refresh flags as they are. 0 comes with the read's log lines and changes nothing.
-                if (arg2 == -100)
+                if (level == -100)
                 {
                     LogService.Instance.LogWrite("ReloadBatteryVersion.Device, error value");
                     _ViewModel.BatteryLevel = -1;
@@ -837,10 +837,10 @@ namespace ValneRio.AndroidNative.UI.Activities
                     HideWait();
                     HideSyncProgress();
                 }
-                else if (arg2 > 0)
+                else if (level > 0)
                 {
                     LogService.Instance.LogWrite("ReloadBatteryVersion.Device, value OK");
-                    _ViewModel.BatteryLevel = arg2;
+                    _ViewModel.BatteryLevel = level;
                     Task.Run(async () => {
                         await Task.Delay(150);
                         LogService.Instance.LogWrite("ReloadBatteryVersion.Device, set time");
@@ -851,7 +851,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                         });
                     });
                 }
-                else if (arg2 < 0)
+                else if (level < 0)
                 {
                     _ReloadingBattery = false;
                     HideWait();
@@ -1059,19 +1059,19 @@ namespace ValneRio.AndroidNative.UI.Activities
                                                 (log) =>
                                                 {
                                                 },
-                                                (arg1, arg2, arg3) =>
+                                                (eventType, message, date) =>
                                                 {
-                                                    if (arg1 == BLEService.DataSyncEventType.Data)
+                                                    if (eventType == BLEService.DataSyncEventType.Data)
                                                     {
                                                         RunOnUiThread(() =>
                                                         {
-                                                            if (arg3 != null && arg3.HasValue)
+                                                            if (date != null && date.HasValue)
                                                             {
-                                                                RefreshSyncProgress(ValneRio.AndroidNative.Utils.Loc.GetString("sync_dialog_syncing_sleep_data_for_date") + " " + arg3?.ToString("dd.MM.yyyy"));
+                                                                RefreshSyncProgress(ValneRio.AndroidNative.Utils.Loc.GetString("sync_dialog_syncing_sleep_data_for_date") + " " + date?.ToString("dd.MM.yyyy"));
                                                             }
                                                         });
                                                     }
-                                                    else if (arg1 == BLEService.DataSyncEventType.Finished)
+                                                    else if (eventType == BLEService.DataSyncEventType.Finished)
                                                     {
                                                         Task.Run(async () => {
                                                             await SecureDataStorageService.Instance.DataStorageFactory.SaveAsync(SecureDataStorageType.Settings, SecureDataStorageRegistrationKeys.LastUsedSyncDateUTC.ToString(), SecureDataStorageRegistrationKeys.LastUsedSyncDateUTC.ToString(), DateTime.Now.ToString("dd.MM.yyyy HH:mm"));
