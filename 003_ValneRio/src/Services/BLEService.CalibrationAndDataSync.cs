@@ -503,7 +503,7 @@ namespace ValneRio.Services
 				};
 				HealthDataService.Instance.AddStep(stepData);
 				// Distance is taken as 0.75 per step. For example, 1000 steps give 750.
-				var distance = stepCount * 0.75f;
+				var distance = stepCount * HealthDataService.STRIDE_FACTOR;
 				var distanceData = new DistanceData
 				{
 					StartDate = dateTimeStart,

@@ -14,6 +14,7 @@ using Android.Graphics;
 using Android.Animation;
 using Android.Views.Animations;
 using ValneRio.Core.NetStandard.Models;
+using ValneRio.Core.NetStandard.Services;
 using ValneRio.Services;
 using System.Globalization;
 
@@ -196,7 +197,7 @@ namespace ValneRio.AndroidNative.UI.Activities
             DateTime localDateStart = localDateTime.ToUniversalTime();
 
             // Assuming 0.045 kcal per steps.
-            await BLEService.Instance.RecordSteps((int)(parsedSteps / 0.045f), localDateStart, localDateStart.AddMinutes(5));
+            await BLEService.Instance.RecordSteps((int)(parsedSteps / HealthDataService.ENERGY_MULTIPLIER), localDateStart, localDateStart.AddMinutes(5));
 
             HideKeyboard();
 

@@ -180,7 +180,7 @@ namespace ValneRio.AndroidNative.UI.Activities
             // The input is taken as kilometres and converted at 0.75 m per step. For example, 1.5
             // km gives 1500 / 0.75 = 2000 steps, truncated to int. The steps are spread over a
             // fixed 5-minute window.
-            await BLEService.Instance.RecordSteps((int)(distance * 1000f / 0.75f), when, when.AddMinutes(5));
+            await BLEService.Instance.RecordSteps((int)(distance * 1000f / Core.NetStandard.Services.HealthDataService.STRIDE_FACTOR), when, when.AddMinutes(5));
 
             HideKeyboard();
             Finish();

@@ -332,8 +332,8 @@ namespace ValneRio.AndroidNative.UI.Activities {
 
             // Calories are estimated as 0.045 per step, so 10000 steps gives 450. Last week's
             // range is the same span shifted back seven days.
-            var value = _ViewModel.GetStepsSum(date1, date2) * 0.045f;
-            var valueLast = _ViewModel.GetStepsSum(date1m, date2m) * 0.045f;
+            var value = _ViewModel.GetStepsSum(date1, date2) * HealthDataService.ENERGY_MULTIPLIER;
+            var valueLast = _ViewModel.GetStepsSum(date1m, date2m) * HealthDataService.ENERGY_MULTIPLIER;
 
             // With no data in either period, the whole week block is hidden and nothing below
             // runs, so the bars and labels keep their earlier values.
@@ -397,8 +397,8 @@ namespace ValneRio.AndroidNative.UI.Activities {
             var date1m = date1.AddMonths(-1);
             var date2m = date2.AddMonths(-1);
 
-            var value = _ViewModel.GetStepsSum(date1, date2) * 0.045f;
-            var valueLast = _ViewModel.GetStepsSum(date1m, date2m) * 0.045f;
+            var value = _ViewModel.GetStepsSum(date1, date2) * HealthDataService.ENERGY_MULTIPLIER;
+            var valueLast = _ViewModel.GetStepsSum(date1m, date2m) * HealthDataService.ENERGY_MULTIPLIER;
 
             // Same rules as the week report: hide when both are zero, share the Max, guard zero
             // before dividing, and use the 0.1 threshold against the "0.#" format.

@@ -441,7 +441,7 @@ namespace ValneRio.AndroidNative.UI.Activities
 
                 // calories
                 _CaloriesThreeRowCardView.Reload(ValneRio.AndroidNative.Utils.Loc.GetString("calories_title"),
-                    (_ViewModel.DashboardPeriodData.CurrentPeriodData.Steps * 0.045f).ToString("0.#") + " cal", "",
+                    (_ViewModel.DashboardPeriodData.CurrentPeriodData.Steps * HealthDataService.ENERGY_MULTIPLIER).ToString("0.#") + " cal", "",
                     _ViewModel.DashboardPeriodData.CaloriesCardDifferenceType);
 
                 // The heart-rate card shows for heart-rate watches, or for any watch that has

@@ -337,8 +337,8 @@ namespace ValneRio.AndroidNative.UI.Activities
             DateTime to = dates.Last();
             DateTime fromAverage = from.AddDays(-7);
             DateTime toAverage = to.AddDays(-7);
-            float sum = _ViewModel.GetStepsSum(from, to) * 0.75f;
-            float sumAverage = _ViewModel.GetStepsSum(fromAverage, toAverage) * 0.75f;
+            float sum = _ViewModel.GetStepsSum(from, to) * HealthDataService.STRIDE_FACTOR;
+            float sumAverage = _ViewModel.GetStepsSum(fromAverage, toAverage) * HealthDataService.STRIDE_FACTOR;
 
             // When neither week has any distance, the whole card is hidden rather than showing two
             // empty bars.
@@ -412,8 +412,8 @@ namespace ValneRio.AndroidNative.UI.Activities
             DateTime to = from.AddMonths(1);
             DateTime fromAverage = from.AddMonths(-1);
             DateTime toAverage = to.AddMonths(-1);
-            float sum = _ViewModel.GetStepsSum(from, to) * 0.75f;
-            float sumAverage = _ViewModel.GetStepsSum(fromAverage, toAverage) * 0.75f;
+            float sum = _ViewModel.GetStepsSum(from, to) * HealthDataService.STRIDE_FACTOR;
+            float sumAverage = _ViewModel.GetStepsSum(fromAverage, toAverage) * HealthDataService.STRIDE_FACTOR;
 
             if (sum == 0 && sumAverage == 0)
             {

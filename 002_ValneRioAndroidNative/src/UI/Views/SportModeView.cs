@@ -148,7 +148,7 @@ namespace ValneRio.AndroidNative.UI.Views
 
             // Calories are 0.045 per step, so 1234 steps give 55.53, shown as "55.5", and 2000
             // steps show as "90".
-            _CaloriesTextView.Text = (item.TotalSteps * 0.045f).ToString("0.#") + " cal";
+            _CaloriesTextView.Text = (item.TotalSteps * HealthDataService.ENERGY_MULTIPLIER).ToString("0.#") + " cal";
 
             // A workout of 1 hour 5 minutes 3 seconds shows as "1:05:03".
             _DurationTextView.Text = string.Format("{0:h\\:mm\\:ss}", item.EndDate - item.StartDate);
@@ -173,7 +173,7 @@ namespace ValneRio.AndroidNative.UI.Views
                 _TitleTextView.Text = "This week total workout achieved";
 
                 _DistanceTextView.Text = string.Format("{0} {1}", item.TotalDistance, item.DistanceTitle.ToLower());
-                _CaloriesTextView.Text = string.Format("{0:0.#} cal", (item.TotalSteps * 0.045f));
+                _CaloriesTextView.Text = string.Format("{0:0.#} cal", (item.TotalSteps * HealthDataService.ENERGY_MULTIPLIER));
                 _DurationTextView.Text = string.Format("{0:h\\:mm\\:ss}", item.Duration);
 
                 _StartTextView.Visibility = ViewStates.Gone;

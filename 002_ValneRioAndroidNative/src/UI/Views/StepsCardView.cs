@@ -303,8 +303,8 @@ namespace ValneRio.AndroidNative.UI.Views
                 // Calories and distance are derived from step counts, never stored separately:
                 // calories are steps × 0.045, so 10,000 steps shows as "450".
                 _StepsTitleTextView.Text = Loc.GetString("calories_title").Replace(" >", "");
-                _StepsValueTextView.Text = ((float)_ViewModel.DashboardPeriodData.CurrentPeriodData.Steps * 0.045f).ToString("0.#");
-                _StepsValueDifferenceTextView.Text = _ViewModel.DashboardPeriodData.StepsDifferenceMark + ((float)_ViewModel.DashboardPeriodData.StepsDifference * 0.045f).ToString("0.#");
+                _StepsValueTextView.Text = ((float)_ViewModel.DashboardPeriodData.CurrentPeriodData.Steps * HealthDataService.ENERGY_MULTIPLIER).ToString("0.#");
+                _StepsValueDifferenceTextView.Text = _ViewModel.DashboardPeriodData.StepsDifferenceMark + ((float)_ViewModel.DashboardPeriodData.StepsDifference * HealthDataService.ENERGY_MULTIPLIER).ToString("0.#");
             }
             else if (_Distance)
             {
@@ -312,8 +312,8 @@ namespace ValneRio.AndroidNative.UI.Views
                 // exact ".00" is stripped, so 8,000 steps shows "6" while 7.50 keeps both
                 // decimals.
                 _StepsTitleTextView.Text = Loc.GetString("distance_title").Replace(" >", "");
-                _StepsValueTextView.Text = String.Format("{0:0.00}", ((float)_ViewModel.DashboardPeriodData.CurrentPeriodData.Steps * 0.75f / 1000)).Replace(".00", "");
-                _StepsValueDifferenceTextView.Text = _ViewModel.DashboardPeriodData.StepsDifferenceMark + String.Format("{0:0.00}", ((float)_ViewModel.DashboardPeriodData.StepsDifference * 0.75f / 1000)).Replace(".00", "");
+                _StepsValueTextView.Text = String.Format("{0:0.00}", ((float)_ViewModel.DashboardPeriodData.CurrentPeriodData.Steps * HealthDataService.STRIDE_FACTOR / 1000)).Replace(".00", "");
+                _StepsValueDifferenceTextView.Text = _ViewModel.DashboardPeriodData.StepsDifferenceMark + String.Format("{0:0.00}", ((float)_ViewModel.DashboardPeriodData.StepsDifference * HealthDataService.STRIDE_FACTOR / 1000)).Replace(".00", "");
             }
             else
             {
@@ -479,11 +479,11 @@ namespace ValneRio.AndroidNative.UI.Views
                     var value = (float)item.Value;
                     if (_Calories)
                     {
-                        value *= 0.045f;
+                        value *= HealthDataService.ENERGY_MULTIPLIER;
                     }
                     else if (_Distance)
                     {
-                        value = value * 0.75f / 1000;
+                        value = value * HealthDataService.STRIDE_FACTOR / 1000;
                     }
 
                     var entry = new Entry(value)
@@ -579,13 +579,13 @@ namespace ValneRio.AndroidNative.UI.Views
                 // values.
                 if (_Calories)
                 {
-                    topValue *= 0.045f;
-                    maxValue *= 0.045f;
+                    topValue *= HealthDataService.ENERGY_MULTIPLIER;
+                    maxValue *= HealthDataService.ENERGY_MULTIPLIER;
                 }
                 else if (_Distance)
                 {
-                    topValue = topValue * 0.75f / 1000;
-                    maxValue = maxValue * 0.75f / 1000;
+                    topValue = topValue * HealthDataService.STRIDE_FACTOR / 1000;
+                    maxValue = maxValue * HealthDataService.STRIDE_FACTOR / 1000;
                 }
 
                 // When the data stays under the goal, the reference drops to just above the data,

@@ -74,7 +74,7 @@ namespace ValneRio.Core.NetStandard.Models
 
 		public double TotalDistanceValue
 		{
-			get { return (float)(SportModeSessionData.TotalSteps) * 0.75f; }
+			get { return (float)(SportModeSessionData.TotalSteps) * HealthDataService.STRIDE_FACTOR; }
 		}
 
 		public string TotalDistance
@@ -83,7 +83,7 @@ namespace ValneRio.Core.NetStandard.Models
 			{
 				// Example: 2000 steps give 1500 m, shown as 1.50 km or 0.93 mi; 4000 steps give
 				// 3000 m, whose 3.00 becomes 3 once the .00 is stripped.
-				float distance = (float)(SportModeSessionData.TotalSteps) * 0.75f;
+				float distance = (float)(SportModeSessionData.TotalSteps) * HealthDataService.STRIDE_FACTOR;
 				if (ContextService.Instance.Registration.DistanceUnits == DistanceUnits.Miles)
 				{
 					return $"{distance / (float)1609.34:0.00}".Replace(".00", "");
@@ -178,7 +178,7 @@ namespace ValneRio.Core.NetStandard.Models
 			get
 			{
 				float passedHours = (float)(EndDate - StartDate).TotalHours;
-				float distance = (float)(SportModeSessionData.TotalSteps) * 0.75f;
+				float distance = (float)(SportModeSessionData.TotalSteps) * HealthDataService.STRIDE_FACTOR;
 
 				if (ContextService.Instance.Registration.DistanceUnits == DistanceUnits.Miles)
 				{

@@ -44,7 +44,7 @@ namespace ValneRio.Core.NetStandard.Models
             {
                 // Distance is estimated from steps at 0.75 m each, e.g. 2000 steps give 1500 m,
                 // shown as 1.50 km or 0.93 mi.
-                var distance = TotalSteps * 0.75f;
+                var distance = TotalSteps * Services.HealthDataService.STRIDE_FACTOR;
 
                 if (Services.ContextService.Instance.Registration.DistanceUnits == DistanceUnits.Miles)
                     return string.Format("{0:0.00}", distance / 1609.34f).Replace(".00", "");
@@ -81,7 +81,7 @@ namespace ValneRio.Core.NetStandard.Models
             get
             {
                 var totalHours = (float)Duration.TotalHours;
-				var distance = TotalSteps * 0.75f;
+				var distance = TotalSteps * Services.HealthDataService.STRIDE_FACTOR;
 
                 if (Services.ContextService.Instance.Registration.DistanceUnits == DistanceUnits.Miles)
                     distance = distance / 1609.34f;
