@@ -188,8 +188,8 @@ namespace ValneRio.Services
             try
             {
                 // Code 0 is sent as 99 instead.
-                if (code == (byte)0)
-                    code = (byte)99;
+                if (code == 0)
+                    code = 99;
 
                 // The frame is opcode 0xA1, then the code, then two zero bytes.
                 var request = new byte[] { 0xA1, code, 0x00, 0x00 };

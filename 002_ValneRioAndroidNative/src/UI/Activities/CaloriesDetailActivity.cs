@@ -127,7 +127,7 @@ namespace ValneRio.AndroidNative.UI.Activities {
                 var progressParams = new LinearLayout.LayoutParams(newHeight.dpToPx(), newHeight.dpToPx()) 
                 {
                     Gravity = GravityFlags.CenterHorizontal,
-                    TopMargin = (int)0
+                    TopMargin = 0
                 };
                 _ProgressView.LayoutParameters = progressParams;
             }

@@ -466,7 +466,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                     // The calories card's left margin is 1dp when the heart-rate card sits beside
                     // it and 5dp when it stands alone.
                     LinearLayout.LayoutParams paramsX1 = _CaloriesThreeRowCardView.LayoutParameters as LinearLayout.LayoutParams;
-                    paramsX1.LeftMargin = (int)1.dpToPx();
+                    paramsX1.LeftMargin = 1.dpToPx();
                     _CaloriesThreeRowCardView.LayoutParameters = paramsX1;
                 }
                 else
@@ -474,7 +474,7 @@ namespace ValneRio.AndroidNative.UI.Activities
                     _HeartRateThreeRowCardView.Visibility = ViewStates.Gone;
 
                     LinearLayout.LayoutParams paramsX1 = _CaloriesThreeRowCardView.LayoutParameters as LinearLayout.LayoutParams;
-                    paramsX1.LeftMargin = (int)5.dpToPx();
+                    paramsX1.LeftMargin = 5.dpToPx();
                     _CaloriesThreeRowCardView.LayoutParameters = paramsX1;
                 }
 

@@ -583,7 +583,7 @@ namespace ValneRio.AndroidNative.UI.Activities
 
             // Byte 99 is passed straight to the watch notification call. Any message string the
             // callback returns is shown as a toast.
-            BLEService.Instance.Notification((byte)99, (str) => { MainApplication.Instance.ShowToast(str, ToastMessageViewType.ErrorIcon); }, () => { });
+            BLEService.Instance.Notification(99, (str) => { MainApplication.Instance.ShowToast(str, ToastMessageViewType.ErrorIcon); }, () => { });
         }
 
         private void _ShowLogMenuItemView_Click(object sender, EventArgs e)

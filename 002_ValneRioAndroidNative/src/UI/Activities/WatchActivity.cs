@@ -79,7 +79,7 @@ namespace ValneRio.AndroidNative.UI.Activities
         {
             // The Slide and SidePropagation transition APIs used below are only called on platform
             // versions above KitkatWatch.
-            if ((int)Android.OS.Build.VERSION.SdkInt > (int)BuildVersionCodes.KitkatWatch)
+            if (Android.OS.Build.VERSION.SdkInt > BuildVersionCodes.KitkatWatch)
             {
                 Slide slideTransitionExit = new Slide();
                 slideTransitionExit.SlideEdge = GravityFlags.Left;

@@ -325,17 +325,17 @@ namespace ValneRio.AndroidNative.UI.Fragments
 
                 case SportModeWizardType.Step1:
                     {
-                        Step1Animation_Update((float)value);
+                        Step1Animation_Update(value);
                     }
                     break;
                 case SportModeWizardType.Step2:
                     {
-                        Step2Animation_Update((float)value);
+                        Step2Animation_Update(value);
                     }
                     break;
                 case SportModeWizardType.Step4:
                     {
-                        Step4Animation_Update((float)value);
+                        Step4Animation_Update(value);
                     }
                     break;
             }

@@ -86,11 +86,11 @@ namespace ValneRio.Core.NetStandard.Models
 				float distance = (float)(SportModeSessionData.TotalSteps) * HealthDataService.STRIDE_FACTOR;
 				if (ContextService.Instance.Registration.DistanceUnits == DistanceUnits.Miles)
 				{
-					return $"{distance / (float)1609.34:0.00}".Replace(".00", "");
+					return $"{distance / 1609.34f:0.00}".Replace(".00", "");
 				}
 				else
 				{
-					return $"{distance / (float)1000:0.00}".Replace(".00", "");
+					return $"{distance / 1000f:0.00}".Replace(".00", "");
 				}
 			}
 		}
@@ -182,11 +182,11 @@ namespace ValneRio.Core.NetStandard.Models
 
 				if (ContextService.Instance.Registration.DistanceUnits == DistanceUnits.Miles)
 				{
-					distance = distance / (float)1609.34;
+					distance = distance / 1609.34f;
 				}
 				else
 				{
-					distance = distance / (float)1000;
+					distance = distance / 1000f;
 				}
 
 
@@ -195,7 +195,7 @@ namespace ValneRio.Core.NetStandard.Models
 				{
 					return 0f;
 				}
-				return (float)distance / passedHours;
+				return distance / passedHours;
 			}
 		}
 

@@ -68,7 +68,7 @@ namespace ValneRio.Core.NetStandard.ViewModels
                 if (ContextService.Instance.Registration != null)
                     stepsGoal = ContextService.Instance.Registration.StepsGoal;
                 
-                return (int)((Steps / (float)stepsGoal) * 100);
+                return (int)((Steps / stepsGoal) * 100);
             }
         }
 
