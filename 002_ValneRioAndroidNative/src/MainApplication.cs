@@ -60,8 +60,7 @@ namespace ValneRio.AndroidNative
         {
             get
             {
-                var currentActivity = Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity as BaseActivity;
-                return currentActivity;
+                return Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity as BaseActivity;
             }
         }
 

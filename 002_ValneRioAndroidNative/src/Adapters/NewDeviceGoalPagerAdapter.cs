@@ -25,8 +25,7 @@ namespace ValneRio.AndroidNative.Adapters
 
         public override Fragment GetItem(int position)
         {
-            var goalFragment = new GoalFragment(_GoalItems[position]);
-            return goalFragment;
+            return new GoalFragment(_GoalItems[position]);
         }
 
         /// <summary>

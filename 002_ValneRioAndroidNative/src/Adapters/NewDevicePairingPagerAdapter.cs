@@ -28,8 +28,7 @@ namespace ValneRio.AndroidNative.Adapters
 
         public override Fragment GetItem(int position)
         {
-            var deviceFragment = new DeviceFragment(Items[position], DeviceItemSelected);
-            return deviceFragment;
+            return new DeviceFragment(Items[position], DeviceItemSelected);
         }
     }
 }

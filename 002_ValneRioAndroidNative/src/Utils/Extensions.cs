@@ -14,14 +14,12 @@ namespace ValneRio.AndroidNative.Utils
 
 		public static string ToHexFromColor(this Color color)
 		{
-			var hex = "#" + color.R.ToString("X2") + color.G.ToString("X2") + color.B.ToString("X2");
-			return hex;
+			return "#" + color.R.ToString("X2") + color.G.ToString("X2") + color.B.ToString("X2");
 		}
 
 		public static string ToHexFromColorWithAlpha(this Color color)
 		{
-			var hex = "#" + color.R.ToString("X2") + color.G.ToString("X2") + color.B.ToString("X2") + color.A.ToString("X2");
-			return hex;
+			return "#" + color.R.ToString("X2") + color.G.ToString("X2") + color.B.ToString("X2") + color.A.ToString("X2");
 		}
 
 		public static string ToHexFromColorNoHash(this Color color)
@@ -90,8 +88,7 @@ namespace ValneRio.AndroidNative.Utils
 		public static byte[] SerializeToBinary(this object obj)
 		{
 			var json = JsonConvert.SerializeObject(obj);
-			byte[] arrBytes = Encoding.UTF8.GetBytes(json);
-			return arrBytes;
+			return Encoding.UTF8.GetBytes(json);
 		}
 
 		public static T DeserializeFromBinary<T>(this byte[] bytes)

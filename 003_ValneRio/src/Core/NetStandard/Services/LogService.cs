@@ -87,8 +87,7 @@ namespace ValneRio.Core.NetStandard.Services
 
             try
             {
-                string fileText = File.ReadAllText(filePath);
-                return fileText;
+                return File.ReadAllText(filePath);
             }
             catch (Exception) { }
 
