@@ -645,7 +645,7 @@ namespace ValneRio.AndroidNative
         public void Call(Uri uri)
         {
             // at 5.0 permission could be at setup
-            if ((int)Android.OS.Build.VERSION.SdkInt < 23)
+            if (Android.OS.Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.M)
             {
                 this.CallProcess(uri);
             }

@@ -597,7 +597,7 @@ namespace ValneRio.AndroidNative
             editText.ImeOptions = ImeAction.Next;
             // Autofill is turned off only on API level 26, for this field and its children. Other
             // versions keep the platform default.
-            if ((int)Android.OS.Build.VERSION.SdkInt == 26)
+            if (Android.OS.Build.VERSION.SdkInt == Android.OS.BuildVersionCodes.O)
             {
                 editText.ImportantForAutofill = ImportantForAutofill.NoExcludeDescendants;
             }
