@@ -80,7 +80,7 @@ namespace ComTaldalin.Example
             wm.RemoteDevice = listener.Found.First();
             wm.Connect();
             BluetoothAir.Flush();
-            Console.WriteLine($"L1 watch version {wm.RemoteDeviceVersion}, MTU {wm.GATTMTU}, write type {wm.GATTWriteType}, LE device {wm.LERemoteDevice?.Address}, high priority accepted {wm.RequestConnectionPriority(1)}");
+            Console.WriteLine($"L1 watch version {wm.RemoteDeviceVersion}, MTU {wm.GATTMTU}, write type {wm.GATTWriteType}, LE device {wm.LERemoteDevice?.Address}, high priority accepted {wm.RequestConnectionPriority((int)GattConnectionPriority.High)}");
             wm.SwitchMode();
             BluetoothAir.Flush();
             wm.SwitchMode();

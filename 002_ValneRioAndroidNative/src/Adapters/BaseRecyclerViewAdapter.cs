@@ -49,7 +49,7 @@ namespace ValneRio.AndroidNative.Adapters
         /// <summary>
         /// Recycler position of the selected row, or NO_ITEM_SELECTED_POSITION (-1).
         /// </summary>
-        private int _Selected = -1;
+        private int _Selected = NO_ITEM_SELECTED_POSITION;
         protected ISet<View> DisposableViews = new HashSet<View>();
         protected ISet<RecyclerView.ViewHolder> DisposableHolders = new HashSet<RecyclerView.ViewHolder>();
         private List<T> _Items;

@@ -370,7 +370,7 @@ namespace ValneRio.AndroidNative.UI.Activities
             _Animator = ValueAnimator.OfFloat(0, 100);
             _Animator.AddUpdateListener(this);
             _Animator.RepeatMode = ValueAnimatorRepeatMode.Reverse;
-            _Animator.RepeatCount = -1;
+            _Animator.RepeatCount = ValueAnimator.Infinite;
             _Animator.AnimationEnd += _Animator_AnimationEnd;
             _Animator.SetDuration(500);
             _Animator.SetInterpolator(new DecelerateInterpolator());

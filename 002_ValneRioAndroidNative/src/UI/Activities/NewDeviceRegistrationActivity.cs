@@ -237,7 +237,7 @@ namespace ValneRio.AndroidNative.UI.Activities
 
             // Only a result with this request code and Ok is applied; on cancel the country stays
             // as it was copied before the selector opened.
-            if (requestCode == 3467 && resultCode == Result.Ok)
+            if (requestCode == CountrySelectorActivity.CountrySelectorResultKey && resultCode == Result.Ok)
             {
                 string countryName = data.GetStringExtra("Country");
                 _ViewModel.Registration.Country = countryName;

@@ -121,7 +121,7 @@ namespace ValneRio.AndroidNative.UI.Activities
             _Animator.RepeatMode = ValueAnimatorRepeatMode.Reverse;
             // -1 repeats forever, and Reverse plays it back and forth, so the arrow keeps swinging
             // until End() is called.
-            _Animator.RepeatCount = -1;
+            _Animator.RepeatCount = ValueAnimator.Infinite;
             _Animator.AnimationEnd += _Animator_AnimationEnd;
             _Animator.SetDuration(270);
             _Animator.SetInterpolator(new DecelerateInterpolator());

@@ -521,7 +521,7 @@ namespace ValneRio.AndroidNative.UI.Views
             LinearLayout.LayoutParams mainConstraintLayoutParams = _MainConstraintLayout.LayoutParameters as LinearLayout.LayoutParams;
             mainConstraintLayoutParams.Weight = 1;
             // -1 is MATCH_PARENT. It undoes the fixed pixel height set while the panel was open.
-            mainConstraintLayoutParams.Height = -1;
+            mainConstraintLayoutParams.Height = ViewGroup.LayoutParams.MatchParent;
 
             _OptionsLinearLayout.Visibility = ViewStates.Gone;
 
@@ -562,7 +562,7 @@ namespace ValneRio.AndroidNative.UI.Views
 
             LinearLayout.LayoutParams mainConstraintLayoutParams = _MainConstraintLayout.LayoutParameters as LinearLayout.LayoutParams;
             mainConstraintLayoutParams.Weight = 1;
-            mainConstraintLayoutParams.Height = -1;
+            mainConstraintLayoutParams.Height = ViewGroup.LayoutParams.MatchParent;
 
             _AddAppOptionLinearLayout.Visibility = ViewStates.Gone;
 
@@ -604,7 +604,7 @@ namespace ValneRio.AndroidNative.UI.Views
 
             LinearLayout.LayoutParams mainConstraintLayoutParams = _MainConstraintLayout.LayoutParameters as LinearLayout.LayoutParams;
             mainConstraintLayoutParams.Weight = 1;
-            mainConstraintLayoutParams.Height = -1;
+            mainConstraintLayoutParams.Height = ViewGroup.LayoutParams.MatchParent;
 
             _RemoveOptionLinearLayout.Visibility = ViewStates.Gone;
 
