@@ -232,10 +232,7 @@ namespace ValneRio.AndroidNative.UI.Activities
 
         private void _Animator_AnimationEnd(object sender, EventArgs e)
         {
-            ((Animator)sender).AnimationEnd -= _Animator_AnimationEnd;
-
-            if (sender != _Animator)
-                return;
+            _Animator.AnimationEnd -= _Animator_AnimationEnd;
 
             if (_ErrorTextInputEditText != null && _ErrorTextInputEditText.Background != null)
             {

@@ -221,11 +221,7 @@ namespace ValneRio.AndroidNative.UI.Activities
         private void StartAnimation(TextInputEditText textInputEditText)
         {
             if (textInputEditText == null) return;
-            if (_Animator != null)
-            {
-                _Animator.AnimationEnd -= _Animator_AnimationEnd;
-                _Animator.Cancel();
-            }
+            _Animator?.Cancel();
             _ErrorTextInputEditText = textInputEditText;
             _Animator = ValueAnimator.OfArgb((int)Style.COLOR_CARD_BACKGROUND, (int)Style.COLOR_CHART_PRIMARY);
             _Animator.AddUpdateListener(this);
