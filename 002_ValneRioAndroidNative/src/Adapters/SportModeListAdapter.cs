@@ -44,9 +44,11 @@ namespace ValneRio.AndroidNative.Adapters
 			foreach (var item in this.Items)
 			{
 				// Month name uses invariant culture, so headers are English regardless of device
-				// locale; the year is ignored, so January of two different years share the name.
-				var month = item.StartDate.ToLocalTime().ToString("MMMM", System.Globalization.CultureInfo.InvariantCulture);
-				var monthKey = item.StartDate.ToLocalTime().ToString("yyyy MMMM", System.Globalization.CultureInfo.InvariantCulture);
+				// locale; the header shows the month alone, and the year is part of the key, so
+				// January of two different years gets two headers.
+				var localStart = item.StartDate.ToLocalTime();
+				var month = localStart.ToString("MMMM", System.Globalization.CultureInfo.InvariantCulture);
+				var monthKey = localStart.ToString("yyyy MMMM", System.Globalization.CultureInfo.InvariantCulture);
 				// A header is added only when the month changes from the previous item, so items
 				// are expected in date order; an unsorted list repeats month headers.
 				if (sectionHeaderTitle != monthKey)
