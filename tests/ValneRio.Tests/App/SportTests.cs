@@ -34,12 +34,13 @@ namespace ValneRio.Tests.App
             // A session without an end record before the pulled one: it ends 90 minutes after its last record (a
             // month's header stands above each month's rows); between them one that ends as it starts (no speed).
             settings.Remove("VALNERIO_TRACK");
-            int rowSameEnd = DateTime.Now.AddMinutes(-60).Month == DateTime.Now.Month ? 2 : 3;
-            int row = rowSameEnd + (DateTime.Now.AddMinutes(-150).Month == DateTime.Now.AddMinutes(-60).Month ? 1 : 2);
-            File.WriteAllText(settings["VALNERIO_WATCH"], "{" + watch + ", \"heartRateRecords\": [" +
-                "{\"time\": \"-150m\", \"rate\": 100, \"state\": 1, \"steps\": 100}, {\"time\": \"-130m\", \"rate\": 120, \"state\": 3, \"steps\": 900}, " +
-                "{\"time\": \"-60m\", \"rate\": 90, \"state\": 1, \"steps\": 100}, {\"time\": \"-60m\", \"rate\": 90, \"state\": 2, \"steps\": 100}, " +
-                "{\"time\": \"-1m\", \"rate\": 95, \"state\": 1, \"steps\": 100}, {\"time\": \"-0.5m\", \"rate\": 130, \"state\": 3, \"steps\": 200}, {\"time\": \"-0.05m\", \"rate\": 120, \"state\": 2, \"steps\": 400}]}");
+            // The records' times are read from one clock reading, so that no two differ by the moments the watch sends them.
+            var now = DateTime.UtcNow;
+            int rowSameEnd = now.AddMinutes(-60).ToLocalTime().Month == now.ToLocalTime().Month ? 2 : 3;
+            int row = rowSameEnd + (now.AddMinutes(-150).ToLocalTime().Month == now.AddMinutes(-60).ToLocalTime().Month ? 1 : 2);
+            var records = new[] { (-150.0, 100, 1, 100), (-130, 120, 3, 900), (-60, 90, 1, 100), (-60, 90, 2, 100), (-1, 95, 1, 100), (-0.5, 130, 3, 200), (0, 120, 2, 400) };
+            File.WriteAllText(settings["VALNERIO_WATCH"], "{" + watch + ", \"heartRateRecords\": [" + string.Join(", ", records.Select(r =>
+                $"{{\"time\": \"{now.AddMinutes(r.Item1):o}\", \"rate\": {r.Item2}, \"state\": {r.Item3}, \"steps\": {r.Item4}}}")) + "]}");
             string[] screens = Phone.Run("wait 5\npull swipeRefreshLayout\nwait 8\ntap navigation 2\nwait 2\nscreen\n" +
                 $"tap recyclerView {row}\nwait 2\nscreen\nback\nwait 1\ntap recyclerView {rowSameEnd}\nwait 2\nscreen\nback\nwait 1\ntap recyclerView 1\nwait 2\nscreen\n" +
                 "tap MapView\nwait 1\nscreen\nback\nwait 1\nback\nwait 1\ntap touchableShareView\nwait 1\ntap button2\nwait 1\nscreen\n" +
