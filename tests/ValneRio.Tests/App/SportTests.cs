@@ -38,9 +38,9 @@ namespace ValneRio.Tests.App
             var now = DateTime.UtcNow;
             int rowSameEnd = now.AddMinutes(-60).ToLocalTime().Month == now.ToLocalTime().Month ? 2 : 3;
             int row = rowSameEnd + (now.AddMinutes(-150).ToLocalTime().Month == now.AddMinutes(-60).ToLocalTime().Month ? 1 : 2);
-            var records = new[] { (-150.0, 100, 1, 100), (-130, 120, 3, 900), (-60, 90, 1, 100), (-60, 90, 2, 100), (-1, 95, 1, 100), (-0.5, 130, 3, 200), (0, 120, 2, 400) };
+            var records = new (double Minutes, int Rate, int State, int Steps)[] { (-150, 100, 1, 100), (-130, 120, 3, 900), (-60, 90, 1, 100), (-60, 90, 2, 100), (-1, 95, 1, 100), (-0.5, 130, 3, 200), (0, 120, 2, 400) };
             File.WriteAllText(settings["VALNERIO_WATCH"], "{" + watch + ", \"heartRateRecords\": [" + string.Join(", ", records.Select(r =>
-                $"{{\"time\": \"{now.AddMinutes(r.Item1):o}\", \"rate\": {r.Item2}, \"state\": {r.Item3}, \"steps\": {r.Item4}}}")) + "]}");
+                $"{{\"time\": \"{now.AddMinutes(r.Minutes):o}\", \"rate\": {r.Rate}, \"state\": {r.State}, \"steps\": {r.Steps}}}")) + "]}");
             string[] screens = Phone.Run("wait 5\npull swipeRefreshLayout\nwait 8\ntap navigation 2\nwait 2\nscreen\n" +
                 $"tap recyclerView {row}\nwait 2\nscreen\nback\nwait 1\ntap recyclerView {rowSameEnd}\nwait 2\nscreen\nback\nwait 1\ntap recyclerView 1\nwait 2\nscreen\n" +
                 "tap MapView\nwait 1\nscreen\nback\nwait 1\nback\nwait 1\ntap touchableShareView\nwait 1\ntap button2\nwait 1\nscreen\n" +
