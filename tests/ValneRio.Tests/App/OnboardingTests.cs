@@ -1,4 +1,4 @@
-// Onboarding and the start of an onboarded user: a new user goes on the stand-in phone from the registration start through every step to the dashboard (an empty first name refused on the way); the next start opens the dashboard with the saved choices, and settings reopen a step to edit and save it.
+// Onboarding and the start of an onboarded user: a new user goes on the stand-in phone from the registration start through every step to the dashboard (an empty first name refused on the way, the workout GPS choice kept while the app is in the background); the next start opens the dashboard with the saved choices, and settings reopen a step to edit and save it.
 using System.IO;
 using Xunit;
 
@@ -22,7 +22,7 @@ namespace ValneRio.Tests.App
                     "tap pickerStackLayout 8\nwait 1\ntap nextButton\nwait 1\ntap viewpager 2\nwait 1\ntap nextButton\nwait 1\n" +
                     "tap activity_new_device_heart_rate_record_time_selection_button_30_minutes\ntap activity_heart_rate_record_selection_next_button\nwait 4\n" +
                     "tap _150MinutesModerateButton\ntap nextButton\nwait 1\nscreen\ntap _5MinutesButton\ntap nextButton\nwait 4\n" +
-                    "tap yesButton\nwait 1\ntap button1\nwait 1\ntap nextButton\nwait 1\n" +
+                    "tap yesButton\nwait 1\ntap button1\nwait 1\nhome\nwait 1\nopen\nwait 1\ntap nextButton\nwait 1\n" +
                     "type surnameEditText Lovelace\ntap nextButton\nwait 1\nscreen\n" +
                     "type firstNameEditText Ada\ntype emailEditText ada@example.com\ntype watchSerialNumberEditText SN-1234\ntype ageEditText 36\n" +
                     "tap countryButton\nwait 1\ntype search_src_text swi\nwait 1\ntap countries_list 1\nwait 1\nscreen\n" +

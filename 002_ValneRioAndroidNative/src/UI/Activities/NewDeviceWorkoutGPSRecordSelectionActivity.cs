@@ -69,6 +69,8 @@ namespace ValneRio.AndroidNative.UI.Activities
             base.OnCreate(savedInstanceState);
 
             _ViewModel = Newtonsoft.Json.JsonConvert.DeserializeObject<NewDeviceViewModel>(Intent.GetStringExtra("ViewModel"));
+            // Read once, so a choice survives the pause of the permission dialog.
+            _WorkoutGPSRecord = _ViewModel.Registration.WorkoutGPSRecord;
 
             _TitleTextView = FindViewById<TextView>(Resource.Id.titleTextView);
             Style.StyleLabel_PageTitle(_TitleTextView);
@@ -119,9 +121,6 @@ namespace ValneRio.AndroidNative.UI.Activities
         {
             base.OnResume();
 
-            // Reloaded on every resume, so an unconfirmed choice is lost whenever the screen is
-            // paused.
-            _WorkoutGPSRecord = _ViewModel.Registration.WorkoutGPSRecord;
             Reload();
 
             _NextButton.Click += _NextButton_Click;
