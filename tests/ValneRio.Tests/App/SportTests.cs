@@ -1,4 +1,4 @@
-// Sport sessions: with workout GPS on, logging started and stopped on the sport tab stores the phone's track (and the location service stops); the watch's sessions pulled on the dashboard (one without an end record ends 90 minutes after its last) open from their rows; the one with GPS shows the Kalman-filtered GPS distance in its row and detail, the route on the map, the full map, and is deleted only after its confirmation.
+// Sport sessions: the wizard turns its slides on its own and offers to start them over; with workout GPS on, logging started and stopped on the sport tab stores the phone's track (and the location service stops); the watch's sessions pulled on the dashboard (one without an end record ends 90 minutes after its last) open from their rows; the one with GPS shows the Kalman-filtered GPS distance in its row and detail, the route on the map, the full map, and is deleted only after its confirmation.
 using System;
 using System.IO;
 using System.Linq;
@@ -20,6 +20,12 @@ namespace ValneRio.Tests.App
             File.WriteAllText(settings["VALNERIO_WATCH"], "{" + watch + "}");
             // Onboarding as OnboardingTests does it, workout GPS on.
             Phone.Run(Phone.Onboarding, data, settings, 180);
+
+            // The wizard opens on the empty list and turns its slides on its own; the last one shows the button that starts them over.
+            string[] wizard = Phone.Run("wait 3\ntap navigation 2\nwait 40\nscreen\ntap button_watchagain\nwait 1\nscreen\n", data, settings).Split("> screen\n");
+            Assert.Contains("view_pager ViewPager visible enabled item=5", wizard[1]);
+            Assert.Contains("button_watchagain FixedMaterialButton \"WATCH AGAIN\" visible", wizard[1]);
+            Assert.Contains("view_pager ViewPager visible enabled item=0", wizard[2]);
 
             // Three fixes, 2 s apart (the service asks for one every 2 s): 269 m as walked, 135 m (0.08 mi) once Kalman-filtered.
             settings["VALNERIO_TRACK"] = Path.Combine(data, "track.txt");

@@ -119,6 +119,7 @@ namespace ValneRio.AndroidNative.UI.Activities {
 		protected override void OnPause() {
 			base.OnPause();
 
+			_CountdownTimer.Stop();
 			_CountdownTimer.Elapsed -= _CountdownTimer_Elapsed;
 			_WatchAgainButton.Click -= _WatchAgainButton_Click;
 			_ViewPager.PageSelected -= _ViewPager_PageSelected;
@@ -203,18 +204,19 @@ namespace ValneRio.AndroidNative.UI.Activities {
 			_WatchAgainButton.Visibility = ViewStates.Gone;
 			FragmentStop();
 			FragmentPlay();
+			_CountdownTimer.Start();
 		}
 
 		/// <summary>
-		/// Ends the run: the current slide stops, the timer stops, and the countdown views are
-		/// removed from the layout.
+		/// Ends the run: the current slide stops, the timer stops, the countdown views are
+		/// removed from the layout and the watch-again button shows.
 		/// </summary>
 		private void Stop() {
 			FragmentStop();
 			_CountdownTimer.Stop();
 			_CountdownTextView.Visibility = ViewStates.Gone;
 			_ProgressBar.Visibility = ViewStates.Gone;
-			_WatchAgainButton.Visibility = ViewStates.Gone;
+			_WatchAgainButton.Visibility = ViewStates.Visible;
 		}
 
 		#endregion
