@@ -1,4 +1,4 @@
-// Sport sessions: the wizard turns its slides on its own and offers to start them over; with workout GPS on, logging started and stopped on the sport tab stores the phone's track (and the location service stops); the watch's sessions pulled on the dashboard (one without an end record ends 90 minutes after its last) open from their rows; the one with GPS shows the Kalman-filtered GPS distance in its row and detail, the route on the map, the full map, and is deleted only after its confirmation.
+// Sport sessions: the wizard turns its slides on its own and offers to start them over; with workout GPS on, logging started and stopped on the sport tab stores the phone's track (and the location service stops); the watch's sessions pulled on the dashboard (one without an end record ends 90 minutes after its last) open from their rows (the week summary against the weekly goal); the one with GPS shows the Kalman-filtered GPS distance in its row and detail, the route on the map, the full map, and is deleted only after its confirmation.
 using System;
 using System.IO;
 using System.Linq;
@@ -18,8 +18,8 @@ namespace ValneRio.Tests.App
             // A watch of its own, so that no other run's cloud backup comes with the pairing.
             string watch = "\"name\": \"Supercharger 2 HR\", \"id\": \"C0:FF:EE:" + string.Join(":", Guid.NewGuid().ToByteArray().Take(3).Select(b => b.ToString("X2"))) + "\"";
             File.WriteAllText(settings["VALNERIO_WATCH"], "{" + watch + "}");
-            // Onboarding as OnboardingTests does it, workout GPS on.
-            Phone.Run(Phone.Onboarding, data, settings, 180);
+            // Onboarding as OnboardingTests does it, workout GPS on, a goal of 75 minutes of moderate workout a week.
+            Phone.Run(Phone.Onboarding.Replace("_150MinutesModerateButton", "_75MinutesModerateButton"), data, settings, 180);
 
             // The wizard opens on the empty list and turns its slides on its own; the last one shows the button that starts them over.
             string[] wizard = Phone.Run("wait 3\ntap navigation 2\nwait 40\nscreen\ntap button_watchagain\nwait 1\nscreen\n", data, settings).Split("> screen\n");
@@ -54,6 +54,7 @@ namespace ValneRio.Tests.App
             Assert.Contains("sportModeWeekView SportModeWeekView visible", screens[1]);
             Assert.Contains("distanceTextView TextView \"0.08 mi\"", screens[1]);
             Assert.Contains("durationTextView TextView \"1:50:00\"", screens[1]);
+            Assert.Contains("\"100%\"", screens[1]);
             Assert.StartsWith("screen SportModeDetailActivity\n", screens[2]);
             Assert.Contains("durationTextView TextView \"1:50:00\"", screens[2]);
             Assert.StartsWith("screen SportModeDetailActivity\n", screens[3]);

@@ -16,8 +16,8 @@ namespace ValneRio.Core.NetStandard.Models
             {
                 var val = 0.0;
 
-                // The HIIT and Olympic goals count as 75 minutes a week, every other goal as 150.
-                if (Services.ContextService.Instance.Registration.WeeklyWorkoutGoal == WeeklyWorkoutGoal._25MinutesHIIT ||
+                // The 75-minute goals (moderate and intense) count as 75 minutes a week, the others as 150.
+                if (Services.ContextService.Instance.Registration.WeeklyWorkoutGoal == WeeklyWorkoutGoal._75MinutesModerate ||
 					Services.ContextService.Instance.Registration.WeeklyWorkoutGoal == WeeklyWorkoutGoal._75MinutesOlympic) {
                     val = 75.0;
                 }

@@ -25,7 +25,6 @@ namespace ValneRio.Core.NetStandard.Models
         /// </summary>
         _150MinutesOlympic,
         // Names the app uses for the same values.
-        _25MinutesHIIT,
         minutes75_150min_moderate = _75MinutesModerate,
         minutes150_150min_moderate = _150MinutesModerate,
         minutes75_75min_olympic = _75MinutesOlympic,
