@@ -58,11 +58,11 @@ namespace ValneRio.AndroidNative.Utils
 			Color lightDarkColor;
 			if (color.GetSaturation() > 0.5f)
 			{
-				lightDarkColor = Color.HSVToColor(new[] { color.GetHue(), color.GetBrightness(), color.GetSaturation() - 0.0618f });
+				lightDarkColor = Color.HSVToColor(new[] { color.GetHue(), color.GetSaturation() - 0.0618f, color.GetBrightness() });
 			}
 			else
 			{
-				lightDarkColor = Color.HSVToColor(new[] { color.GetHue(), color.GetBrightness(), color.GetSaturation() + 0.2618f });
+				lightDarkColor = Color.HSVToColor(new[] { color.GetHue(), color.GetSaturation() + 0.2618f, color.GetBrightness() });
 			}
 			return Color.Argb(color.A, lightDarkColor.R, lightDarkColor.G, lightDarkColor.B);
 		}
