@@ -1,6 +1,6 @@
 /*
- * Replaces Android's built-in MONOSPACE typeface through Java reflection, so views using that
- * family draw with a bundled font. It writes the non-public static field on the Typeface class and
+ * Replaces one of Android's built-in typefaces (e.g. MONOSPACE) through Java reflection, so views
+ * using that family draw with a bundled font. It writes the non-public static field on the Typeface class and
  * logs when the reflection fails.
  */
 using Android.Content;
@@ -36,13 +36,11 @@ namespace ValneRio.AndroidNative.Utils
                 //set typeface
                 try
                 {
-                    // The field written is always MONOSPACE and its value comes from the fixed
-                    // asset path below; the two name parameters appear only in the failure log
-                    // message.
-                    string defaultFontTypefaceField = "MONOSPACE";
+                    // The family name in capitals is the name of its static field, e.g. MONOSPACE.
+                    string defaultFontTypefaceField = defaultFontNameToOverride.ToUpperInvariant();
 
                     Class clazz = Class.FromType(typeof(Typeface));
-                    Typeface nTypeface = Typeface.CreateFromAsset(context.Assets, "fonts/SF-Pro-Text-Regular.otf");
+                    Typeface nTypeface = Typeface.CreateFromAsset(context.Assets, customFontFileNameInAssets);
                     Field field = clazz.GetDeclaredField(defaultFontTypefaceField);
                     // Setting Accessible lifts Java's access check on the non-public field, and
                     // calling Set with a null target writes the static field.
