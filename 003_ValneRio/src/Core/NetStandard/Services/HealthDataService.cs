@@ -333,7 +333,7 @@ namespace ValneRio.Core.NetStandard.Services
         internal double GetStepsAverage(PeriodDataType type, DateTime dateFrom, DateTime dateTo, HealthDataSource source)
         {
             var responseStep = Steps
-                .Where(s => s.DataSource == source && s.StartDate.ToLocalTime() >= dateFrom && s.StartDate.ToLocalTime() <= dateTo && (s.StartDate.Date.Hour != 0 || (s.StartDate.Date.Hour == 0 && s.Steps <= 7500)));
+                .Where(s => s.DataSource == source && s.StartDate.ToLocalTime() >= dateFrom && s.StartDate.ToLocalTime() <= dateTo && (s.StartDate.ToUniversalTime().Hour != 0 || (s.StartDate.Date.Hour == 0 && s.Steps <= 7500)));
 
             if (responseStep.Any())
             {
@@ -444,7 +444,7 @@ namespace ValneRio.Core.NetStandard.Services
                 d.DataSource == source
                 && d.StartDate.ToLocalTime() >= dateFrom
                 && d.StartDate.ToLocalTime() <= dateTo
-                && (d.StartDate.Date.Hour != 0 || (d.StartDate.Date.Hour == 0 && d.Distance <= 5500)));
+                && (d.StartDate.ToUniversalTime().Hour != 0 || (d.StartDate.Date.Hour == 0 && d.Distance <= 5500)));
 
             if (response.Any())
             {
