@@ -52,20 +52,24 @@ public class AzureCloudStorage : ICloudStorageService
             {
 
                 // Old entries are removed first because Dictionary.Add throws on a key that is
-                // already present.
-                if (this.actionDictionary.ContainsKey(destinationFileName))
-                    this.actionDictionary.Remove(destinationFileName);
-                if (this.actionDictionary.ContainsKey(fileName))
-                    this.actionDictionary.Remove(fileName);
-                if (this.fileDictionary.ContainsKey(fileName))
-                    this.fileDictionary.Remove(fileName);
-                if (this.fileDictionary.ContainsKey(destinationFileName))
-                    this.fileDictionary.Remove(destinationFileName);
+                // already present. Downloads run on their own tasks, so the dictionaries are
+                // changed under a lock.
+                lock (this.actionDictionary)
+                {
+                    if (this.actionDictionary.ContainsKey(destinationFileName))
+                        this.actionDictionary.Remove(destinationFileName);
+                    if (this.actionDictionary.ContainsKey(fileName))
+                        this.actionDictionary.Remove(fileName);
+                    if (this.fileDictionary.ContainsKey(fileName))
+                        this.fileDictionary.Remove(fileName);
+                    if (this.fileDictionary.ContainsKey(destinationFileName))
+                        this.fileDictionary.Remove(destinationFileName);
 
-                this.actionDictionary.Add(destinationFileName, completed);
-                this.actionDictionary.Add(fileName, completed);
-                this.fileDictionary.Add(fileName, destinationFileName);
-                this.fileDictionary.Add(destinationFileName, fileName);
+                    this.actionDictionary.Add(destinationFileName, completed);
+                    this.actionDictionary.Add(fileName, completed);
+                    this.fileDictionary.Add(fileName, destinationFileName);
+                    this.fileDictionary.Add(destinationFileName, fileName);
+                }
 
                 var blobService = new Azure.Storage.Blobs.BlobServiceClient(CS);
 
