@@ -44,8 +44,8 @@ public class AzureCloudStorage : ICloudStorageService
             return;
         }
 
-        // The method returns before the download runs. On failure the exception is only logged and
-        // the callback is never invoked.
+        // The method returns before the download runs. On failure the exception is logged and the
+        // callback fires with null arguments, as during a firmware update.
         Task.Run(() =>
         {
             try
@@ -100,6 +100,7 @@ public class AzureCloudStorage : ICloudStorageService
             catch (Exception ex)
             {
                 LogService.Instance.LogWrite(ex.ToString());
+                completed?.Invoke(null, null);
             }
         });
     }

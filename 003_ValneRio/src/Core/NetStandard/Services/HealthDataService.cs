@@ -303,7 +303,7 @@ namespace ValneRio.Core.NetStandard.Services
         public void DownloadFromCloud(Action completed = null)
         {
             // The file name combines the user and device ids. The callback fires once the file has
-            // been read.
+            // been read, or the download has failed (the file name is then null).
             DataStorageService.Instance.CloudStorageService.ReadFile($"{DataStorageType.HealthData}-{ContextService.Instance.UserId}-{SecureDataStorageService.Instance.DeviceId}.data",
                 $"{DataStorageType.HealthData}{ContextService.Instance.UserId}.txt", async (fileName, data) =>
             {
