@@ -391,7 +391,7 @@ namespace Plugin.BLE
 
         /// <summary>
         /// Step set number (from 1): its header, its values in 20-byte packets, one more padding
-        /// packet and the end mark; past the last set, 41 FF FF.
+        /// packet and the end mark (or its reply in their place); past the last set, 41 FF FF.
         /// </summary>
         IEnumerable<byte[]> StepFrames(int number)
         {
@@ -407,6 +407,11 @@ namespace Plugin.BLE
             var count = set.Values.Count * 4;
             yield return new byte[] { 0x41, (byte)number, (byte)(number >> 8), 0x06 }
                 .Concat(TimeBytes(start)).Concat(new[] { (byte)(count >> 8), (byte)count }).ToArray();
+            if (!string.IsNullOrEmpty(set.Reply))
+            {
+                yield return WatchFile.HexBytes(set.Reply);
+                yield break;
+            }
 
             var values = set.Values.SelectMany(BigEndian).ToList();
             values.AddRange(new byte[18 - values.Count % 18 + 18]);

@@ -67,6 +67,10 @@ namespace Plugin.BLE
         {
             [JsonProperty("start")] public string Start { get; set; }
             [JsonProperty("values")] public List<int> Values { get; set; } = new List<int>();
+            /// <summary>
+            /// Hex bytes the watch sends after the set's header in place of its values, e.g. "FF" (an error reply).
+            /// </summary>
+            [JsonProperty("reply")] public string Reply { get; set; }
         }
 
         public partial class HeartRateRecord

@@ -285,9 +285,6 @@ namespace ValneRio.Services
                     var data = await dataSync.ReadAsync();
                     var dataHex = BitConverter.ToString(data).Replace("-", "");
                     LogService.Instance.LogWrite($"Data received: {dataHex}");
-                    var checkNumber = dataHex.Substring(0, 2);
-                    var currentPosition = dataHex.Substring(2, 2);
-                    var nextPosition = dataHex.Substring(4, 2);
                     if (data is {Length: 3} && data[0] == 0x42 && data[1] == 0xFF && data[2] == 0xFF)
                     {
                         LogService.Instance.LogWrite($"There are no more data");
@@ -296,6 +293,9 @@ namespace ValneRio.Services
                     else if (data is {Length: 20} && data[0] == 0x42)
                     {
                         LogService.Instance.LogWrite($"OK. There is exactly 20 bytes in the response, parse it and store to DB");
+                        var checkNumber = dataHex.Substring(0, 2);
+                        var currentPosition = dataHex.Substring(2, 2);
+                        var nextPosition = dataHex.Substring(4, 2);
                         // Drops the 0x42 marker and the position byte, keeping 18 data bytes (36
                         // hex characters) per 20-byte packet. 36 characters yield four 8-character
                         // values with 4 characters left over.

@@ -115,6 +115,18 @@ namespace ValneRio.Tests.App
         }
 
         [Fact]
+        public void Pull_ErrorReplyForAStepSet_LaterSetsStillSynced()
+        {
+            // The SMW2 answers yesterday's set with a one-byte error reply; today's set after it is read all the same.
+            var (data, settings) = _Onboarded.Copy(new
+            {
+                name = "SMW2", id = _Onboarded.Smw2,
+                stepRecords = new[] { new Set { start = At(DateTime.Today.AddHours(-4)), values = new int[0], reply = "FF" }, Today(1, 200, 800) }
+            });
+            Assert.Contains("stepsValueTextView TextView \"800\"", Phone.Run("wait 4\npull swipeRefreshLayout\nwait 4\nscreen\n", data, settings));
+        }
+
+        [Fact]
         public void Details_DayWeekMonthYear_WeekAndMonthComparisons()
         {
             // Steps today, a week ago (always last week), on the 15th of last month and on this month's 1st
@@ -198,6 +210,7 @@ namespace ValneRio.Tests.App
         {
             public string start;
             public IEnumerable<int> values;
+            public string reply;
         }
 
         static string NewId() => "C0:FF:EE:" + string.Join(":", Guid.NewGuid().ToByteArray().Take(3).Select(b => b.ToString("X2")));
