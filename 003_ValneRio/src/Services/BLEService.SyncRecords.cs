@@ -249,10 +249,9 @@ namespace ValneRio.Services
                 LogService.Instance.LogWrite($"Number of records in set by position 10-11: {numberOfRecords042}");
                 LogService.Instance.LogWrite($"Create timestamp for records");
 
-                // These bounds only block values that would make the DateTime constructor throw
-                // out of range. Month 0, day 0, or a day such as 31 in a 30-day month still pass,
-                // and the constructor throws for them.
-                if (HDBaseRealYear > 99 || HDBaseRealMonth > 12 || HDBaseRealDay > 31 || HDBaseRealMin > 59 || HDBaseRealHour > 23 || HDBaseRealSec > 59)
+                // These bounds block the values that would make the DateTime constructor throw
+                // out of range: month 0 or day 0 (an empty slot) and a day past the month's end too.
+                if (HDBaseRealYear > 99 || HDBaseRealMonth < 1 || HDBaseRealMonth > 12 || HDBaseRealDay < 1 || HDBaseRealDay > DateTime.DaysInMonth(2000 + HDBaseRealYear, HDBaseRealMonth) || HDBaseRealMin > 59 || HDBaseRealHour > 23 || HDBaseRealSec > 59)
                 {
                     LogService.Instance.LogWrite($"Data is wrong, too large value for datetime to be created. Skipping sync.");
                     return;
