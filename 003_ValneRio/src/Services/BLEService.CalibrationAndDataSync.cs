@@ -1037,9 +1037,9 @@ namespace ValneRio.Services
 						}
 						else
                         {
-							// This blocks the thread running the loop for one second before the
-							// next ReadAsync.
-							Thread.Sleep(1000);//wait a bit		
+							// The loop waits a second before the next ReadAsync, without blocking
+							// the main thread it runs on.
+							await Task.Delay(1000);//wait a bit		
 						}
                     }
 					while (true);
