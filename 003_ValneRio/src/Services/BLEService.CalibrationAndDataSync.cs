@@ -901,13 +901,13 @@ namespace ValneRio.Services
 							default://Event Data					
 								try
                                 {
-									// The start index is built by writing data[0] in decimal and
-									// data[1] as two hex digits, then reading the whole string as
-									// hex. For example, data[0]=1 and data[1]=0x0A give "10a",
+									// The start index is built by writing data[0] and data[1] as
+									// hex digits (data[1] as two), then reading the whole string
+									// as hex. For example, data[0]=1 and data[1]=0x0A give "10a",
 									// which is 266.
-									var froStr = data[0].ToString() + data[1].ToString("x2");
+									var froStr = data[0].ToString("x") + data[1].ToString("x2");
 									var from = Convert.ToInt32(froStr, 16);
-									var toStr = data[2].ToString() + data[3].ToString("x2");
+									var toStr = data[2].ToString("x") + data[3].ToString("x2");
 									var to = Convert.ToInt32(toStr, 16);
 									// nextIndex is the low nibble of data[11], or 0 when the byte
 									// is 0. A non-zero nextIndex makes this method call itself
