@@ -32,6 +32,14 @@ namespace ValneRio.Services
             {                            
                 LogService.Instance.LogWrite($"Read {stepCounter} steps for today");
 
+                // A failed or refused read reports 0 steps: nothing is recorded and the last sync
+                // point is kept, so the next sync does not count the day's steps again.
+                if (stepCounter == 0)
+                {
+                    syncFinished?.Invoke();
+                    return;
+                }
+
                 // The date and the raw counter are stored as separate strings under their own
                 // keys. If either one is missing, both fall back to the defaults below.
                 var lastSync = await SecureDataStorageService.Instance.DataStorageFactory.LoadAsync(SecureDataStorageType.Device, SecureDataStorageRegistrationKeys.LastSyncDate.ToString(), SecureDataStorageRegistrationKeys.LastSyncDate.ToString());
@@ -139,9 +147,7 @@ namespace ValneRio.Services
                 await SecureDataStorageService.Instance.DataStorageFactory.SaveAsync(SecureDataStorageType.Device, SecureDataStorageRegistrationKeys.LastSyncDate.ToString(), SecureDataStorageRegistrationKeys.LastSyncDate.ToString(), lastSync);
                 await SecureDataStorageService.Instance.DataStorageFactory.SaveAsync(SecureDataStorageType.Device, SecureDataStorageRegistrationKeys.LastSyncValue.ToString(), SecureDataStorageRegistrationKeys.LastSyncValue.ToString(), stepCounter.ToString());
 
-                // This runs only when the step callback fires. Error paths in
-                // ReadRealtimeSensorCommand report 0 steps, and that value is still recorded and
-                // saved as the sync point.
+                // This runs only when the step callback fires.
                 syncFinished?.Invoke();
             },
             (arg1, arg2) =>
