@@ -110,12 +110,6 @@ namespace ValneRio.Services
                         newStepCount = stepCounter - lastSyncStepCounter;
                     }
 
-                    // Any delta below 5 is replaced by a value in the range 5 to 19.
-                    if (newStepCount < 5)
-                    {
-                        newStepCount = new Random().Next(5, 20);
-                    }
-
                     var stepData = new StepData()
                     {
                         StartDate = lastSyncDate,
