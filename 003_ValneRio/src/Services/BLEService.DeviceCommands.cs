@@ -137,7 +137,7 @@ namespace ValneRio.Services
 
                 // Saved after the store writes. The raw counter is saved, not the delta, so the
                 // next sync can subtract it.
-                lastSync = DateTime.Now.ToString("dd.MM.yyyy HH:mm");
+                lastSync = DateTime.Now.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture);
                 await SecureDataStorageService.Instance.DataStorageFactory.SaveAsync(SecureDataStorageType.Device, SecureDataStorageRegistrationKeys.LastSyncDate.ToString(), SecureDataStorageRegistrationKeys.LastSyncDate.ToString(), lastSync);
                 await SecureDataStorageService.Instance.DataStorageFactory.SaveAsync(SecureDataStorageType.Device, SecureDataStorageRegistrationKeys.LastSyncValue.ToString(), SecureDataStorageRegistrationKeys.LastSyncValue.ToString(), stepCounter.ToString());
 

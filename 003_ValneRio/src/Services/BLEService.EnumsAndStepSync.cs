@@ -350,7 +350,7 @@ namespace ValneRio.Services
 
                         // The sync point is saved after every imported record, so an interrupted
                         // sync resumes from the last record that was recorded.
-                        lastSyncDate = dateTimeStamp.ToLocalTime().ToString("dd.MM.yyyy HH:mm");
+                        lastSyncDate = dateTimeStamp.ToLocalTime().ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture);
 
                         // SAVE DATE TO SECURED memory
                         await SecureDataStorageService.Instance.DataStorageFactory.SaveAsync(SecureDataStorageType.Settings, SecureDataStorageRegistrationKeys.LastSyncDate.ToString(), SecureDataStorageRegistrationKeys.LastSyncDate.ToString(), lastSyncDate);

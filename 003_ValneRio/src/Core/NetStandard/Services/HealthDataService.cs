@@ -309,14 +309,14 @@ namespace ValneRio.Core.NetStandard.Services
             {
                 var syncInfo = DataStorageService.Instance.DataStorageFactory.Load(DataStorageType.HealthData, ContextService.Instance.UserId, DataStorageHealthDataKeys.LastSync.ToString());
 
-                // The sync date is stored as local "dd.MM.yyyy HH:mm" text for display, not for
-                // parsing back.
+                // The sync date is stored as local "dd.MM.yyyy HH:mm" text in the invariant
+                // culture, as the step total sync parses it back.
                 if (!string.IsNullOrEmpty(syncInfo))
                 {
                     var syncData = JsonConvert.DeserializeObject<LastSyncData>(syncInfo);
 
                     await SecureDataStorageService.Instance.DataStorageFactory.SaveAsync(SecureDataStorageType.Device, SecureDataStorageRegistrationKeys.LastSyncDate.ToString(),
-                        SecureDataStorageRegistrationKeys.LastSyncDate.ToString(), syncData.LastSyncDateUTC.ToLocalTime().ToString("dd.MM.yyyy HH:mm"));
+                        SecureDataStorageRegistrationKeys.LastSyncDate.ToString(), syncData.LastSyncDateUTC.ToLocalTime().ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture));
                     await SecureDataStorageService.Instance.DataStorageFactory.SaveAsync(SecureDataStorageType.Device, SecureDataStorageRegistrationKeys.LastSyncValue.ToString(),
                         SecureDataStorageRegistrationKeys.LastSyncValue.ToString(), syncData.LastSyncSteps.ToString());
                 }
